@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no fields.
+/// </summary>
+[System.Serializable]
+public class TerrainSettings
+{
+}
