@@ -385,7 +385,7 @@ public class CampaignMap : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 	/// Returns true unless the active journey lists allowed mission types and this type is not
 	/// among them. An empty or null list allows everything.
 	/// </summary>
-	private bool AllowMissionDuringJourney(LadderData.LadderMissionType missionType)
+	public bool AllowMissionDuringJourney(LadderData.LadderMissionType missionType)
 	{
 		bool enableMission = true;
 
@@ -415,7 +415,7 @@ public class CampaignMap : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 	/// previous one, so when several fail the last assignment wins. Priority runs from upgrades,
 	/// then tank, daily, nationality, up to tier, which is highest.
 	/// </summary>
-	private bool CanSelectLadder(LadderData data, int missionNumber, BattleSettings battleSettings)
+	public bool CanSelectLadder(LadderData data, int missionNumber, BattleSettings battleSettings)
 	{
 		bool canSelectLadder = false;
 		bool upgradeItemSelected = true, tierSelected = true, dailyUnavailable = true, nationalityselected = true;

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The game's journey, with what the game limits while it runs: the mission types the campaign
+/// map offers (none listed: all), the tune-up engineer, and the results after a lost battle.
+/// </summary>
+public class WTFJourney : Journey
+{
+    [SerializeField] private List<LadderData.LadderMissionType> m_limitMissionsTo = new List<LadderData.LadderMissionType>();
+    [SerializeField] private bool m_showTuneUpEngineer = true;
+    [SerializeField] private bool m_skipResultsAfterBattleLoss;
+
+    public List<LadderData.LadderMissionType> LimitMissionsTo { get { return m_limitMissionsTo; } }
+
+    public bool ShowTuneUpEngineer { get { return m_showTuneUpEngineer; } }
+
+    public bool SkipResultsAfterBattleLoss { get { return m_skipResultsAfterBattleLoss; } }
+}
