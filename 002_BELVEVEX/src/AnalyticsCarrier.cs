@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MGSDTOModels.ConsumablesArsenal;
 
 /// <summary>
 /// Static holders for analytics event data. Callers fill the template fields below before calling

@@ -526,7 +526,7 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
     {
         this.m_dealerView.EnableCameraRotation = true;
         this.m_dealerState = ArmsDealer.DealerState.ViewingTanks;
-        if(result == ArmsDealerUpsellPopup.UpsellResult.BoughtPremium || result == ArmsDealerUpsellPopup.UpsellResult.BoughtStandard) {
+        if(result == ArmsDealerUpsellPopup.UpsellResult.BoughtPremium || result == ArmsDealerUpsellPopup.UpsellResult.ChoseDefault) {
             bool flag = result == ArmsDealerUpsellPopup.UpsellResult.BoughtPremium;
             if(flag != this.m_camoToggleButton.On) {
                 this.m_camoToggleButton.On = flag;

@@ -545,7 +545,7 @@ public class BattleView : MonoBehaviour
             {
                 Game.ShotHit (Game.PlayerTankUnit);
 
-                if (m_playerShotDetails.Quality != Battle.BattleConstants.ShotQuality.Missed)
+                if (m_playerShotDetails.Quality != Battle.BattleConstants.ShotQuality.Miss)
                 {
                     // Player hit the target
                     if (m_playerShotDetails.Quality == Battle.BattleConstants.ShotQuality.Poor)
@@ -604,7 +604,7 @@ public class BattleView : MonoBehaviour
             {
                 Game.ShotHit (Game.TargetTankUnit);
 
-                if (m_targetShotDetails.Quality != Battle.BattleConstants.ShotQuality.Missed)
+                if (m_targetShotDetails.Quality != Battle.BattleConstants.ShotQuality.Miss)
                 {
                     // Target hit player
                     m_CameraShakerTankHit.Shake();
@@ -973,7 +973,7 @@ public class BattleView : MonoBehaviour
         m_battleLevel.ReactToExplosion (m_EnemyTank.transform.position);
 
         // Kill camera when target tank is about to fire a kill shot
-        if (details.Quality != Battle.BattleConstants.ShotQuality.Missed
+        if (details.Quality != Battle.BattleConstants.ShotQuality.Miss
             && Game.WillThisShotKillPlayer (m_PlayerShotTimer, m_TargetTankShotTimer))
         {
             ActivateKillCam (m_EnemyTank.gameObject, m_PlayerTank.gameObject);
@@ -1006,7 +1006,7 @@ public class BattleView : MonoBehaviour
             {
                 instance.transform.position = fromTank.transform.position;
             }
-            if (details.Quality == Battle.BattleConstants.ShotQuality.Missed)
+            if (details.Quality == Battle.BattleConstants.ShotQuality.Miss)
             {
                 PlayParticles.FXContainer ground = toTank.Particles.CachePlayHitGround();
                 if (ground != null)

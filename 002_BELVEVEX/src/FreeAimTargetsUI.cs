@@ -94,7 +94,7 @@ public class FreeAimTargetsUI : AimTargetsUI
 
         // During Combat the on-target marker is shown only for the IM2 and C6 mechanics; in other
         // states it is always shown.
-        if ( BattleMechanic.MechanicType == BattleMechanicType.Mechanic_IM2 ||
+        if ( BattleMechanic.MechanicType == BattleMechanicType.Original ||
 			 BattleMechanic.MechanicType == BattleMechanicType.Mechanic_C6 ||
              m_game.State != Battle.BattleState.Combat)
         {

@@ -262,7 +262,7 @@ public class MyTanks : MonoBehaviour,IFrontendScreen
 
 		// Only tank purchases change a button; the matching button is updated in place instead of
 		// rebuilding the grids.
-		if(item.ItemType == ShopItemType.Tank) {
+		if(item.ItemType == ShopItem.ShopItemType.Tank) {
 			// Need a new tank button...
 			TankButton button = m_currentButtons.Find(delegate(TankButton tb) {
 				return tb.RelatedTank.ID == itemId;

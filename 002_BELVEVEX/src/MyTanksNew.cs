@@ -532,7 +532,7 @@ public class MyTanksNew : MonoBehaviour, IFrontendScreen
         ShopItem item = shop.GetItem(shopID);
         if (item != null)
         {
-            if (item.ItemType == EProductCategory.Tanks)
+            if (item.ItemType == ShopItem.ShopItemType.Tank)
             {
                 Tank tank = TankManager.Instance.GetTankForID(shopID);
                 int tankIndex = GetButtonIndex(tank);

@@ -414,7 +414,7 @@ public class PlayParticles : MonoBehaviour
     {
         // These checks rely on the FeatureLevel enum order. Gunshots play from ShotMissedTank
         // upward, and most other effects play only at Full.
-        if (FeatureSelector.TankParticles >= FeatureSelector.FeatureLevel.ShotMissedTank)
+        if (FeatureSelector.TankParticles >= FeatureSelector.FeatureLevel.Low)
         {
             Play(m_GunShotDef, Vector3.zero);
         }
@@ -517,7 +517,7 @@ public class PlayParticles : MonoBehaviour
             Play(m_DestroyTankDef, Vector3.zero);
             Play(m_DestroySmokeDef, Vector3.zero);
         }
-        else if (FeatureSelector.TankParticles >= FeatureSelector.FeatureLevel.ShotImpacts)
+        else if (FeatureSelector.TankParticles >= FeatureSelector.FeatureLevel.Medium)
         {
             //Play a final impact explosion too
             Play(m_DestroyTankDef, Vector3.zero);

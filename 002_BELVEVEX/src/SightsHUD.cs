@@ -83,7 +83,7 @@ public class SightsHUD : MonoBehaviour
 			case BattleConstants.BattleState.Combat:
 
             	// don't show the marker in combat (due to lock on shifting the target)
-				if ( BattleMechanic.MechanicType == BattleMechanicType.Mechanic_A || BattleMechanic.MechanicType == BattleMechanicType.Mechanic_C6 )
+				if ( BattleMechanic.MechanicType == BattleMechanicType.Original || BattleMechanic.MechanicType == BattleMechanicType.Mechanic_C6 )
 				{
 					m_locking.SetActive( true );
 					m_aiming.SetActive( true );

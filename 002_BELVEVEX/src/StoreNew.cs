@@ -611,7 +611,7 @@ public class StoreNew : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
     private void AddNativeCoin(int amount)
     {
         Debug.Log("CAll NATIVE X");
-       	PersistentGameData.Instance.AddGold(amount);
+       	PersistentGameData.Instance.AddGold(amount, 0);
         if (ToolBar.Instance != null)
         {
             ToolBar.Instance.UpdateCashAndGoldLabels();
@@ -621,7 +621,7 @@ public class StoreNew : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
     
     private void AddGold(int amount)
     {
-        PersistentGameData.Instance.AddGold(amount);
+        PersistentGameData.Instance.AddGold(amount, 0);
         if( ToolBar.Instance != null )
         {
             ToolBar.Instance.UpdateCashAndGoldLabels();

@@ -72,13 +72,13 @@ public class WarningHUD : MonoBehaviour
 					if(tank.ReloadBar.ReloadDelay <= float.Epsilon)
 					{
 						// The last quarter of the enemy reload warns.
-						if(tank.State == Tank.TankState.Reloading && tank.ReloadBar.ReloadPosition >= 0.75f)
+						if(tank.State == TankState.Reloading && tank.ReloadBar.ReloadPosition >= 0.75f)
 						{
 							PlayWarningSound();
 							m_warningLabel.SetActive(true);
 							m_dangerLabel.SetActive(false);
 						}
-						else if(tank.State == Tank.TankState.Aiming)
+						else if(tank.State == TankState.Aiming)
 						{
 							// Under 0.3 seconds left of aiming counts as danger.
 							if(tank.AimingWait < 0.3f)
@@ -94,13 +94,13 @@ public class WarningHUD : MonoBehaviour
 								m_dangerLabel.SetActive(false);
 							}
 						}
-						else if(tank.State == Tank.TankState.Firing)
+						else if(tank.State == TankState.Firing)
 						{
 							PlayDangerSound();
 							m_warningLabel.SetActive(false);
 							m_dangerLabel.SetActive(true);
 						}
-						else if(tank.State == Tank.TankState.WaitingForReset)
+						else if(tank.State == TankState.WaitingForReset)
 						{
 							PlayDangerSound();
 							m_warningLabel.SetActive(false);

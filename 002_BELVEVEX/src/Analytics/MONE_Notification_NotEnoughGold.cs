@@ -1,0 +1,6 @@
+/// <summary>
+/// Analytics event MONE_Notification_NotEnoughGold, with the values its callers fill in.
+/// </summary>
+public class MONE_Notification_NotEnoughGold
+{
+}

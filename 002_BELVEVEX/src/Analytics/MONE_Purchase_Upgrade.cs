@@ -1,0 +1,8 @@
+/// <summary>
+/// Analytics event MONE_Purchase_Upgrade, with the values its callers fill in.
+/// </summary>
+public class MONE_Purchase_Upgrade : MONE_Purchase
+{
+    public int UpgradeLevel { get; set; }
+    public string UpgradeType { get; set; }
+}

@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The player levels in order: the XP at which each is reached, its name and its insignia.
+/// </summary>
+public class PlayerLevelData : ScriptableObject
+{
+    [Serializable]
+    public class PlayerLevel
+    {
+        public int XpThreshold;
+        public int Level;
+        public string LevelNameId;
+        public string LevelInsigniaName;
+    }
+
+    [SerializeField] private PlayerLevel[] m_playerLevels = new PlayerLevel[0];
+
+    public PlayerLevel[] PlayerLevels { get { return m_playerLevels; } set { m_playerLevels = value; } }
+}
