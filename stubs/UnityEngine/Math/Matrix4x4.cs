@@ -1,0 +1,31 @@
+// Stand-in for Unity's Matrix4x4 (UnityEngine), written from the game's calls.
+namespace UnityEngine
+{
+    public struct Matrix4x4
+    {
+        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+
+        public Vector4 GetRow(int i)
+        {
+            switch (i)
+            {
+                case 0: return new Vector4(m00, m01, m02, m03);
+                case 1: return new Vector4(m10, m11, m12, m13);
+                case 2: return new Vector4(m20, m21, m22, m23);
+                case 3: return new Vector4(m30, m31, m32, m33);
+                default: throw new System.IndexOutOfRangeException("Invalid row index!");
+            }
+        }
+
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            Vector3 r = q * Vector3.right * s.x, u = q * Vector3.up * s.y, f = q * Vector3.forward * s.z;
+            Matrix4x4 m = new Matrix4x4();
+            m.m00 = r.x; m.m01 = u.x; m.m02 = f.x; m.m03 = pos.x;
+            m.m10 = r.y; m.m11 = u.y; m.m12 = f.y; m.m13 = pos.y;
+            m.m20 = r.z; m.m21 = u.z; m.m22 = f.z; m.m23 = pos.z;
+            m.m33 = 1f;
+            return m;
+        }
+    }
+}
