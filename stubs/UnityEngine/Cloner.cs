@@ -69,7 +69,7 @@ namespace UnityEngine
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-                || (t.IsValueType && IsOwn(t)) || (t.IsSerializable && !t.IsGenericType && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t));
+                || IsOwn(t) || (t.IsSerializable && !t.IsGenericType && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t));
         }
 
         static object Copy(object v, Type declared, Dictionary<Object, Object> map, int depth)
@@ -78,7 +78,7 @@ namespace UnityEngine
             Object o = v as Object;
             if (o != null) { Object mapped; return map.TryGetValue(o, out mapped) ? mapped : o; }
             Type t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || (t.IsValueType && IsOwn(t))) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string || IsOwn(t)) return v;
             if (depth > 7) return null;
             if (t.IsArray)
             {
