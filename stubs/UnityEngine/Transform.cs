@@ -136,9 +136,8 @@ namespace UnityEngine
             if (Math.Abs(sx) > 0.99999)
             {
                 x = Math.Sign(sx) * Math.PI / 2;
-                y = 2.0 * Math.Atan2(q.y, q.w) * Math.Sign(1.0);
-                z = 0.0;
                 y = Math.Atan2(2.0 * (q.w * q.y - q.x * q.z), 1.0 - 2.0 * (q.y * q.y + q.z * q.z));
+                z = 0.0;
             }
             else
             {
