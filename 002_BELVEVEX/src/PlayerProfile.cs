@@ -232,7 +232,11 @@ public class PlayerProfile
     {
         get
         {
-            if ((m_currentTank == null || m_currentTank.ID != CurrentTankID) && TankManager.Instance != null && !string.IsNullOrEmpty(CurrentTankID))
+            if (string.IsNullOrEmpty(CurrentTankID))
+            {
+                return null;
+            }
+            if ((m_currentTank == null || m_currentTank.ID != CurrentTankID) && TankManager.Instance != null)
             {
                 m_currentTank = TankManager.Instance.GetTankForID(CurrentTankID);
             }
@@ -245,7 +249,11 @@ public class PlayerProfile
     {
         get
         {
-            if ((m_selectedArmsDealerTank == null || m_selectedArmsDealerTank.ID != SelectedArmsDealerTankID) && TankManager.Instance != null && !string.IsNullOrEmpty(SelectedArmsDealerTankID))
+            if (string.IsNullOrEmpty(SelectedArmsDealerTankID))
+            {
+                return null;
+            }
+            if ((m_selectedArmsDealerTank == null || m_selectedArmsDealerTank.ID != SelectedArmsDealerTankID) && TankManager.Instance != null)
             {
                 m_selectedArmsDealerTank = TankManager.Instance.GetTankForID(SelectedArmsDealerTankID);
             }
