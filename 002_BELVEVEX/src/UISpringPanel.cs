@@ -65,7 +65,7 @@ public class UISpringPanel : MonoBehaviour
             next = target;
             m_springing = false;
         }
-        m_dragPanel.MoveAbsolute(next - current);
+        MoveTo(next);
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ public class UISpringPanel : MonoBehaviour
         if (instant)
         {
             m_springing = false;
-            m_dragPanel.MoveAbsolute(PagePosition(page) - transform.localPosition);
+            MoveTo(PagePosition(page));
         }
         else
         {
@@ -114,6 +114,20 @@ public class UISpringPanel : MonoBehaviour
         {
             onPageChanged();
         }
+    }
+
+    /// <summary>
+    /// Moves the panel and its clip window the other way, so the content slides under the window.
+    /// </summary>
+    private void MoveTo(Vector3 position)
+    {
+        Vector3 relative = position - transform.localPosition;
+        transform.localPosition = position;
+        UIPanel panel = m_dragPanel.panel;
+        Vector4 clip = panel.clipRange;
+        clip.x -= relative.x;
+        clip.y -= relative.y;
+        panel.clipRange = clip;
     }
 
     private Vector3 PagePosition(int page)
