@@ -3,7 +3,7 @@
 //   RegisterScene(name, build)  a scene for Application.LoadLevel; its index is the order of registration
 //   Build(build)                builds objects into the current scene as the loader does: Awake/OnEnable after build returns
 //   Frame() / Run(frames)       one frame / that many frames (Run stops early once Application.Quit was called)
-//   Reset()                     destroys every object, resets Time, scene name, quit flag, Input, PlayerPrefs cache, log callback
+//   Reset()                     destroys every object, resets Time and FrameTime, scene name, quit flag, Input, PlayerPrefs cache, log callback
 //   SetKey, SetMouseButton, SetMousePosition, SetTouchCount  input state, read by Input from the next frame
 //   Plain settable state: Screen.width/height/dpi, SystemInfo.*, Application.platform/internetReachability,
 //   PlayerLoop.DebugBuild (Debug.isDebugBuild), PlayerLoop.FrameTime (unscaled seconds a frame, 1/30).
@@ -102,6 +102,7 @@ namespace UnityEngine
             s_LoadOperation = null;
             s_QuitRequested = s_QuitSent = false;
             Time.Reset();
+            FrameTime = 1f / 30f;
             Application.s_LoadedLevel = -1;
             Application.s_LoadedLevelName = "";
             Application.s_LogCallback = null;
