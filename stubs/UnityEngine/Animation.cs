@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class Animation : Behaviour, IEnumerable
     {
-        readonly List<AnimationState> m_States = new List<AnimationState>();
+        List<AnimationState> m_States = new List<AnimationState>();
         AnimationClip m_Clip;
 
         public AnimationClip clip
@@ -35,6 +35,13 @@ namespace UnityEngine
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Stop(); }
         public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
         public void Sample() { }
+
+        internal override Object CloneObject()
+        {
+            Animation a = (Animation)base.CloneObject();
+            a.m_States = m_States.ConvertAll(s => new AnimationState { clip = s.clip, name = s.name, speed = s.speed });
+            return a;
+        }
     }
 
     public class AnimationState

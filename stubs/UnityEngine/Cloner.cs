@@ -41,6 +41,7 @@ namespace UnityEngine
             foreach (Component c in src.m_Components)
             {
                 Component cc = IsOwn(c.GetType()) ? (Component)c.CloneObject() : (Component)Activator.CreateInstance(c.GetType(), true);
+                if (c is Behaviour) ((Behaviour)cc).m_Enabled = ((Behaviour)c).m_Enabled;
                 copy.AttachComponent(cc);
                 map[c] = cc;
             }
@@ -61,7 +62,7 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f)
         {
-            return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
+            return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
         }
 
         static bool Serializable(Type t)
@@ -69,7 +70,7 @@ namespace UnityEngine
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-                || IsOwn(t) || (t.IsSerializable && !t.IsGenericType && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t));
+                || IsOwn(t) || (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericType && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t));
         }
 
         static object Copy(object v, Type declared, Dictionary<Object, Object> map, int depth)

@@ -9,6 +9,13 @@ namespace UnityEngine
         internal bool m_Awoken;
 
         public GameObject gameObject { get { return m_GameObject; } }
+
+        internal override Object CloneObject()
+        {
+            Component c = (Component)base.CloneObject();
+            c.m_Awoken = false;
+            return c;
+        }
         public Transform transform { get { return m_GameObject.transform; } }
         internal override string GetName() { return m_GameObject.name; }
         internal override void SetName(string value) { m_GameObject.name = value; }

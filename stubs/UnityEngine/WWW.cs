@@ -1,4 +1,5 @@
-// Stand-in for Unity's WWW (UnityEngine): fetches http(s) and file URLs for real, in the background.
+// Stand-in for Unity's WWW (UnityEngine): fetches http(s) and file URLs for real, in the background; as frames
+// here take no real time, the fetch is awaited the first time anyone asks about it (isDone, a yield, the result).
 using System;
 using System.IO;
 using System.Net.Http;
@@ -24,8 +25,8 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
+        public bool isDone { get { Wait(); return m_Done; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { Wait(); return m_Error; } }
         public byte[] bytes { get { Wait(); return m_Bytes; } }
         public string text { get { Wait(); return Encoding.UTF8.GetString(m_Bytes); } }
