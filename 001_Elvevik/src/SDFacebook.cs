@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Prime31;
-using OnlineStudio.Facebook;
 using LitJson;
 
 public class SDFacebook : MonoBehaviour

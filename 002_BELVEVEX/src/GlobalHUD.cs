@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Fabric;
 
 public class GlobalHUD : MonoBehaviour {
     private static GlobalHUD m_instance;

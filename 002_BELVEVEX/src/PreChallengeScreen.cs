@@ -1,4 +1,3 @@
-using Fabric.Core;
 using MobileGameServices.DtoModels;
 using Elvevik.MGS.MGSClient;
 using System;

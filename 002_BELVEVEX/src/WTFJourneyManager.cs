@@ -1,4 +1,3 @@
-using Fabric;
 using JourneyInterface;
 using MGSDTOModels;
 using UnityEngine;
