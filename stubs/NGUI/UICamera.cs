@@ -1,11 +1,13 @@
-// Stand-in for NGUI's UICamera, written from the game's calls: the camera that sends NGUI's events, and the
-// layers whose objects receive them.
+// Stand-in for NGUI's UICamera, written from the game's calls: the camera that sends NGUI's events. On a mouse
+// press it finds the nearest collider under the pointer (on a layer the camera draws and eventReceiverMask holds)
+// and sends it OnPress(true); on release OnPress(false), then OnClick if the pointer is still over it.
 using UnityEngine;
 
 [RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
 {
     public LayerMask eventReceiverMask = -1;
+    GameObject m_pressed;
 
     public Camera cachedCamera
     {
@@ -23,5 +25,50 @@ public class UICamera : MonoBehaviour
                 return cam;
         }
         return null;
+    }
+
+    // Only the first UICamera handles the pointer, so each event is sent once.
+    void Update()
+    {
+        if ((UICamera)FindObjectOfType(typeof(UICamera)) != this)
+            return;
+        if (Input.GetMouseButtonDown(0))
+        {
+            m_pressed = HoveredObject();
+            Notify(m_pressed, "OnPress", true);
+        }
+        else if (Input.GetMouseButtonUp(0) && m_pressed != null)
+        {
+            GameObject pressed = m_pressed;
+            m_pressed = null;
+            Notify(pressed, "OnPress", false);
+            if (HoveredObject() == pressed)
+                Notify(pressed, "OnClick", null);
+        }
+    }
+
+    GameObject HoveredObject()
+    {
+        Camera cam = cachedCamera;
+        Ray ray = cam.ScreenPointToRay(Input.mousePosition);
+        int mask = cam.cullingMask & eventReceiverMask;
+        GameObject nearest = null;
+        float best = cam.farClipPlane;
+        foreach (Collider c in FindObjectsOfType(typeof(Collider)))
+        {
+            RaycastHit hit;
+            if ((mask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out hit, best))
+            {
+                best = hit.distance;
+                nearest = c.gameObject;
+            }
+        }
+        return nearest;
+    }
+
+    static void Notify(GameObject go, string message, object arg)
+    {
+        if (go != null)
+            go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
     }
 }
