@@ -151,24 +151,24 @@ public class Journey : ScriptableObject
         // memory.
         Reset();
 
-        IsCompleted = BRIREVANPrefs.GetInt(ID + "_completed", 0) == 0 ? false : true;
+        IsCompleted = SDDPrefs.GetInt(ID + "_completed", 0) == 0 ? false : true;
 
         if (VisitedBreadcrumbs == null)
         {
             VisitedBreadcrumbs = new Dictionary<JourneyBreadcrumb, int>();
         }
 
-        int numCrumbs = BRIREVANPrefs.GetInt(ID + "_numCrumbs", 0);
+        int numCrumbs = SDDPrefs.GetInt(ID + "_numCrumbs", 0);
         PersistedCrumbs = new Dictionary<string, int>();
         for (int i = 0; i < numCrumbs; i ++)
         {
-            string persistKey = BRIREVANPrefs.GetString(ID + "_cn" + "_" + i, string.Empty);
-            int persistValue = BRIREVANPrefs.GetInt(ID + "_cv" + "_" + i, 0);
+            string persistKey = SDDPrefs.GetString(ID + "_cn" + "_" + i, string.Empty);
+            int persistValue = SDDPrefs.GetInt(ID + "_cv" + "_" + i, 0);
             // Add throws if two saved slots hold the same name.
             PersistedCrumbs.Add(persistKey, persistValue);
         }
 
-        var isLive = BRIREVANPrefs.GetInt(ID + "_live", 0);
+        var isLive = SDDPrefs.GetInt(ID + "_live", 0);
 
         return isLive == 0 ? false : true;
     }
@@ -184,14 +184,14 @@ public class Journey : ScriptableObject
             m_id = Guid.NewGuid().ToString();
         }
 
-        BRIREVANPrefs.SetInt(ID + "_completed", IsCompleted ? 1 : 0);
+        SDDPrefs.SetInt(ID + "_completed", IsCompleted ? 1 : 0);
 
         // Without a manager the live flag is not written, and the previously saved value stays.
         if (JourneyManager.Instance != null)
         {
             bool isLive = JourneyManager.Instance.IsLive(this);
 
-            BRIREVANPrefs.SetInt(ID + "_live", isLive ? 1 : 0);
+            SDDPrefs.SetInt(ID + "_live", isLive ? 1 : 0);
         }
 
         PersistCrumbs();
@@ -258,15 +258,15 @@ public class Journey : ScriptableObject
 
                 if (localisedKey.Persist)
                 {
-                    BRIREVANPrefs.SetString(ID + "_cn" + "_" + idx, localisedKey.name);
-                    BRIREVANPrefs.SetInt(ID + "_cv" + "_" + idx, VisitedBreadcrumbs[key]);
+                    SDDPrefs.SetString(ID + "_cn" + "_" + idx, localisedKey.name);
+                    SDDPrefs.SetInt(ID + "_cv" + "_" + idx, VisitedBreadcrumbs[key]);
                     idx++;
                 }
             }
 
             // The count is written after the slots. Slots beyond it from an older save are ignored
             // by Load.
-            BRIREVANPrefs.SetInt(ID + "_numCrumbs", idx);
+            SDDPrefs.SetInt(ID + "_numCrumbs", idx);
         }
     }
 

@@ -64,19 +64,19 @@ public class AdvertRewardData : ScriptableObject
     {
         // Set the date to when it'll next reset
         DateTime now = DateTime.Today.AddDays(1);
-        BRIREVANPrefs.SetInt(rewardType.ToString() + "_year", now.Year);
-        BRIREVANPrefs.SetInt(rewardType.ToString() + "_month", now.Month);
-        BRIREVANPrefs.SetInt(rewardType.ToString() + "_day", now.Day);
+        SDDPrefs.SetInt(rewardType.ToString() + "_year", now.Year);
+        SDDPrefs.SetInt(rewardType.ToString() + "_month", now.Month);
+        SDDPrefs.SetInt(rewardType.ToString() + "_day", now.Day);
 
         int rewardCount = LoadRewardCount(rewardType);
 
         // The count is read back from prefs and incremented, so it persists across sessions.
-        BRIREVANPrefs.SetInt(rewardType.ToString() + "_count", rewardCount + 1);
+        SDDPrefs.SetInt(rewardType.ToString() + "_count", rewardCount + 1);
     }
 
     private int LoadRewardCount(RewardType rewardType)
     {
-        return BRIREVANPrefs.GetInt(rewardType.ToString() + "_count", 0);
+        return SDDPrefs.GetInt(rewardType.ToString() + "_count", 0);
     }
 
     private bool CanReward(RewardType rewardType, AdvertViewReward reward)
@@ -92,16 +92,16 @@ public class AdvertRewardData : ScriptableObject
         DateTime now = DateTime.MinValue;
         // Missing keys default to DateTime.MinValue's parts, which builds year 1, January 1. That
         // date is always on or before today, so the first check clears the count.
-        int year = BRIREVANPrefs.GetInt(rewardType.ToString() + "_year", now.Year);
-        int month = BRIREVANPrefs.GetInt(rewardType.ToString() + "_month", now.Month);
-        int day = BRIREVANPrefs.GetInt(rewardType.ToString() + "_day", now.Day);
+        int year = SDDPrefs.GetInt(rewardType.ToString() + "_year", now.Year);
+        int month = SDDPrefs.GetInt(rewardType.ToString() + "_month", now.Month);
+        int day = SDDPrefs.GetInt(rewardType.ToString() + "_day", now.Day);
 
         DateTime resetDate = new DateTime(year, month, day);
         DateTime today = DateTime.Today;
 
         if (today >= resetDate)
         {
-            BRIREVANPrefs.DeleteKey(rewardType.ToString() + "_count");
+            SDDPrefs.DeleteKey(rewardType.ToString() + "_count");
         }
     }
 }

@@ -229,7 +229,7 @@ public class Garage : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
     /// </summary>
     private void CheckForVanityTap()
     {
-        if (FrontendManager.Instance.UIActive && !FrontendManager.PointIsOverNGUIElement(Input.mousePosition) && !PopupManager.Instance.Active && (JourneyManager.Instance == null || ! JourneyManager.Instance.IsDialogOpen))
+        if (FrontendManager.Instance.UIActive && !FrontendManager.IsPointOverNGUIElement(Input.mousePosition) && !PopupManager.Instance.Active && (JourneyManager.Instance == null || ! JourneyManager.Instance.IsDialogOpen))
         {
             if (Input.GetMouseButtonDown(0))
             {

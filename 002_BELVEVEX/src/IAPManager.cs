@@ -358,7 +358,7 @@ public class IAPManager : MonoBehaviour
 		}
         
         #region purchased
-        if (trans.Result == Store.TransactionResult.Success)
+        if (trans.Result == Store.TransactionResult.Successful)
         {
             if (!PersistentGameData.Instance.IsVIP)
             {

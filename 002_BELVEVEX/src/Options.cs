@@ -461,7 +461,7 @@ public class Options : MonoBehaviour, IFrontendScreen
 
                 // Only e-mail, iMessage and Facebook invites get the thank-you popup. Twitter
                 // still gets the energy, with no popup.
-                if (shareType == Elvevik.Social.SocialMethod.EMail || shareType == Elvevik.Social.SocialMethod.IMessage 
+                if (shareType == Elvevik.Social.SocialMethod.Mail || shareType == Elvevik.Social.SocialMethod.iMessage 
                     || shareType == Elvevik.Social.SocialMethod.Facebook)
                 {
                     if (Debug.isDebugBuild)

@@ -1586,24 +1586,24 @@ public class PersistentGameData : MonoBehaviour
         {
             switch (socialMethod)
             {
-                case Elvevik.Social.SocialMethod.FB:
+                case Elvevik.Social.SocialMethod.Facebook:
                     // The check uses <=, so a channel is still allowed when its count equals the
                     // per-channel maximum. The total cap uses >=.
                     retVal = this.PlayerProfileManager.NumberOfFBFriendsInvitedToday <= m_maxFBInvitesPerDay;
                     inviteString = "id_invite_a_friend_exceeded_fb_invites";
                     break;
 
-                case Elvevik.Social.SocialMethod.TWITTER:
+                case Elvevik.Social.SocialMethod.Twitter:
                     retVal = this.PlayerProfileManager.NumberOfTweetFriendsInvitedToday <= m_maxTweetInvitesPerDay;
                     inviteString = "id_invite_a_friend_exceeded_tweet_invites";
                     break;
 
-                case Elvevik.Social.SocialMethod.MAIL:
+                case Elvevik.Social.SocialMethod.Mail:
                     retVal = this.PlayerProfileManager.NumberOfMailFriendsInvitedToday <= m_maxMailInvitesPerDay;
                     inviteString = "id_invite_a_friend_exceeded_mail_invites";
                     break;
 
-                case Elvevik.Social.SocialMethod.SMS:
+                case Elvevik.Social.SocialMethod.iMessage:
                     retVal = this.PlayerProfileManager.NumberOfSMSFriendsInvitedToday <= m_maxSMSInvitesPerDay;
                     inviteString = "id_invite_a_friend_exceeded_sms_invites";
                     break;
@@ -1648,19 +1648,19 @@ public class PersistentGameData : MonoBehaviour
 
         switch (socialMethod)
         {
-            case Elvevik.Social.SocialMethod.FB:
+            case Elvevik.Social.SocialMethod.Facebook:
                 this.PlayerProfileManager.NumberOfFBFriendsInvitedToday += numOfFriends;
                 break;
 
-            case Elvevik.Social.SocialMethod.TWITTER:
+            case Elvevik.Social.SocialMethod.Twitter:
                 this.PlayerProfileManager.NumberOfTweetFriendsInvitedToday += numOfFriends;
                 break;
 
-            case Elvevik.Social.SocialMethod.MAIL:
+            case Elvevik.Social.SocialMethod.Mail:
                 this.PlayerProfileManager.NumberOfMailFriendsInvitedToday += numOfFriends;
                 break;
 
-            case Elvevik.Social.SocialMethod.SMS:
+            case Elvevik.Social.SocialMethod.iMessage:
                 this.PlayerProfileManager.NumberOfSMSFriendsInvitedToday += numOfFriends;
                 break;
 

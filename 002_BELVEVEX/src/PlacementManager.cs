@@ -60,7 +60,7 @@ public class PlacementManager : MonoBehaviour
 			// Reads the stored flag once per process; later reads use the cached value.
 			if (m_statusRead == false)
 			{
-				m_disablePlacements = (BRIREVANPrefs.GetInt("disable_placements", 0) == 1);
+				m_disablePlacements = (SDDPrefs.GetInt("disable_placements", 0) == 1);
 				m_statusRead = true;
 			}
 			
@@ -69,7 +69,7 @@ public class PlacementManager : MonoBehaviour
 		set
 		{
 			m_disablePlacements = value;
-			BRIREVANPrefs.SetInt("disable_placements", (m_disablePlacements == true ? 1 : 0));
+			SDDPrefs.SetInt("disable_placements", (m_disablePlacements == true ? 1 : 0));
 		}
 	}
 	

@@ -95,7 +95,7 @@ public class PostGame : MonoBehaviour
         }
 
         // The back key on this screen while paused acts as Next.
-        if(BackKeyEnums.m_gameState == BackKeyEnums.gameState.GameState_PAUSE && BackKeyEnums.m_menuState != BackKeyEnums.menuState.MenuState_MenuConstsEnd
+        if(BackKeyEnums.m_gameState == gameState.GameState_PAUSE && BackKeyEnums.m_menuState != menuState.MenuState_MenuConstsEnd
             && BackKeyEnums.m_activeBackKey && BackKeyEnums.m_exitBackKey && GlobalHUD.m_IngameState == Battle.BattleConstants.BattleState.PostGame)
         {
             OnNextClicked(null);

@@ -525,7 +525,7 @@ public class StoreNew : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
     {
         // Only a successful purchase refreshes the list, so that VIP or unlimited supplies buttons
         // drop out once they are owned.
-        if (trans.Result == Store.TransactionResult.SUCCESS && m_state == StoreState.Initialised)
+        if (trans.Result == Store.TransactionResult.Successful && m_state == StoreState.Initialised)
         {
             FilterList(m_currentTab);
         }

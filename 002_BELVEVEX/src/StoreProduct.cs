@@ -1,5 +1,5 @@
 using UnityEngine;
-using Elvevik.iAP.Store;
+using Product = Elvevik.iAP.Store.Product;
 using System;
 
 [Serializable]

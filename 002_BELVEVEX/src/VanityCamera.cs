@@ -79,7 +79,7 @@ public class VanityCamera : CameraFrameProvider
 				//reset the tracking vars
 				m_tapTimer = 0f;
 				//If they've tapped on a part of the UI mark this so we don't go back
-				m_allowTapBack = !FrontendManager.PointIsOverNGUIElement(Input.mousePosition);
+				m_allowTapBack = !FrontendManager.IsPointOverNGUIElement(Input.mousePosition);
 				
 				m_downPosition = Input.mousePosition;
 			}
@@ -92,7 +92,7 @@ public class VanityCamera : CameraFrameProvider
 				//reset our auto back function
 				m_switchToAnimTimer = m_timeToSwitchToAnimation;
 			}
-			else if(Input.GetMouseButtonUp(0) && FrontendManager.PointIsOverNGUIElement(Input.mousePosition))
+			else if(Input.GetMouseButtonUp(0) && FrontendManager.IsPointOverNGUIElement(Input.mousePosition))
 			{
 				//Allows us to cancel the go back if we tap over a UI element
 				m_allowTapBack = false;
@@ -109,7 +109,7 @@ public class VanityCamera : CameraFrameProvider
 			case VanityShotState.Animate:
 			{
 				//special case, if we're over UI don't switch to orbit, as the user may be trying to transition between tanks
-				if(FrontendManager.Instance.UIActive && Input.GetMouseButton(0) && !FrontendManager.PointIsOverNGUIElement(Input.mousePosition) && m_canSwitchToOrbit)
+				if(FrontendManager.Instance.UIActive && Input.GetMouseButton(0) && !FrontendManager.IsPointOverNGUIElement(Input.mousePosition) && m_canSwitchToOrbit)
 				{
 					SetVanityState(VanityShotState.Orbit);
 				}

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Elvevik;
 
+namespace Elvevik.Social
+{
 public enum SocialMethod
 {
     None = -1,
@@ -16,8 +18,6 @@ public enum SocialMethod
     COUNT,
 }
 
-namespace Elvevik.Social
-{
 public class SocialManager : MonoSingleton<SocialManager>
 {
     private const string c_playerNameTag            = "[PLAYER_NAME]";

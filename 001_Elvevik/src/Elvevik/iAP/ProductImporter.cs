@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
 
-using Elvevik.Store;
+using Product = Elvevik.iAP.Store.Product;
 
 namespace Elvevik.iAP
 {
@@ -14,7 +14,7 @@ namespace Elvevik.iAP
     /// their own fields.
     /// </summary>
     public class ProductImporter<T>
-        where T : Elvevik.Store.Product, new()
+        where T : Elvevik.iAP.Store.Product, new()
     {
         public ProductImporter() { }
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a graph state machine, whatever its owner type.
+/// </summary>
+public interface IStateMachine
+{
+}

@@ -1,0 +1,9 @@
+namespace OnlineStudio.Facebook
+{
+    /// <summary>
+    /// A friend of the logged-in Facebook user.
+    /// </summary>
+    public class FacebookFriend
+    {
+    }
+}

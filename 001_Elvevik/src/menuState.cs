@@ -1,0 +1,15 @@
+/// <summary>
+/// Which menu or popup screen has the back key.
+/// </summary>
+public enum menuState
+{
+    NONE,
+    POP_SCREEN,
+    onSpecialSplash_Screen,
+    onMainMenu_Screen,
+    VIPPopup,
+    ArmsDealerUpsell,
+    Pause,
+    MechanicsEnd,
+    MenuState_MenuConstsEnd
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Which popup has the back key.
+/// </summary>
+public enum popUpState
+{
+    NONE,
+    isInPopUpState,
+    PauseRestart,
+    PauseQuitPopUp,
+    BattlePausedMenu,
+    ArmsDealerUpsell
+}
