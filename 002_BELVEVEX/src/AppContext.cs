@@ -1,4 +1,5 @@
 using UnityEngine;
+using Elvevik.MGS.MGSClient;
 
 public class AppContext : MonoBehaviour {
     public string CurrentVersion {get; private set;}

@@ -1,4 +1,4 @@
-using MGSDTO;
+using MobileGameServices.DtoModels;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -54,7 +54,7 @@ public class ChallengeButton : MonoBehaviour
 	{
 		set
 		{
-			m_challengeState = MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.OPPONENT_TURN_TAKEN;
+			m_challengeState = MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.WaitingForTurn;
 			m_username.text = value.EnemyPlayerName;
 			m_facebookImage.mainTexture = value.EnemyPlayerImage;
 		}
@@ -166,25 +166,25 @@ public class ChallengeButton : MonoBehaviour
 		{
 			// OPPONENT_TURN_TAKEN means the local player must respond, so the "my turn" widget is
 			// shown; MY_TURN_TAKEN shows the waiting state.
-			case ChallengeDTO.ParticipantState.OPPONENT_TURN_TAKEN:
+			case ChallengeDTO.ParticipantState.WaitingForTurn:
 				m_myTurnState.SetActive(true);
 				m_opponentTurnState.SetActive(false);
 				m_completeState.SetActive(false);
 				m_resultsAcknowledgedState.SetActive(false);
 				break;
-			case ChallengeDTO.ParticipantState.MY_TURN_TAKEN:
+			case ChallengeDTO.ParticipantState.WaitingForOponents:
 				m_myTurnState.SetActive(false);
 				m_opponentTurnState.SetActive(true);
 				m_completeState.SetActive(false);
 				m_resultsAcknowledgedState.SetActive(false);
 				break;
-			case ChallengeDTO.ParticipantState.CHALLENGE_COMPLETE:
+			case ChallengeDTO.ParticipantState.Finished:
 				m_myTurnState.SetActive(false);
 				m_opponentTurnState.SetActive(false);
 				m_completeState.SetActive(true);
 				m_resultsAcknowledgedState.SetActive(false);
 				break;
-			case ChallengeDTO.ParticipantState.RESULTS_ACKNOWLEDGED:
+			case ChallengeDTO.ParticipantState.ResultsAcknowledged:
 				m_myTurnState.SetActive(false);
 				m_opponentTurnState.SetActive(false);
 				m_completeState.SetActive(false);
@@ -196,9 +196,9 @@ public class ChallengeButton : MonoBehaviour
 
 	private void UpdateVictoryState()
 	{
-		bool localWon = m_challenge.ResultState == ChallengeResultDTO.ChallengeResult.VICTORY;
+		bool localWon = m_challenge.ResultState == ChallengeResultDTO.ChallengeResult.Win;
 		Debug.Log("UpdateVictoryState localWon:" + localWon);
-		if (m_challenge.ResultState == ChallengeResultDTO.ChallengeResult.WITHDREW)
+		if (m_challenge.ResultState == ChallengeResultDTO.ChallengeResult.Forfit)
 		{
 			// On withdrawal the local player counts as the winner only if the opponent never took
 			// a turn.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using DtoModels = MobileGameServices.DtoModels;
 using MobileGameServices.DtoModels;
+using Elvevik.MGS.MGSClient;
 
 /// <summary>
 /// Frontend screen that lists the player's challenges, refreshes them on a timer and shows the
@@ -368,7 +369,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 				// Whichever side has taken its turn must have at least one turn, or the entry is
 				// skipped. The lookup here matches the local user's own ID, so it assumes the
 				// local player is a participant.
-				if (challenges[i].CurrentState == MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.MY_TURN_TAKEN)
+				if (challenges[i].CurrentState == MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.WaitingForOponents)
 				{
 					var otherPlayer = challenges[i].Participants.Find(p => p.User.Id == MGS.Instance.User.Id);
 					var otherPlayerTurns = otherPlayer.Turns;
@@ -377,7 +378,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 						continue;
 					}
 				}
-				else if (challenges[i].CurrentState == MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.OPPONENT_TURN_TAKEN)
+				else if (challenges[i].CurrentState == MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.WaitingForTurn)
 				{
 					var otherPlayer = challenges[i].Participants.Find(p => p.User != null && p.User.Id != MGS.Instance.User.Id);
 					if (otherPlayer == null)
@@ -441,7 +442,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 		// Asks for one opponent. If the result is not OK, nothing happens and nothing is reported.
 		MGS.Instance.Challenges.FindParticipants(1, (result) =>
 		{
-			if (result.Status == Elvevik.MGS.MGSClient.MGSResultStatus.OK)
+			if (result.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Success)
 			{
 				EnemyTank[] eligibleTanks = m_challengeSelector.GetChallengeTanks();
 				// Fewer than two enemy tanks aborts the challenge and only logs the reason.
@@ -478,8 +479,8 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 		ChallengeParticipantDTO otherParticipant = challengeButton.Challenge.Participants.Find(p => p.User.Id != MGS.Instance.User.Id);
 		switch (challengeButton.ChallengeState)
 		{
-			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.CHALLENGE_COMPLETE:
-			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.RESULTS_ACKNOWLEDGED:
+			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.Finished:
+			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.ResultsAcknowledged:
 				ChallengeResultsScreenParams completeMatchParams = ChallengeResultsScreenParams.Instance;
 				completeMatchParams.State = ChallengeResultsScreenParams.ResultState.Complete;
 
@@ -504,7 +505,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 
 				FrontendManager.Instance.Goto("ChallengeResults");
 				break;
-			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.MY_TURN_TAKEN:
+			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.WaitingForOponents:
 				ChallengeResultsScreenParams inProgressMatchParams = ChallengeResultsScreenParams.Instance;
 				inProgressMatchParams.State = ChallengeResultsScreenParams.ResultState.InProgress;
 
@@ -519,7 +520,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 
 				FrontendManager.Instance.Goto("ChallengeResults");
 				break;
-			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.OPPONENT_TURN_TAKEN:
+			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.WaitingForTurn:
 				// OnChallengesReceived only keeps OPPONENT_TURN_TAKEN entries whose opponent has
 				// at least one turn, so Turns[0] exists here.
 				MultiplayerChallengeSelector.ChallengeMetaData remoteChallenge = MultiplayerChallengeSelector.DeserializeChallenge(otherParticipant.Turns[0].MetaData);
@@ -579,27 +580,27 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 	{
 		if (left.CurrentState != right.CurrentState)
 		{
-			if (left.CurrentState == DtoModels.ChallengeDTO.ParticipantState.OPPONENT_TURN_TAKEN)
+			if (left.CurrentState == DtoModels.ChallengeDTO.ParticipantState.WaitingForTurn)
 			{
 				return -1;
 			}
-			else if (right.CurrentState == DtoModels.ChallengeDTO.ParticipantState.OPPONENT_TURN_TAKEN)
+			else if (right.CurrentState == DtoModels.ChallengeDTO.ParticipantState.WaitingForTurn)
 			{
 				return 1;
 			}
-			else if (left.CurrentState == DtoModels.ChallengeDTO.ParticipantState.MY_TURN_TAKEN)
+			else if (left.CurrentState == DtoModels.ChallengeDTO.ParticipantState.WaitingForOponents)
 			{
 				return -1;
 			}
-			else if (right.CurrentState == DtoModels.ChallengeDTO.ParticipantState.MY_TURN_TAKEN)
+			else if (right.CurrentState == DtoModels.ChallengeDTO.ParticipantState.WaitingForOponents)
 			{
 				return 1;
 			}
-			else if (left.CurrentState == DtoModels.ChallengeDTO.ParticipantState.CHALLENGE_COMPLETE)
+			else if (left.CurrentState == DtoModels.ChallengeDTO.ParticipantState.Finished)
 			{
 				return -1;
 			}
-			else if (right.CurrentState == DtoModels.ChallengeDTO.ParticipantState.CHALLENGE_COMPLETE)
+			else if (right.CurrentState == DtoModels.ChallengeDTO.ParticipantState.Finished)
 			{
 				return 1;
 			}

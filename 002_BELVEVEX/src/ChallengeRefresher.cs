@@ -84,13 +84,13 @@ public class ChallengeRefresher : MonoBehaviour {
         for (int i = 0; i < m_cachedChallenges.Count; ++i) {
             // States not listed count toward the total only.
             switch (m_cachedChallenges[i].CurrentState) {
-            case ChallengeDTO.ParticipantState.ChallengeIssued:
+            case ChallengeDTO.ParticipantState.WaitingForTurn:
                 NumIncomingChallenges++;
                 break;
-            case ChallengeDTO.ParticipantState.ChallengeSent:
+            case ChallengeDTO.ParticipantState.WaitingForOponents:
                 NumPendingChallenges++;
                 break;
-            case ChallengeDTO.ParticipantState.Completed:
+            case ChallengeDTO.ParticipantState.Finished:
                 NumFinishedChallenges++;
                 break;
             }

@@ -281,9 +281,9 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                 }
                 
                 // Only ChallengerWon counts as a local win, apart from the refusal case below.
-                bool localWon = resultsParams.Result == ChallengeResultDTO.ChallengeResult.ChallengerWon;
+                bool localWon = resultsParams.Result == ChallengeResultDTO.ChallengeResult.Win;
                 
-                if(resultsParams.Result == ChallengeResultDTO.ChallengeResult.ChallengeWasRefused)
+                if(resultsParams.Result == ChallengeResultDTO.ChallengeResult.Forfit)
                 {
                     // On a refused challenge, the local player wins only if they actually played,
                     // which is shown by having local metadata.
@@ -294,7 +294,7 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                 
                 // Unread results play the badge animation from the start. Read results show the
                 // static "claimed" badge instead.
-                if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.CompletedUnread)
+                if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.Finished)
                 {
                     ResetTweeners(m_localPlayerWonBadge);
         
@@ -308,7 +308,7 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                     
                     m_remotePlayerWonBadgeClaimed.SetActive(false);
                 }
-                else if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.CompletedRead)
+                else if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.ResultsAcknowledged)
                 {
                     m_localPlayerWonBadge.SetActive(false);
                     
@@ -341,11 +341,11 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                 // Cash is granted only after the server confirms the result was marked read. This
                 // stops the reward from being paid twice when the screen is reopened in the
                 // CompletedRead state.
-                if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.CompletedUnread)
+                if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.Finished)
                 {
                     Action<IMGSResult<ChallengeDTO>> challengeResult = delegate(IMGSResult<ChallengeDTO> result) 
                     {
-                        if(result.Status == MGSResultStatus.OK)
+                        if(result.Status == MGSResultStatus.Success)
                         {
                             if(localWon == true)
                             {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Elvevik.MGS.MGSClient.Utils;
 
 /// <summary>
 /// A class for free (non-NGui) shop item.

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using Elvevik.MGS.MGSClient;
 
 public class Garage : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 {

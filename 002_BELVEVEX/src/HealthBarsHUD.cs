@@ -2,6 +2,7 @@ using System;
 using Battle;
 using MobileGameServices.DtoModels;
 using UnityEngine;
+using Elvevik.MGS.MGSClient;
 
 /// <summary>
 /// Drives both health bars, the tank icons, the challenge avatars and the tune-up badges from

@@ -2,7 +2,6 @@ using System.IO;
 using MobileGameServices.DtoModels;
 using UnityEngine;
 using System.Collections.Generic;
-using Zenrotor;
 using Elvevik.MGS.MGSClient;
 using System.Linq;
 using System;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Elvevik.MGS.MGSClient;
 
 /// <summary>
 /// Script for Options screen

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using MGSDTOModels;
+using MobileGameServices.DtoModels;
 
 public class PersistentGameData : MonoBehaviour
 {

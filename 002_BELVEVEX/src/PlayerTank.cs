@@ -1,4 +1,4 @@
-using MGSC;
+using Elvevik.MGS.MGSClient;
 using System;
 using UnityEngine;
 using System.Xml.Serialization;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using MobileGameServices.DtoModels;
+using Elvevik.MGS.MGSClient;
 
 public class PostGame : MonoBehaviour
 {
@@ -1225,8 +1226,8 @@ public class PostGame : MonoBehaviour
             ChallengeCreateRequest request = new ChallengeCreateRequest();
             // One-turn, high-score-wins challenge between exactly two participants, the local
             // player first. It lasts 24 hours.
-            request.ChallengeScoringMode = ChallengeDTO.ScoringMode.High;
-            request.ChallengeTurnMode = ChallengeDTO.TurnMode.Turns;
+            request.ChallengeScoringMode = ChallengeDTO.ScoringMode.BestOf;
+            request.ChallengeTurnMode = ChallengeDTO.TurnMode.IGoYouGo;
             request.NumberOfTurns = 1;
 
             request.Participants = new List<int>();
@@ -1248,7 +1249,7 @@ public class PostGame : MonoBehaviour
                 Debug.Log("AttemptSubmission : MGS.Instance.Challenges.CreateChallange ");
                 // Any status other than Ready or Error leaves the state at AwaitingResponse, so no
                 // retry happens and the player stays on the connecting popup.
-                if (result.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Ready)
+                if (result.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Success)
                 {
                     ChallengeTurnDTO turn = new ChallengeTurnDTO()
                     {
@@ -1261,9 +1262,9 @@ public class PostGame : MonoBehaviour
                     MGS.Instance.Challenges.SubmitTurn(turn, result.Value.Id, turnResult =>
                     {
                         Debug.Log("AttemptSubmission : MGS.Instance.Challenges.SubmitTurn ");
-                        if (turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Ready)
+                        if (turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Success)
                         {
-                            Debug.Log("AttemptSubmission : turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Ready ");
+                            Debug.Log("AttemptSubmission : turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Success ");
                             OnSuccessfulSubmission();
                         }
                         else if (turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Error)
@@ -1319,7 +1320,7 @@ public class PostGame : MonoBehaviour
             ChangeSubmissionState(TurnSubmitState.AwaitingResponse);
             MGS.Instance.Challenges.SubmitTurn(turn, MissionSettings.Instance.ActiveChallenge.Id, turnResult =>
             {
-                if (turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Ready)
+                if (turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Success)
                 {
                     resultsParams.RelatedChallenge = turnResult.Value;
                     resultsParams.Result = turnResult.Value.ResultState;

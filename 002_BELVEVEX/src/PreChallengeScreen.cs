@@ -179,7 +179,7 @@ public class PreChallengeScreen : MonoBehaviour, IFrontendScreen
 					// arrives later and may land after the screen changes.
 					MGS.Instance.Challenges.GetRankChangeEstimate("default", m_params.EnemyPlayer.Id, delegate (IMGSResult<PlayerRankChange> result)
 					{
-						if (result.Status == MGSResultStatus.SUCCESS)
+						if (result.Status == MGSResultStatus.Success)
 						{
 							m_potentialLeaderboardGain.Format(result.Value.Delta);
 						}
@@ -214,7 +214,7 @@ public class PreChallengeScreen : MonoBehaviour, IFrontendScreen
 
 						MGS.Instance.Challenges.GetRankChangeEstimate("default", otherParticipant.User.Id, delegate (IMGSResult<PlayerRankChange> result)
 						{
-							if (result.Status == MGSResultStatus.SUCCESS)
+							if (result.Status == MGSResultStatus.Success)
 							{
 								m_potentialLeaderboardGain.Format(result.Value.Delta);
 							}

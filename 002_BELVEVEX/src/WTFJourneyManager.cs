@@ -1,6 +1,6 @@
 using Fabric;
 using JourneyInterface;
-using MGSDTOModels;
+using MobileGameServices.DtoModels;
 using UnityEngine;
 
 public class WTFJourneyManager : JourneyManager
