@@ -1,5 +1,5 @@
 using JourneyInterface;
-using MGSDTOModels;
+using MobileGameServices.DtoModels;
 using UnityEngine;
 
 public class WTFJourneyManager : JourneyManager
