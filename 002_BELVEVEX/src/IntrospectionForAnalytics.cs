@@ -10,11 +10,11 @@ public static class IntrospectionForAnalytics
 {
     public static string TimeZoneName { get { return TimeZoneInfo.Local.StandardName; } }
 
-    public static bool IsSystemAudioMuted { get { return AudioListener.volume <= 0f; } }
-
     /// <summary>
-    /// The device gives no word of a headset here.
+    /// The device gives no word of its mute switch or a headset here.
     /// </summary>
+    public static bool IsSystemAudioMuted { get { return false; } }
+
     public static bool IsHeadsetPluggedIn { get { return false; } }
 
     public static int KbFreeRAM

@@ -129,12 +129,12 @@ public class ToolBar : MonoBehaviour
     }
 
     /// <summary>
-    /// Goes back through the frontend history unless the back button is off or the screen's
-    /// handler refuses.
+    /// Goes back through the frontend history unless the back button is off, the active journey
+    /// keeps the player here, or the screen's handler refuses.
     /// </summary>
     private void OnBackClicked(GameObject button)
     {
-        if (!m_backButtonEnabled)
+        if (!m_backButtonEnabled || (WTFJourneyManager.Instance != null && !WTFJourneyManager.Instance.AllowBack))
         {
             return;
         }
@@ -146,7 +146,7 @@ public class ToolBar : MonoBehaviour
 
     private void OnStoreClicked(GameObject button)
     {
-        if (m_storeButtonEnabled)
+        if (m_storeButtonEnabled && (WTFJourneyManager.Instance == null || WTFJourneyManager.Instance.AllowShop))
         {
             FrontendManager.Instance.Goto("Store");
         }

@@ -59,7 +59,7 @@ public class UISpringPanel : MonoBehaviour
         }
         Vector3 current = transform.localPosition;
         Vector3 target = PagePosition(m_currentPage);
-        Vector3 next = Vector3.Lerp(current, target, 1f - Mathf.Exp(-m_springStrength * Time.deltaTime));
+        Vector3 next = Vector3.Lerp(current, target, 1f - (float)System.Math.Exp(-m_springStrength * Time.deltaTime));
         if ((next - target).sqrMagnitude < 0.01f)
         {
             next = target;
