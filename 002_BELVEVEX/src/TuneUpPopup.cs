@@ -151,7 +151,7 @@ public class TuneUpPopup : Popup
         PersistentGameData.Instance.AddTuneUps(1);
 
         // Flag the views as having changed so they update accordingly.
-        CampaignView.TuneUpTotalChanged = true;
+        CampaignMap.TuneUpTotalChanged = true;
         CampaignMap.TuneUpTotalChanged = true;
 
 
@@ -206,7 +206,7 @@ public class TuneUpPopup : Popup
             PersistentGameData.Instance.AddTuneUps(m_tuneUpPackages[m_selectedPackageForPurchase].ShopItem.TuneUps);
 
             // Flag the views as having changed so they update accordingly.
-            CampaignView.TuneUpTotalChanged = true;
+            CampaignMap.TuneUpTotalChanged = true;
             CampaignMap.TuneUpTotalChanged = true;
 
             if (ToolBar.Instance != null)
