@@ -76,10 +76,13 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public Vector3 velocity { get; set; }
         public bool isKinematic { get; set; }
+        public RigidbodyInterpolation interpolation { get; set; }
         public void AddForce(Vector3 force, ForceMode mode) { }
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { }
         public void AddTorque(Vector3 torque) { }
     }
+
+    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 

@@ -30,6 +30,7 @@ namespace UnityEngine
         public string error { get { Wait(); return m_Error; } }
         public byte[] bytes { get { Wait(); return m_Bytes; } }
         public string text { get { Wait(); return Encoding.UTF8.GetString(m_Bytes); } }
+        public Texture2D texture { get { Wait(); return new Texture2D(0, 0) { name = url }; } }
 
         public void Dispose()
         {
