@@ -81,7 +81,7 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return Collect<T>(false, false, true); }
-        public Component[] GetComponents(Type type) { return Array.ConvertAll(Collect<Component>(false, false, true, type), c => c); }
+        public Component[] GetComponents(Type type) { return Collect<Component>(false, false, true, type); }
         public T GetComponentInChildren<T>() { T[] all = Collect<T>(true, false, false); return all.Length > 0 ? all[0] : default(T); }
         public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, true); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, false, includeInactive); }

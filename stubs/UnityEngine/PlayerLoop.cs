@@ -2,10 +2,12 @@
 // (stubs/Player) and tests drive the stand-in engine with.
 //   RegisterScene(name, build)  a scene for Application.LoadLevel; its index is the order of registration
 //   Build(build)                builds objects into the current scene as the loader does: Awake/OnEnable after build returns
-//   Frame() / Run(frames)       one frame / that many frames (Run stops early once Application.Quit was called)
+//   Frame() / Run(frames)       one frame / that many frames (Run stops early once Application.Quit was called).
+//                               A frame: pending scene load, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate,
+//                               end-of-frame coroutines, due Destroys (OnDisable, OnDestroy), OnApplicationQuit after Quit.
 //   Reset()                     destroys every object, resets Time and FrameTime, scene name, quit flag, Input, PlayerPrefs cache, log callback
-//   SetKey, SetMouseButton, SetMousePosition, SetTouchCount  input state, read by Input from the next frame
-//   Plain settable state: Screen.width/height/dpi, SystemInfo.*, Application.platform/internetReachability,
+//   SetKey, SetMouseButton, SetMousePosition, SetTouchCount  input state; a key set down reads as Down until the next frame ends
+//   Plain settable state (not reset): Screen.width/height/dpi, SystemInfo.*, Application.platform/internetReachability/systemLanguage,
 //   PlayerLoop.DebugBuild (Debug.isDebugBuild), PlayerLoop.FrameTime (unscaled seconds a frame, 1/30).
 using System;
 using System.Collections;
