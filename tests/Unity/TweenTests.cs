@@ -4,7 +4,6 @@ using Xunit;
 
 namespace Tests.Unity
 {
-    [Collection("PlayerLoop")]
     public class TweenTests
     {
         public TweenTests() { PlayerLoop.Reset(); }
