@@ -15,6 +15,11 @@ public static class NGUITools
         return null;
     }
 
+    public static void SetActive(GameObject go, bool state)
+    {
+        go.SetActive(state);
+    }
+
     public static T FindInParents<T>(GameObject go) where T : Component
     {
         for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)

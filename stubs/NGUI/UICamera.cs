@@ -27,6 +27,17 @@ public class UICamera : MonoBehaviour
         return null;
     }
 
+    // True when a collider that takes events lies under the screen point.
+    public static bool Raycast(Vector3 screenPoint)
+    {
+        foreach (UICamera cam in FindObjectsOfType(typeof(UICamera)))
+        {
+            if (cam.HoveredObject(screenPoint) != null)
+                return true;
+        }
+        return false;
+    }
+
     // Only the first UICamera handles the pointer, so each event is sent once.
     void Update()
     {
@@ -34,7 +45,7 @@ public class UICamera : MonoBehaviour
             return;
         if (Input.GetMouseButtonDown(0))
         {
-            m_pressed = HoveredObject();
+            m_pressed = HoveredObject(Input.mousePosition);
             Notify(m_pressed, "OnPress", true);
         }
         else if (Input.GetMouseButtonUp(0) && m_pressed != null)
@@ -42,15 +53,15 @@ public class UICamera : MonoBehaviour
             GameObject pressed = m_pressed;
             m_pressed = null;
             Notify(pressed, "OnPress", false);
-            if (HoveredObject() == pressed)
+            if (HoveredObject(Input.mousePosition) == pressed)
                 Notify(pressed, "OnClick", null);
         }
     }
 
-    GameObject HoveredObject()
+    GameObject HoveredObject(Vector3 screenPoint)
     {
         Camera cam = cachedCamera;
-        Ray ray = cam.ScreenPointToRay(Input.mousePosition);
+        Ray ray = cam.ScreenPointToRay(screenPoint);
         int mask = cam.cullingMask & eventReceiverMask;
         GameObject nearest = null;
         float best = cam.farClipPlane;
