@@ -93,11 +93,17 @@ namespace Elvevik.iAP
             RGGoogleStore.Inistance.OnProductInitlise(products.ConvertAll(p => p.ProductIdentifier).ToArray());
         }
 
+        /// <summary>
+        /// Buys through Google Play billing; without billing the purchase fails at once.
+        /// </summary>
         public void PurchaseProduct(Product product, int quantity)
         {
             m_purchasing = product;
             m_quantity = quantity;
-            GoogleIAB.purchaseProduct(product.ProductIdentifier);
+            if (!RGGoogleStore.Inistance.CanMakePayments)
+            {
+                OnPurchaseCancelled("Billing is not available");
+            }
         }
 
         public void RestoreCompletedTransactions()

@@ -1,0 +1,6 @@
+/// <summary>
+/// A friend of the logged-in Facebook user.
+/// </summary>
+public class FacebookFriend
+{
+}

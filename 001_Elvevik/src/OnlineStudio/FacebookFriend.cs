@@ -1,9 +1,0 @@
-namespace OnlineStudio.Facebook
-{
-    /// <summary>
-    /// A friend of the logged-in Facebook user.
-    /// </summary>
-    public class FacebookFriend
-    {
-    }
-}
