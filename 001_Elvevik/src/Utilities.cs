@@ -118,4 +118,60 @@ public static class Utilities
         animation.Sample();
         animation.Stop();
     }
+
+    /// <summary>
+    /// Lays the grid out again and puts the panel back at its start, then centres on target if given.
+    /// </summary>
+    public static void Reset(UIDraggablePanel panel, UIGrid grid, Transform target)
+    {
+        grid.Reposition();
+        panel.ResetPosition();
+        if (target != null)
+        {
+            JumpTo(panel, grid, target);
+        }
+    }
+
+    /// <summary>
+    /// Moves the panel at once so target sits in the middle of its clip window, kept within bounds.
+    /// </summary>
+    public static void JumpTo(UIDraggablePanel panel, UIGrid grid, Transform target)
+    {
+        Vector4 clip = panel.panel.clipRange;
+        Vector3 centre = panel.transform.TransformPoint(new Vector3(clip.x, clip.y, 0.0f));
+        panel.MoveAbsolute(centre - target.position);
+        panel.RestrictWithinBounds(true);
+    }
+
+    /// <summary>
+    /// Moves the panel at once to the local position.
+    /// </summary>
+    public static void JumpTo(UIDraggablePanel panel, Vector3 localPosition)
+    {
+        Transform parent = panel.transform.parent;
+        Vector3 to = parent != null ? parent.TransformPoint(localPosition) : localPosition;
+        panel.MoveAbsolute(to - panel.transform.position);
+    }
+
+    /// <summary>
+    /// Brings target to the middle of the panel, then calls onFinished.
+    /// </summary>
+    public static void ScrollTo(UIDraggablePanel panel, UIGrid grid, Transform target, SpringPanel.OnFinished onFinished = null)
+    {
+        JumpTo(panel, grid, target);
+        if (onFinished != null)
+        {
+            onFinished();
+        }
+    }
+
+    /// <summary>
+    /// True when the widget's position lies inside the panel's clip window.
+    /// </summary>
+    public static bool IsWidgetWithinClipRange(UIPanel panel, Transform widget)
+    {
+        Vector4 clip = panel.clipRange;
+        Vector3 local = panel.transform.InverseTransformPoint(widget.position);
+        return Mathf.Abs(local.x - clip.x) <= clip.z * 0.5f && Mathf.Abs(local.y - clip.y) <= clip.w * 0.5f;
+    }
 }
