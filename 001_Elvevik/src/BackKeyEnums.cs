@@ -49,10 +49,7 @@ public static class BackKeyEnums
     {
         m_IsPopupActive = false;
         m_popUpState = popUpState.NONE;
-        if (m_prevPopMenu != menuState.NONE)
-        {
-            m_menuState = m_prevPopMenu;
-        }
+        m_menuState = m_prevPopMenu;
         m_prevPopMenu = menuState.NONE;
     }
 

@@ -483,7 +483,7 @@ public class PopupManager : MonoBehaviour
                m_currentPopupMessage.Open();
 
                // Save the current timescale to restore when message is dismissed
-               m_prevTimescale = Time.timeScale;
+               if( Time.timeScale != 0.0f ) m_prevTimescale = Time.timeScale;
                if( m_currentPopupMessage.DoesPauseGame )
                {
                   Time.timeScale = 0.0f;	// PAUSE!
