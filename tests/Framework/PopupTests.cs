@@ -26,6 +26,7 @@ namespace Tests.Framework
         {
             PlayerLoop.Reset();
             BackKeyEnums.m_prevPopMenu = menuState.NONE;
+            BackKeyEnums.m_IsPopupActive = false;
             BackKeyEnums.m_menuState = menuState.onMainMenu_Screen;
             AnalyticsManager.EventLoggers.Add(m_logger);
 

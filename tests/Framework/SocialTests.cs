@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using Elvevik.Social;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Framework
+{
+    [Collection("PlayerLoop")]
+    public class SocialTests
+    {
+        readonly List<string> m_results = new List<string>();
+        readonly SocialManager m_social;
+
+        public SocialTests()
+        {
+            PlayerLoop.Reset();
+            GameObject cameraObject = new GameObject("UICamera");
+            cameraObject.AddComponent<Camera>();
+            Loader.Add<FrontendManager>(new GameObject("Frontend"), "m_nguiCamera", cameraObject.AddComponent<UICamera>());
+            PopupManager.PopupType socialType = new PopupManager.PopupType { ResourceName = "Popups/SocialPopup" };
+            Loader.Set(socialType, "m_popupID", "SocialPopup");
+            PopupManager.PopupType simpleType = new PopupManager.PopupType { ResourceName = "Popups/Simple" };
+            Loader.Set(simpleType, "m_popupID", "Simple");
+            Loader.Add<PopupManager>(new GameObject("Popups"),
+                "m_popupBackgroundPrefab", ((GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject))).AddComponent<UIWidget>().gameObject,
+                "m_popupTypes", new List<PopupManager.PopupType> { socialType, simpleType });
+            ((GameObject)Resources.Load("Popups/SocialPopup", typeof(GameObject))).AddComponent<SocialPopup>();
+            ((GameObject)Resources.Load("Popups/Simple", typeof(GameObject))).AddComponent<Popup>();
+            Loader.Add<SDFacebook>(new GameObject("Facebook"));
+
+            SocialManagerData data = ScriptableObject.CreateInstance<SocialManagerData>();
+            data.Shares.Add(new ShareData { ID = "victory", FacebookHeader = "id_share_title", FacebookBody = "id_share_body" });
+            m_social = Loader.Add<SocialManager>(new GameObject("Social"), "m_shareData", data);
+            PlayerLoop.Frame();
+        }
+
+        void Result(bool success, SocialMethod method) { m_results.Add(success + " " + method); }
+
+        [Fact]
+        public void AFacebookShareWhileNotSignedInReachesTheCallbackWhenThePickerCloses()
+        {
+            Assert.Same(m_social, MonoSingleton<SocialManager>.Instance);
+            List<string> events = new List<string>();
+            m_social.OnShareResult += (success, method, share) => events.Add(share.ID);
+
+            m_social.Share("victory", Result);
+            SocialPopup picker = Object.FindObjectOfType<SocialPopup>();
+            Assert.True(picker.gameObject.activeSelf);
+
+            // Facebook is picked; sign-in is asked for and answers not signed in, so nothing is shared.
+            picker.SendMessage("OnFacebookClicked", picker.gameObject);
+            PlayerLoop.Run(5);
+            Assert.False(SDFacebook.Instance.IsLoggedIn);
+            Assert.Empty(m_results);
+
+            picker.SendMessage("OnCloseClicked", picker.gameObject);
+            Assert.Equal(new[] { "False None" }, m_results);
+            Assert.Equal(new[] { "victory" }, events);
+            PlayerLoop.Frame();
+            Assert.Null(Object.FindObjectOfType<SocialPopup>());
+        }
+
+        [Fact]
+        public void AnUnknownShareIdAnswersAtOnceWithoutAPicker()
+        {
+            m_social.Share("no_such_share", Result);
+            Assert.Equal(new[] { "False None" }, m_results);
+            Assert.Null(Object.FindObjectOfType<SocialPopup>());
+        }
+
+        [Fact]
+        public void ATwitterShareOfflineShowsTheNetworkErrorAndReportsNothing()
+        {
+            Application.internetReachability = NetworkReachability.NotReachable;
+            try
+            {
+                m_social.ShareTwitter("victory", Result);
+                Assert.True(PopupManager.Instance.IsPopupAlreadyQueued("Simple"));
+                Assert.Empty(m_results);
+            }
+            finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+    }
+}
