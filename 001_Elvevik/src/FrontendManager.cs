@@ -280,26 +280,10 @@ public class FrontendManager : MonoBehaviour
     }
 
     /// <summary>
-    /// True when a touchable NGUI widget (an enabled collider on a layer the NGUI camera sends
-    /// events to) lies under the screen point.
+    /// True when a touchable NGUI widget lies under the screen point.
     /// </summary>
     public static bool IsPointOverNGUIElement(Vector3 screenPoint)
     {
-        if (m_instance == null || m_instance.m_nguiCamera == null)
-        {
-            return false;
-        }
-        Camera camera = m_instance.m_nguiCamera.cachedCamera;
-        Ray ray = camera.ScreenPointToRay(screenPoint);
-        int mask = m_instance.m_nguiCamera.eventReceiverMask;
-        foreach (Collider widget in FindObjectsOfType(typeof(Collider)))
-        {
-            RaycastHit hit;
-            if (widget.enabled && (mask & (1 << widget.gameObject.layer)) != 0 && widget.Raycast(ray, out hit, camera.farClipPlane))
-            {
-                return true;
-            }
-        }
-        return false;
+        return UICamera.Raycast(screenPoint);
     }
 }

@@ -18,7 +18,7 @@ public static class Utilities
 
     public static void NGUISetActive(GameObject go, bool active)
     {
-        go.SetActive(active);
+        NGUITools.SetActive(go, active);
     }
 
     /// <summary>
@@ -27,7 +27,7 @@ public static class Utilities
     public static bool StepVolume(float value, ref float volume, int steps)
     {
         float stepSize = 100.0f / steps;
-        float stepped = (float)System.Math.Floor(value / stepSize) * stepSize;
+        float stepped = Mathf.Floor(value / stepSize) * stepSize;
         if (Mathf.Abs(stepped - volume) < 0.0001f)
         {
             return false;

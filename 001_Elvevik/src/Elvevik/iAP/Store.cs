@@ -103,7 +103,9 @@ namespace Elvevik.iAP
             if (!RGGoogleStore.Inistance.CanMakePayments)
             {
                 OnPurchaseCancelled("Billing is not available");
+                return;
             }
+            GoogleIAB.purchaseProduct(product.ProductIdentifier);
         }
 
         public void RestoreCompletedTransactions()
