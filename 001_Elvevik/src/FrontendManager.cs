@@ -280,7 +280,7 @@ public class FrontendManager : MonoBehaviour
     }
 
     /// <summary>
-    /// True when an NGUI widget that takes touches lies under the screen point.
+    /// True when a touchable NGUI widget lies under the screen point.
     /// </summary>
     public static bool IsPointOverNGUIElement(Vector3 screenPoint)
     {

@@ -93,10 +93,18 @@ namespace Elvevik.iAP
             RGGoogleStore.Inistance.OnProductInitlise(products.ConvertAll(p => p.ProductIdentifier).ToArray());
         }
 
+        /// <summary>
+        /// Buys through Google Play billing; without billing the purchase fails at once.
+        /// </summary>
         public void PurchaseProduct(Product product, int quantity)
         {
             m_purchasing = product;
             m_quantity = quantity;
+            if (!RGGoogleStore.Inistance.CanMakePayments)
+            {
+                OnPurchaseCancelled("Billing is not available");
+                return;
+            }
             GoogleIAB.purchaseProduct(product.ProductIdentifier);
         }
 
