@@ -490,6 +490,7 @@ public class BattleGameAB : BattleGameBase
         // The button flag is cleared at the end of every frame, so a press counts for one frame
         // only.
         FastForwardButtonPressedThisFrame = false;
+        ClearButtons();
     }
 
     /// <summary>
@@ -563,6 +564,18 @@ public class BattleGameAB : BattleGameBase
     public void FastForwardButtonPressed(GameObject src)
     {
         FastForwardButtonPressedThisFrame = true;
+    }
+
+    public void JoystickButtonPressed(GameObject src)
+    {
+        ButtonPressed = true;
+        ButtonDown = true;
+    }
+
+    public void JoystickButtonReleased(GameObject src)
+    {
+        ButtonReleased = true;
+        ButtonDown = false;
     }
 
     #region Tank Firing Functions
@@ -845,7 +858,7 @@ public class BattleGameAB : BattleGameBase
         AudioManager.StopSound("TargetingTone");
         if (goToShop == true)
         {
-            m_goToShopBreadcrumb.Drop(null);
+            m_goToShopBreadcrumb.Drop((Journey)null);
         }
     }
 

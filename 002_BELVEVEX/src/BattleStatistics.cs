@@ -1,5 +1,5 @@
 using UnityEngine;
-using Battle.BattleConstants;
+using static Battle.BattleConstants;
 
 public class BattleStatistics : MonoBehaviour
 {

@@ -11,6 +11,11 @@ public class EnemyTank : Tank
 	}
 	
 	[SerializeField] private string m_enemyName = "Enemy";
+	[SerializeField] private float m_enemyMinAimTime = 0.5f;
+	[SerializeField] private float m_enemyMaxAimTime = 1.5f;
+
+	public float EnemyMinAimTime { get { return m_enemyMinAimTime; } }
+	public float EnemyMaxAimTime { get { return m_enemyMaxAimTime; } }
 	
 	public override void Copy(Tank tank)
 	{
@@ -19,6 +24,8 @@ public class EnemyTank : Tank
 		if(tank is EnemyTank)
 		{
 			this.m_enemyName = ((EnemyTank)tank).m_enemyName;
+			this.m_enemyMinAimTime = ((EnemyTank)tank).m_enemyMinAimTime;
+			this.m_enemyMaxAimTime = ((EnemyTank)tank).m_enemyMaxAimTime;
 		}
 	}
 }

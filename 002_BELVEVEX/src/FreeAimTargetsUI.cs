@@ -1,5 +1,5 @@
 using UnityEngine;
-using Battle = Battle.BattleConstants;
+using Battle;
 
 public class FreeAimTargetsUI : AimTargetsUI
 {
@@ -96,7 +96,7 @@ public class FreeAimTargetsUI : AimTargetsUI
         // states it is always shown.
         if ( BattleMechanic.MechanicType == BattleMechanicType.Original ||
 			 BattleMechanic.MechanicType == BattleMechanicType.Mechanic_C6 ||
-             m_game.State != Battle.BattleState.Combat)
+             m_game.State != BattleConstants.BattleState.Combat)
         {
             m_turretOnTarget.gameObject.SetActive(onTarget);
         }

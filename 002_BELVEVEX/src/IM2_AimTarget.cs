@@ -1,5 +1,5 @@
 using UnityEngine;
-using Battle = Battle.BattleConstants;
+using Battle;
 
 public class IM2_AimTarget : MonoBehaviour
 {
@@ -30,11 +30,11 @@ public class IM2_AimTarget : MonoBehaviour
         m_game.OnStateChange -= HandleM_battleStateOnStateChange;
     }
 
-    void HandleM_battleStateOnStateChange (Battle.BattleState nextState)
+    void HandleM_battleStateOnStateChange (BattleConstants.BattleState nextState)
     {
         switch(nextState)
         {
-        case Battle.BattleState.LockingResult:
+        case BattleConstants.BattleState.LockingResult:
 
             transform.position = Target.transform.position;
             break;          
@@ -45,13 +45,13 @@ public class IM2_AimTarget : MonoBehaviour
     {
         switch(m_game.State)
         {
-        case Battle.BattleState.Idle:
-        case Battle.BattleState.PreLock:
+        case BattleConstants.BattleState.Idle:
+        case BattleConstants.BattleState.PreLock:
 
             transform.position = Target.position;
             LockedOn = false;		
             break;
-        case Battle.BattleState.Locking:
+        case BattleConstants.BattleState.Locking:
 
             m_tapTimer += Time.deltaTime;
             if(m_input.TouchDownThisFrame)
@@ -70,16 +70,16 @@ public class IM2_AimTarget : MonoBehaviour
                 }
             }
             break;
-        case Battle.BattleState.LockingResult:
+        case BattleConstants.BattleState.LockingResult:
 
             transform.position = Target.transform.position;  
             break;
-        case Battle.BattleState.PreCombat:
-        case Battle.BattleState.Combat:
-        case Battle.BattleState.PlayerDead:
-        case Battle.BattleState.TargetDead:
-        case Battle.BattleState.Victory:
-        case Battle.BattleState.Defeat:
+        case BattleConstants.BattleState.PreCombat:
+        case BattleConstants.BattleState.Combat:
+        case BattleConstants.BattleState.PlayerDead:
+        case BattleConstants.BattleState.TargetDead:
+        case BattleConstants.BattleState.Victory:
+        case BattleConstants.BattleState.Defeat:
 
             transform.position = Target.transform.position;
             break;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Battle = Battle.BattleConstants;
+using Battle;
 
 /// <summary>
 /// This moves its own transform as the turret's aim point; during Locking it follows the finger,
@@ -137,11 +137,11 @@ public class IM2_DesiredAimTarget : IM2_AimTarget
 		}
     }
 
-    void HandleM_battleStateOnStateChange(Battle.BattleState nextState)
+    void HandleM_battleStateOnStateChange(BattleConstants.BattleState nextState)
     {
         switch (nextState)
         {
-            case Battle.BattleState.Locking:
+            case BattleConstants.BattleState.Locking:
             
                 if (TurretController != null)
                 {
@@ -157,7 +157,7 @@ public class IM2_DesiredAimTarget : IM2_AimTarget
                 HadUserInput = false;
 
                 break;
-            case Battle.BattleState.LockingResult:
+            case BattleConstants.BattleState.LockingResult:
 
                 TrackTarget();
 
@@ -170,7 +170,7 @@ public class IM2_DesiredAimTarget : IM2_AimTarget
         switch (m_game.State)
         {
 
-            case Battle.BattleState.Idle:
+            case BattleConstants.BattleState.Idle:
 
                 LockOnScore = 0f;
                 if (TurretController != null)
@@ -178,7 +178,7 @@ public class IM2_DesiredAimTarget : IM2_AimTarget
                     TurretController.AimAtTarget = false;
                 }
                 break;
-            case Battle.BattleState.PreLock:
+            case BattleConstants.BattleState.PreLock:
 
                 if (TurretController != null)
                 {
@@ -195,7 +195,7 @@ public class IM2_DesiredAimTarget : IM2_AimTarget
                 LockedOn = false;
                 LockOnScore = 0f;
                 break;
-            case Battle.BattleState.Locking:
+            case BattleConstants.BattleState.Locking:
 
                 m_tapTimer += Time.deltaTime;                
 
@@ -226,13 +226,13 @@ public class IM2_DesiredAimTarget : IM2_AimTarget
                 TurretController.HasLockedOn = LockQuality > 0.8f ? true : false;
 
                 break;
-            case Battle.BattleState.LockingResult:
-            case Battle.BattleState.PreCombat:
-            case Battle.BattleState.Combat:
-            case Battle.BattleState.PlayerDead:
-            case Battle.BattleState.TargetDead:
-            case Battle.BattleState.Victory:
-            case Battle.BattleState.Defeat:
+            case BattleConstants.BattleState.LockingResult:
+            case BattleConstants.BattleState.PreCombat:
+            case BattleConstants.BattleState.Combat:
+            case BattleConstants.BattleState.PlayerDead:
+            case BattleConstants.BattleState.TargetDead:
+            case BattleConstants.BattleState.Victory:
+            case BattleConstants.BattleState.Defeat:
 
                 HadUserInput = false;
                 TrackTarget();

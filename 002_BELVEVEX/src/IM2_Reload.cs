@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle = Battle.BattleConstants;
 
 /// <summary>
 /// Reuses BattleReloadBar unchanged under the IM2 name so it can be placed as its own component.
