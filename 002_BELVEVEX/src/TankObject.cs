@@ -42,14 +42,14 @@ public class TankObject : MonoBehaviour
     }
 
     /// <summary>
-    /// The body's motion is interpolated between physics steps, so the kill cam's slow motion
-    /// stays smooth.
+    /// At the end of a round the body goes back to being moved by physics alone, so the last hit
+    /// and the destruction throw carry it through the kill cam.
     /// </summary>
     public void EnableDefaultInterpolation()
     {
         if (rigidbody != null)
         {
-            rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
+            rigidbody.isKinematic = false;
         }
     }
 }
