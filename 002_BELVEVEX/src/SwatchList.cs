@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Loadouts;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 
