@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Elvevik.MGS.MGSClient;
 
 /// <summary>
 /// Script for Options screen
@@ -461,7 +462,7 @@ public class Options : MonoBehaviour, IFrontendScreen
 
                 // Only e-mail, iMessage and Facebook invites get the thank-you popup. Twitter
                 // still gets the energy, with no popup.
-                if (shareType == Elvevik.Social.SocialMethod.EMail || shareType == Elvevik.Social.SocialMethod.IMessage 
+                if (shareType == Elvevik.Social.SocialMethod.Mail || shareType == Elvevik.Social.SocialMethod.iMessage 
                     || shareType == Elvevik.Social.SocialMethod.Facebook)
                 {
                     if (Debug.isDebugBuild)
