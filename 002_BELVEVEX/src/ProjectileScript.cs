@@ -8,8 +8,10 @@ public class ProjectileScript : MonoBehaviour
 {
     private static readonly Vector3 s_gravity = new Vector3(0f, -9.81f, 0f);
 
+    private Vector3 m_start;
     private Vector3 m_velocity;
-    private float m_timeLeft;
+    private float m_flightTime;
+    private float m_elapsed;
 
     public InstanceManager<ProjectileScript> Owner { get; set; }
     public Battle.BattleConstants.ShotDetails Details { get; set; }
@@ -29,25 +31,22 @@ public class ProjectileScript : MonoBehaviour
 
     public void Fire(GameObject target, Vector3 aimPoint, float time)
     {
-        m_timeLeft = time;
-        m_velocity = CalculateVelocity(transform.position, aimPoint, time);
+        m_start = transform.position;
+        m_flightTime = time;
+        m_elapsed = 0f;
+        m_velocity = CalculateVelocity(m_start, aimPoint, time);
         transform.rotation = Quaternion.LookRotation(m_velocity);
     }
 
     private void Update()
     {
-        float dt = Mathf.Min(Time.deltaTime, m_timeLeft);
-        transform.position += m_velocity * dt + s_gravity * (0.5f * dt * dt);
-        m_velocity += s_gravity * dt;
-        m_timeLeft -= dt;
+        m_elapsed = Mathf.Min(m_elapsed + Time.deltaTime, m_flightTime);
+        transform.position = m_start + m_velocity * m_elapsed + s_gravity * (0.5f * m_elapsed * m_elapsed);
+        transform.rotation = Quaternion.LookRotation(m_velocity + s_gravity * m_elapsed);
 
-        if (m_timeLeft <= 0f)
+        if (m_elapsed >= m_flightTime)
         {
             Owner.Finish(this);
-        }
-        else
-        {
-            transform.rotation = Quaternion.LookRotation(m_velocity);
         }
     }
 }
