@@ -1,4 +1,3 @@
-using JourneyInterface;
 using MobileGameServices.DtoModels;
 using UnityEngine;
 
