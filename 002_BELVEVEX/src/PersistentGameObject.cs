@@ -16,6 +16,8 @@ public class PersistentGameObject : MonoBehaviour
     [SerializeField] private ChallengeRewardsData m_challengeRewards;
     [SerializeField] private RenderTexture[] m_camoRTs;
     [SerializeField] private AdvertRewardData m_adRewardData;
+    [SerializeField] private DeliveryListener m_deliveryListener;
+    [SerializeField] private CutsceneManager m_cutsceneManager;
 
     private static PersistentGameObject ms_instance;
 
@@ -27,6 +29,8 @@ public class PersistentGameObject : MonoBehaviour
     public ChallengeRewardsData ChallengeRewards { get { return m_challengeRewards; } }
     public RenderTexture[] CamoRTs { get { return m_camoRTs; } }
     public AdvertRewardData AdRewardData { get { return m_adRewardData; } }
+    public DeliveryListener DeliveryListener { get { return m_deliveryListener; } }
+    public CutsceneManager CutsceneManager { get { return m_cutsceneManager; } }
 
     /// <summary>
     /// The first instance stays for the whole run; later copies remove themselves.

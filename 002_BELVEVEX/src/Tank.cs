@@ -179,6 +179,26 @@ public class Tank : ScriptableObject, ICloneable
         return instance;
     }
 
+    /// <summary>
+    /// Builds the battle object of this tank, painted with its default camo or the player's own.
+    /// </summary>
+    public TankObject CreateInGameTank(bool useDefaultCamo)
+    {
+        GameObject instance = LoadTargetPrefab();
+        TankObject tankObject = instance.GetComponent<TankObject>();
+        if (tankObject == null)
+        {
+            tankObject = instance.AddComponent<TankObject>();
+        }
+        tankObject.Tank = this;
+        CamoCompositor compositor = instance.GetComponentInChildren<CamoCompositor>();
+        if (compositor != null)
+        {
+            compositor.Build(instance, this, useDefaultCamo);
+        }
+        return tankObject;
+    }
+
     public bool IsTPIDirty(int[] upgradeLevels, bool applyTuneUp)
     {
         if (!m_tpiSet || m_tpiTuneUp != applyTuneUp)
