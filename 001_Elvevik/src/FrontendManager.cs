@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Navigates between the frontend screens, the IFrontendScreen components under this object,
-/// each known by its GameObject's name. The history holds the screens visited, the current one
+/// Navigates between the frontend screens, the IFrontendScreen components under this object or
+/// in the scene merger's screen nodes, each known by its GameObject's name; it starts once the
+/// merger has loaded them. The history holds the screens visited, the current one
 /// last; GoBack returns to the one before it. Entering a screen lets the journeys react to it.
 /// </summary>
 public class FrontendManager : MonoBehaviour
@@ -19,6 +20,7 @@ public class FrontendManager : MonoBehaviour
     public const FrontendState Active = FrontendState.Active;
 
     [SerializeField] private UICamera m_nguiCamera;
+    [SerializeField] private SceneMerger m_sceneMerger;
     [SerializeField] private string m_defaultScreen = "MainMenu";
     [SerializeField] private float m_transitionTime = 0.25f;
     [SerializeField] private GameObject m_processingRoot;
@@ -109,9 +111,43 @@ public class FrontendManager : MonoBehaviour
         }
     }
 
-    private void Start()
+    private void Update()
     {
-        foreach (MonoBehaviour behaviour in GetComponentsInChildren<MonoBehaviour>(true))
+        if (m_state == FrontendState.Loading)
+        {
+            if (m_sceneMerger != null && !m_sceneMerger.Complete)
+            {
+                return;
+            }
+            LoadScreens();
+        }
+        if (OverrideDefaultScreen)
+        {
+            OverrideDefaultScreen = false;
+            SetHistory(OverrideSceneHistory);
+            JumpTo(OverrideScene);
+        }
+        if (m_state == FrontendState.Navigating && Time.realtimeSinceStartup >= m_transitionEnd)
+        {
+            FinishTransition();
+        }
+    }
+
+    private void LoadScreens()
+    {
+        List<MonoBehaviour> behaviours = new List<MonoBehaviour>(GetComponentsInChildren<MonoBehaviour>(true));
+        if (m_sceneMerger != null)
+        {
+            foreach (SceneMergeNode node in m_sceneMerger.MergedNodes)
+            {
+                if (node != null && node.MakeIntoScreen)
+                {
+                    behaviours.AddRange(node.GetComponentsInChildren<MonoBehaviour>(true));
+                }
+            }
+            m_sceneMerger.EnableCamera();
+        }
+        foreach (MonoBehaviour behaviour in behaviours)
         {
             if (behaviour is IFrontendScreen)
             {
@@ -123,6 +159,7 @@ public class FrontendManager : MonoBehaviour
         {
             m_processingRoot.SetActive(false);
         }
+        m_state = FrontendState.Active;
         if (!OverrideDefaultScreen)
         {
             JumpTo(m_defaultScreen);
@@ -131,20 +168,6 @@ public class FrontendManager : MonoBehaviour
         if (OnLoaded != null)
         {
             OnLoaded();
-        }
-    }
-
-    private void Update()
-    {
-        if (OverrideDefaultScreen)
-        {
-            OverrideDefaultScreen = false;
-            SetHistory(OverrideSceneHistory);
-            JumpTo(OverrideScene);
-        }
-        if (m_state == FrontendState.Navigating && Time.realtimeSinceStartup >= m_transitionEnd)
-        {
-            FinishTransition();
         }
     }
 
