@@ -178,7 +178,8 @@ namespace MobileGameServices.Server
 
         /// <summary>
         /// A user is known by platform and account (the Facebook id, else GCID); each log-in
-        /// refreshes the name, avatar and friends and opens a new session.
+        /// refreshes the name (a nameless user is "Player" and its id), avatar and friends and
+        /// opens a new session.
         /// </summary>
         private string Login(HttpListenerContext context, LimitedUserDTO login)
         {
@@ -200,7 +201,7 @@ namespace MobileGameServices.Server
             }
             user.FacebookID = login.FacebookID;
             user.GCID = login.GCID;
-            user.DisplayName = login.DisplayName;
+            user.DisplayName = string.IsNullOrEmpty(login.DisplayName) ? "Player " + user.Id : login.DisplayName;
             user.AvatarURL = login.AvatarURL;
             string friends = request.QueryString["friends"];
             m_friendFacebookIds[user.Id] = new List<string>(string.IsNullOrEmpty(friends) ? new string[0] : friends.Split(','));

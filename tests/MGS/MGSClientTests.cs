@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Elvevik.MGS.MGSClient;
 using MobileGameServices.DtoModels;
+using UnityEngine;
 using Xunit;
 
 [Collection("MGS")]
@@ -15,8 +16,8 @@ public class MGSClientTests
     [Fact]
     public void ChallengeRoundTrip()
     {
-        UserDTO opponent = MGSWorld.LogIn("device-opponent", "Opponent");
-        UserDTO challenger = MGSWorld.LogIn("device-challenger", "Challenger");
+        UserDTO opponent = MGSWorld.LogIn("device-opponent");
+        UserDTO challenger = MGSWorld.LogIn("device-challenger");
 
         IMGSResult<List<ChallengeParticipantDTO>> found = MGSWorld.Await<IMGSResult<List<ChallengeParticipantDTO>>>(cb => MGS.Instance.Challenges.FindParticipants(1, cb));
         Assert.Equal(MGSResultStatus.Success, found.Status);
@@ -34,7 +35,7 @@ public class MGSClientTests
         IMGSResult<ChallengeDTO> sent = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.SubmitTurn(new ChallengeTurnDTO { Score = 1200, MetaData = "AQID" }, created.Value.Id, cb));
         Assert.Equal(ChallengeDTO.ParticipantState.WaitingForOponents, sent.Value.CurrentState);
 
-        MGSWorld.LogIn("device-opponent", "Opponent");
+        MGSWorld.LogIn("device-opponent");
         IMGSResult<List<ChallengeDTO>> incoming = MGSWorld.Await<IMGSResult<List<ChallengeDTO>>>(cb => MGS.Instance.Challenges.GetChalenges(cb));
         ChallengeDTO challenge = incoming.Value.Find(c => c.Id == created.Value.Id);
         Assert.Equal(ChallengeDTO.ParticipantState.WaitingForTurn, challenge.CurrentState);
@@ -46,7 +47,7 @@ public class MGSClientTests
         IMGSResult<ChallengeDTO> read = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.MarkChallengeResultRead(challenge.Id, cb));
         Assert.Equal(ChallengeDTO.ParticipantState.ResultsAcknowledged, read.Value.CurrentState);
 
-        MGSWorld.LogIn("device-challenger", "Challenger");
+        MGSWorld.LogIn("device-challenger");
         IMGSResult<List<ChallengeDTO>> mine = MGSWorld.Await<IMGSResult<List<ChallengeDTO>>>(cb => MGS.Instance.Challenges.GetChalenges(cb));
         ChallengeDTO result = mine.Value.Find(c => c.Id == challenge.Id);
         Assert.Equal(ChallengeDTO.ParticipantState.Finished, result.CurrentState);
@@ -60,7 +61,7 @@ public class MGSClientTests
     [Fact]
     public void LeaderboardSubmitAndReadBack()
     {
-        UserDTO me = MGSWorld.LogIn("device-leader", "Leader");
+        UserDTO me = MGSWorld.LogIn("device-leader");
         List<LeaderboardDTO> boards = null;
         MGS.Instance.Leaderboards.GetLeaderboards((lb, success, code) => boards = lb);
         MGSWorld.RunUntil(() => boards != null);
@@ -85,16 +86,21 @@ public class MGSClientTests
     }
 
     /// <summary>
-    /// A client of another version is refused at log-in with the code Garage explains to the player.
+    /// A client of another version is refused at log-in, with the code Garage explains to the
+    /// player, and stays logged out.
     /// </summary>
     [Fact]
     public void LogInOfAnOutdatedClientIsRefused()
     {
         MGS.Instance.Logout();
         MGS.Instance.ClientVersion = "r41";
+        SystemInfo.deviceUniqueIdentifier = "device-outdated";
         MGSStatusCode? refusal = null;
-        MGS.Instance.Login(new LimitedUserDTO { PlatformType = UserType.Anonymous, GCID = "device-old" }, null, (ok, code) => refusal = code);
+        Action<bool, MGSStatusCode> loggedIn = (ok, code) => refusal = code;
+        LoginToMGS.Instance.OnMGSLoggedIn += loggedIn;
+        LoginToMGS.Instance.RequestLogin();
         MGSWorld.RunUntil(() => refusal.HasValue);
+        LoginToMGS.Instance.OnMGSLoggedIn -= loggedIn;
         Assert.Equal(MGSStatusCode.revisionMismatch, refusal.Value);
         Assert.False(MGS.Instance.IsLoggedIn);
     }

@@ -21,6 +21,7 @@ public sealed class MGSWorld : IDisposable
     public const string RankedBoard = "Ranked";
 
     private readonly MGSServer m_server;
+    private readonly string m_device = SystemInfo.deviceUniqueIdentifier;
 
     public MGSWorld()
     {
@@ -36,6 +37,7 @@ public sealed class MGSWorld : IDisposable
     public void Dispose()
     {
         m_server.Dispose();
+        SystemInfo.deviceUniqueIdentifier = m_device;
         Environment.SetEnvironmentVariable("MGS_BASE_URL", null);
     }
 
@@ -54,16 +56,21 @@ public sealed class MGSWorld : IDisposable
     }
 
     /// <summary>
-    /// Logs in as the device with the given id (the anonymous log-in LoginToMGS makes).
+    /// Logs in as Garage does, through LoginToMGS: silently, as the device with the given id.
     /// </summary>
-    public static UserDTO LogIn(string device, string name)
+    public static UserDTO LogIn(string device)
     {
         MGS.Instance.Logout();
         MGS.Instance.ClientVersion = Revision;
-        bool? success = null;
-        MGS.Instance.Login(new LimitedUserDTO { PlatformType = UserType.Anonymous, GCID = device, DisplayName = name }, null, (ok, code) => success = ok);
-        RunUntil(() => success.HasValue);
-        Assert.True(success.Value);
+        SystemInfo.deviceUniqueIdentifier = device;
+        MGSStatusCode? answer = null;
+        Action<bool, MGSStatusCode> loggedIn = (ok, code) => answer = code;
+        LoginToMGS.Instance.OnMGSLoggedIn += loggedIn;
+        LoginToMGS.Instance.ShouldPrompt = false;
+        LoginToMGS.Instance.RequestLogin();
+        RunUntil(() => answer.HasValue);
+        LoginToMGS.Instance.OnMGSLoggedIn -= loggedIn;
+        Assert.Equal(MGSStatusCode.ok, answer.Value);
         return MGS.Instance.User;
     }
 
