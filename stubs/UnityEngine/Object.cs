@@ -88,7 +88,10 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components) if (type.IsInstanceOfType(c)) found.Add(c);
             }
             foreach (ScriptableObject so in PlayerLoop.s_ScriptableObjects) if (!so.m_Destroyed && type.IsInstanceOfType(so)) found.Add(so);
-            return found.ToArray();
+            // As in Unity, the array is of the asked type, so `as T[]` works on it.
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
