@@ -104,7 +104,7 @@ public class SuppliesPopup : Popup
         if (m_goToShopCrumb != null)
         {
             // The shop breadcrumb is cleared whenever this popup opens.
-            m_goToShopCrumb.Remove();
+            m_goToShopCrumb.Remove(null);
         }
 
         bool suppliesFull = false;
