@@ -596,7 +596,7 @@ public class Garage : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 
     public int CheckHasValidTankForDealOne(JourneyItem item) {
         if ( PersistentGameData.Instance.CurrentUnlockedTier <= PersistentGameObject.Instance.LadderManager.MaxAvailableTier ) {
-            PlayerTank[] validTanks = TankManager.Instance.GetUnownedTanksOnTier( PersistentGameData.Instance.CurrentUnlockedTier );
+            PlayerTank[] validTanks = TankManager.Instance.GetUnownedTanksOnTier( PersistentGameData.Instance.CurrentUnlockedTier, true );
             return validTanks.Length > 0 ? 1 : 0;
         }
 
