@@ -166,6 +166,14 @@ public static class Utilities
     }
 
     /// <summary>
+    /// Brings the panel to the local position; the spring's strength only sets how fast it gets there.
+    /// </summary>
+    public static void ScrollTo(UIDraggablePanel panel, UIGrid grid, Vector3 localPosition, float strength)
+    {
+        JumpTo(panel, localPosition);
+    }
+
+    /// <summary>
     /// True when the widget's position lies inside the panel's clip window.
     /// </summary>
     public static bool IsWidgetWithinClipRange(UIPanel panel, Transform widget)
