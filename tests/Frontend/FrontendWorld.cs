@@ -1,0 +1,200 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// A screen the scene holds without a script of its own ("PreGameLoad", "Store" for a screen under test elsewhere).
+public class PlainScreen : MonoBehaviour, IFrontendScreen
+{
+    public void EnableScreen(IScreenSetupParams setupParams) { gameObject.SetActive(true); }
+    public void EnterScreen() { }
+    public void ExitScreen() { }
+    public void DisableScreen() { gameObject.SetActive(false); }
+    public void PlayEnterAnimation() { }
+    public void PlayExitAnimation() { }
+}
+
+/// <summary>
+/// The frontend scene: GameWorld's persistent objects, the scene's singletons, the toolbar, a main
+/// camera and a FrontendManager over the screens asked for, each with its serialized fields filled
+/// as Unity's loader would (strings empty, arrays and lists empty, referenced objects present).
+/// </summary>
+public static class FrontendWorld
+{
+    public static FrontendManager Frontend;
+    public static readonly List<string> Errors = new List<string>();
+
+    /// <summary>
+    /// A tank with one upgradeable part of three levels (shop ids id_up0..2); its shop item costs 1000 cash.
+    /// </summary>
+    public static PlayerTank Tank(string id, int tier)
+    {
+        Upgrade upgrade = ScriptableObject.CreateInstance<Upgrade>();
+        UpgradeItem part = new UpgradeItem();
+        for (int level = 0; level < 3; ++level)
+        {
+            UpgradeLevel upgradeLevel = new UpgradeLevel { ShopId = id + "_up" + level };
+            upgradeLevel.SetProperty("damage", level + 1);
+            part.Levels.Add(upgradeLevel);
+        }
+        upgrade.Items.Add(part);
+        PlayerTank tank = ScriptableObject.CreateInstance<PlayerTank>();
+        tank.name = id;
+        tank.ID = id;
+        tank.Tier = tier;
+        tank.DefaultShotStrength = 10f;
+        tank.DefaultHitPoints = 100f;
+        tank.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+        tank.MetaData.TankName = id;
+        tank.Upgrades = upgrade;
+        tank.UpgradeMapping = ScriptableObject.CreateInstance<UpgradeMapping>();
+        tank.PrefabName = id;
+        ((GameObject)Resources.Load(id, typeof(GameObject))).AddComponent<CamoCompositor>();
+        tank.CamoList = ScriptableObject.CreateInstance<CamoList>();
+        tank.CamoList.OriginalMaterial = new Material((Shader)null);
+        Wire(tank.CamoList, 0);
+        tank.CamoList.SwatchList = ScriptableObject.CreateInstance<SwatchList>();
+        tank.CamoList.SwatchList.Swatches = new List<SwatchItem>();
+        for (int i = 0; i < 2; ++i)
+        {
+            tank.CamoList.Camos.Add(new CamoItem { ShopId = id + "_camo" + i });
+            tank.CamoList.SwatchList.Swatches.Add(new SwatchItem { ShopId = id + "_swatch" + i });
+        }
+        return tank;
+    }
+
+    /// <summary>
+    /// Two tanks on tier 0: tank_1, owned and current, and tank_2 for 1000 cash; each with three
+    /// upgrade levels at 100 cash (10 gold) a level; plus the given items.
+    /// </summary>
+    public static void Build(ShopItem[] items, params Type[] screens)
+    {
+        PlayerLoop.Reset();
+        PlayerPrefs.DeleteAll();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        List<ShopItem> shop = new List<ShopItem>(items);
+        List<PlayerTank> tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) };
+        foreach (PlayerTank tank in tanks)
+        {
+            shop.Add(GameWorld.Item(tank.ID, ShopItem.ShopItemType.Tank, 1000, 50));
+            for (int i = 0; i < 3; ++i) shop.Add(GameWorld.Item(tank.ID + "_up" + i, ShopItem.ShopItemType.Upgrade, 100, 10));
+            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_camo" + i, ShopItem.ShopItemType.Camo, 200, 20));
+            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_swatch" + i, ShopItem.ShopItemType.Swatch, 50, 5));
+        }
+        GameWorld.Reset(shop.ToArray());
+        PlayerLoop.Build(() =>
+        {
+            Wire(GameWorld.Data, 1);
+            Wire(GameWorld.Persistent, 1);
+            Wire(GameWorld.Persistent.gameObject.AddComponent<SDFacebook>(), 1);
+            FreeTankDealData deal = GameWorld.Get<FreeTankDealData>(GameWorld.Data, "m_freeTankDeal");
+            GameWorld.Set(deal, "m_freeTankShopID", "tank_2");
+            GameWorld.Set(Wire(GameWorld.Persistent.gameObject.AddComponent<FreeTankDealView>(), 1), "m_dealData", deal);
+            TankManager manager = new GameObject("TankManager").AddComponent<TankManager>();
+            GameWorld.Set(manager, "m_tanks", tanks);
+            Wire(manager, 1);
+        });
+        GameWorld.Data.OwnedTanks.Add("tank_1");
+        GameWorld.Data.SetCurrentTank("tank_1");
+        Errors.Clear();
+        Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + trace); });
+        PlayerLoop.Build(() =>
+        {
+            GameObject globals = new GameObject("Globals");
+            foreach (Type t in new[] { typeof(MissionSettings), typeof(GameResults), typeof(SuppliesSystem), typeof(ChallengeRefresher), typeof(WTFJourneyManager), typeof(PopupManager) })
+                Wire(globals.AddComponent(t), 1);
+            Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            GameWorld.Set(camera.AddComponent<CameraController>(), "m_frameProvider", Wire(camera.AddComponent<CameraLookAtScript>(), 1));
+            GameObject root = new GameObject("Frontend");
+            foreach (Type t in screens)
+            {
+                GameObject screen = new GameObject(ScreenName(t));
+                screen.transform.parent = root.transform;
+                Wire(screen.AddComponent(t), 2);
+            }
+            GameObject preGame = new GameObject("PreGameLoad");
+            preGame.transform.parent = root.transform;
+            preGame.AddComponent<PlainScreen>();
+            Frontend = root.AddComponent<FrontendManager>();
+            GameWorld.Set(Frontend, "m_defaultScreen", screens.Length > 0 ? ScreenName(screens[0]) : "PreGameLoad");
+        });
+        PlayerLoop.Frame();
+        SuppliesSystem.Instance.Init();
+        SuppliesSystem.Instance.ReplenishEnergy();
+    }
+
+    public static string ScreenName(Type t)
+    {
+        return t == typeof(MainMenuUI) ? "MainMenu" : t.Name.Replace("New", "");
+    }
+
+    public static T Screen<T>() where T : Component
+    {
+        return Frontend.transform.Find(ScreenName(typeof(T))).GetComponent<T>();
+    }
+
+    /// <summary>Goes to a screen as a button would and lets the transition finish.</summary>
+    public static void Goto(string screen, IScreenSetupParams setup = null)
+    {
+        Frontend.Goto(screen, setup);
+        PlayerLoop.Run(10);
+    }
+
+    /// <summary>An NGUI button message to the screen's handler, then a few frames.</summary>
+    public static void Click(Component screen, string handler, GameObject button = null)
+    {
+        screen.SendMessage(handler, button ?? screen.gameObject);
+        PlayerLoop.Run(3);
+    }
+
+    public static void NoErrors()
+    {
+        Assert.True(Errors.Count == 0, string.Join("\n", Errors.GetRange(0, Math.Min(3, Errors.Count))));
+    }
+
+    static bool Serialized(FieldInfo f)
+    {
+        return !f.IsStatic && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null);
+    }
+
+    /// <summary>Fills the unset serialized fields as Unity's loader does; referenced objects become children.</summary>
+    public static T Wire<T>(T target, int depth)
+    {
+        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!Serialized(f) || f.GetValue(target) != null) continue;
+                Type ft = f.FieldType;
+                if (ft == typeof(string)) f.SetValue(target, "");
+                else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (typeof(IList).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface) f.SetValue(target, Activator.CreateInstance(ft));
+                else if (!(target is Component)) continue;
+                else if (ft == typeof(GameObject)) f.SetValue(target, Child((Component)(object)target, f.Name));
+                else if (ft == typeof(Transform)) f.SetValue(target, Child((Component)(object)target, f.Name).transform);
+                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(target, ScriptableObject.CreateInstance(ft));
+                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth > 0)
+                {
+                    Component c = Child((Component)(object)target, f.Name).AddComponent(ft);
+                    f.SetValue(target, c);
+                    if (c is MonoBehaviour) Wire(c, depth - 1);
+                }
+                else if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(target, Activator.CreateInstance(ft));
+            }
+        }
+        return target;
+    }
+
+    static GameObject Child(Component parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+}
