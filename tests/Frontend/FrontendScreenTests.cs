@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Armourgeddon.Achievements;
 using UnityEngine;
 using Xunit;
 
@@ -21,5 +23,68 @@ public class FrontendScreenTests
         Assert.False(FrontendWorld.Screen<Garage>().gameObject.activeSelf);
         Assert.False(FrontendWorld.Frontend.HasHistory);
         FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void OptionsTurnsMusicAndSoundOffAndOnAgain()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Options));
+        Options options = FrontendWorld.Screen<Options>();
+        GameObject musicOn = GameWorld.Get<GameObject>(options, "m_musicBtnOn"), soundOff = GameWorld.Get<GameObject>(options, "m_soundBtnOff");
+        Assert.True(musicOn.activeSelf);
+
+        FrontendWorld.Click(options, "OnMusicClicked");
+        FrontendWorld.Click(options, "OnSoundClicked");
+        Assert.False(GameWorld.Data.MusicEnabled);
+        Assert.False(GameWorld.Data.SFXEnabled);
+        Assert.False(musicOn.activeSelf);
+        Assert.True(soundOff.activeSelf);
+
+        FrontendWorld.Click(options, "OnMusicClicked");
+        Assert.True(GameWorld.Data.MusicEnabled);
+        Assert.True(musicOn.activeSelf);
+        Assert.False(GameWorld.Data.SFXEnabled);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void TheAchievementsListShowsEachAchievementWithItsProgress()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(MainMenuUI), typeof(AchievementsUI));
+        GameObject itemPrefab = (GameObject)Resources.Load("Prefabs/Achievements/AchievementItem", typeof(GameObject));
+        FrontendWorld.Wire(itemPrefab.AddComponent<AchievementItem>(), 1);
+        GameWorld.Set(AchievementManager.Instance, "m_achievements", new List<Achievement>
+        {
+            new Achievement { Id = "spender", Title = "Big Spender", AchievedDescription = "Spent 100", UnachievedDescription = "Spend 100", Category = AchievementCategory.CashSpent, Target = 100 },
+            new Achievement { Id = "hunter", Title = "", UnachievedDescription = "Destroy 4 tanks", Category = AchievementCategory.NumberOfKills, Target = 4 },
+        });
+        GameWorld.Data.AddCash(100, false);
+        GameWorld.Persistent.Shop.PurchaseItem("tank_1_up0", Shop.PurchaseMethod.Cash);
+        GameWorld.Data.TotalNumberOfTanksKilled = 1;
+        AchievementManager.Instance.Init();
+
+        Transform grid = GameWorld.Get<GameObject>(FrontendWorld.Screen<AchievementsUI>(), "m_itemBoxUIGrid").transform;
+        grid.gameObject.AddComponent<UIGrid>();
+
+        FrontendWorld.Click(FrontendWorld.Screen<MainMenuUI>(), "OnMedalsClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal(2, grid.childCount);
+        Assert.Equal("Big Spender", Label(grid.Find("spender"), "m_title"));
+        Assert.Equal("Spent 100", Label(grid.Find("spender"), "m_description"));
+        Assert.Equal("100%", Label(grid.Find("spender"), "m_progress"));
+        // No title: the id stands in.
+        Assert.Equal("hunter", Label(grid.Find("hunter"), "m_title"));
+        Assert.Equal("Destroy 4 tanks", Label(grid.Find("hunter"), "m_description"));
+        Assert.Equal("25%", Label(grid.Find("hunter"), "m_progress"));
+
+        FrontendWorld.Frontend.GoBack();
+        PlayerLoop.Run(10);
+        Assert.Equal(0, grid.childCount);
+        FrontendWorld.NoErrors();
+    }
+
+    static string Label(Transform item, string field)
+    {
+        return GameWorld.Get<UILabel>(item.GetComponent<AchievementItem>(), field).text;
     }
 }

@@ -130,7 +130,7 @@ public static class FrontendWorld
 
     public static string ScreenName(Type t)
     {
-        return t == typeof(MainMenuUI) ? "MainMenu" : t.Name.Replace("New", "");
+        return t == typeof(MainMenuUI) ? "MainMenu" : t.Name.Replace("New", "").Replace("UI", "");
     }
 
     public static T Screen<T>() where T : Component
