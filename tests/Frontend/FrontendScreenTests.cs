@@ -87,4 +87,36 @@ public class FrontendScreenTests
     {
         return GameWorld.Get<UILabel>(item.GetComponent<AchievementItem>(), field).text;
     }
+
+    [Fact]
+    public void MyTanksSelectsAnotherOwnedTankAndATapOnItGoesBack()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(MyTanksNew));
+        GameWorld.Data.AddCash(1000, false);
+        GameWorld.Persistent.Shop.PurchaseItem("tank_2", Shop.PurchaseMethod.Cash);
+        MyTanksNew myTanks = FrontendWorld.Screen<MyTanksNew>();
+        Transform grid = GameWorld.Get<UIGrid>(myTanks, "m_buttonGrid").transform;
+        grid.gameObject.AddComponent<UICenterOnChild>();
+        GameWorld.Get<MyTanksButton>(myTanks, "m_buttonPrefab").gameObject.AddComponent<UIButtonMessage>();
+        GameWorld.Get<AnimatedInfo>(myTanks, "m_classIcon").gameObject.AddComponent<UISprite>();
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnMyTanksClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal("MyTanks", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.Equal(2, grid.childCount);
+        GameObject second = grid.GetChild(1).gameObject;
+        Assert.Equal("tank_2", second.GetComponent<MyTanksButton>().Tank.ID);
+
+        // The button's message: the tank changes behind the camera fade.
+        second.GetComponent<UIButtonMessage>().SendMessage("OnClick");
+        Assert.Equal("tank_1", GameWorld.Data.CurrentTankID);
+        PlayerLoop.Run(30);
+        Assert.Equal("tank_2", GameWorld.Data.CurrentTankID);
+
+        second.GetComponent<UIButtonMessage>().SendMessage("OnClick");
+        PlayerLoop.Run(10);
+        Assert.Equal("Garage", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.Equal("tank_2", GameWorld.Data.CurrentTank.ID);
+        FrontendWorld.NoErrors();
+    }
 }

@@ -96,8 +96,7 @@ public static class FrontendWorld
             GameWorld.Set(manager, "m_tanks", tanks);
             Wire(manager, 1);
         });
-        GameWorld.Data.OwnedTanks.Add("tank_1");
-        GameWorld.Data.SetCurrentTank("tank_1");
+        GameWorld.Set(GameWorld.Data, "m_defaultSelectedTank", "tank_1");
         Errors.Clear();
         Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + trace); });
         PlayerLoop.Build(() =>
@@ -109,6 +108,7 @@ public static class FrontendWorld
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
+            Wire(camera.AddComponent<CameraFadeScript>(), 1);
             GameWorld.Set(camera.AddComponent<CameraController>(), "m_frameProvider", Wire(camera.AddComponent<CameraLookAtScript>(), 1));
             GameObject root = new GameObject("Frontend");
             foreach (Type t in screens)
@@ -124,6 +124,7 @@ public static class FrontendWorld
             GameWorld.Set(Frontend, "m_defaultScreen", screens.Length > 0 ? ScreenName(screens[0]) : "PreGameLoad");
         });
         PlayerLoop.Frame();
+        GameWorld.Persistent.Shop.PurchaseItem("tank_1", Shop.PurchaseMethod.Redemption);
         SuppliesSystem.Instance.Init();
         SuppliesSystem.Instance.ReplenishEnergy();
     }
