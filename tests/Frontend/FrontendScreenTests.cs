@@ -119,4 +119,35 @@ public class FrontendScreenTests
         Assert.Equal("tank_2", GameWorld.Data.CurrentTank.ID);
         FrontendWorld.NoErrors();
     }
+
+    [Fact]
+    public void BuyingATankAtTheArmsDealerWithCash()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(ArmsDealer));
+        ArmsDealer dealer = FrontendWorld.Screen<ArmsDealer>();
+        PlayerLoop.Build(() => FrontendWorld.Wire(new GameObject("ArmsDealerView").AddComponent<ArmsDealerView>(), 1));
+        GameWorld.Get<List<ArmsDealer.TankTierTab>>(dealer, "m_tierTabs").Add(FrontendWorld.Wire(new ArmsDealer.TankTierTab(), 1, dealer));
+        GameObject buttonPrefab = GameWorld.Get<ArmsDealerButton>(dealer, "m_armsDealerButtonPrefab").gameObject;
+        buttonPrefab.AddComponent<UIButtonMessage>();
+        buttonPrefab.AddComponent<UIDragPanelContents>();
+        PurchasePopup purchase = FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
+        GameWorld.Set(FrontendWorld.Popup<ArmsDealerUpsellPopup>("ArmsDealerUpsellPopup"), "m_premiumColorSprites", new[] { new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>() });
+        GameWorld.Data.AddCash(1200, false);
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnArmsDealerClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal("tank_2", GameWorld.Data.SelectedArmsDealerTankID);
+
+        FrontendWorld.Click(dealer, "OnPurchaseWithCash");
+        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
+        Assert.Equal("tank_2", popup.ItemID);
+        popup.SendMessage("OnYesClicked", popup.gameObject);
+        PlayerLoop.Run(3);
+
+        Assert.Equal(200, GameWorld.Data.Cash);
+        Assert.Contains("tank_2", GameWorld.Data.OwnedTanks);
+        Assert.True(GameWorld.Persistent.Shop.IsPurchased("tank_2"));
+        Assert.Equal(1, GameWorld.Data.TierTanksOwned[0]);
+        FrontendWorld.NoErrors();
+    }
 }

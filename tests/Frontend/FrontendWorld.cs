@@ -51,7 +51,7 @@ public static class FrontendWorld
         tank.Upgrades = upgrade;
         tank.UpgradeMapping = ScriptableObject.CreateInstance<UpgradeMapping>();
         tank.PrefabName = id;
-        ((GameObject)Resources.Load(id, typeof(GameObject))).AddComponent<CamoCompositor>();
+        ((GameObject)Resources.Load(id, typeof(GameObject))).AddComponent<CamoCompositor>().m_material = new Material((Shader)null);
         tank.CamoList = ScriptableObject.CreateInstance<CamoList>();
         tank.CamoList.OriginalMaterial = new Material((Shader)null);
         Wire(tank.CamoList, 0);
@@ -59,8 +59,8 @@ public static class FrontendWorld
         tank.CamoList.SwatchList.Swatches = new List<SwatchItem>();
         for (int i = 0; i < 2; ++i)
         {
-            tank.CamoList.Camos.Add(new CamoItem { ShopId = id + "_camo" + i });
-            tank.CamoList.SwatchList.Swatches.Add(new SwatchItem { ShopId = id + "_swatch" + i });
+            tank.CamoList.Camos.Add(Wire(new CamoItem { ShopId = id + "_camo" + i }, 0));
+            tank.CamoList.SwatchList.Swatches.Add(Wire(new SwatchItem { ShopId = id + "_swatch" + i }, 0));
         }
         return tank;
     }
@@ -87,6 +87,7 @@ public static class FrontendWorld
         PlayerLoop.Build(() =>
         {
             Wire(GameWorld.Data, 1);
+            GameWorld.Set(GameWorld.Persistent, "m_camoRTs", new[] { new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0) });
             Wire(GameWorld.Persistent, 1);
             Wire(GameWorld.Persistent.gameObject.AddComponent<SDFacebook>(), 1);
             FreeTankDealData deal = GameWorld.Get<FreeTankDealData>(GameWorld.Data, "m_freeTankDeal");
@@ -102,8 +103,11 @@ public static class FrontendWorld
         PlayerLoop.Build(() =>
         {
             GameObject globals = new GameObject("Globals");
-            foreach (Type t in new[] { typeof(MissionSettings), typeof(GameResults), typeof(SuppliesSystem), typeof(ChallengeRefresher), typeof(WTFJourneyManager), typeof(PopupManager) })
+            foreach (Type t in new[] { typeof(MissionSettings), typeof(GameResults), typeof(SuppliesSystem), typeof(ChallengeRefresher), typeof(WTFJourneyManager) })
                 Wire(globals.AddComponent(t), 1);
+            GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
+            backdrop.AddComponent<UIWidget>();
+            GameWorld.Set(globals.AddComponent<PopupManager>(), "m_popupBackgroundPrefab", backdrop);
             Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
@@ -121,6 +125,9 @@ public static class FrontendWorld
             preGame.transform.parent = root.transform;
             preGame.AddComponent<PlainScreen>();
             Frontend = root.AddComponent<FrontendManager>();
+            GameObject uiCamera = new GameObject("UICamera");
+            uiCamera.AddComponent<Camera>();
+            GameWorld.Set(Frontend, "m_nguiCamera", uiCamera.AddComponent<UICamera>());
             GameWorld.Set(Frontend, "m_defaultScreen", screens.Length > 0 ? ScreenName(screens[0]) : "PreGameLoad");
         });
         PlayerLoop.Frame();
@@ -164,8 +171,9 @@ public static class FrontendWorld
     }
 
     /// <summary>Fills the unset serialized fields as Unity's loader does; referenced objects become children.</summary>
-    public static T Wire<T>(T target, int depth)
+    public static T Wire<T>(T target, int depth, Component owner = null)
     {
+        owner = owner ?? target as Component;
         for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -175,21 +183,35 @@ public static class FrontendWorld
                 if (ft == typeof(string)) f.SetValue(target, "");
                 else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (typeof(IList).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface) f.SetValue(target, Activator.CreateInstance(ft));
-                else if (!(target is Component)) continue;
-                else if (ft == typeof(GameObject)) f.SetValue(target, Child((Component)(object)target, f.Name));
-                else if (ft == typeof(Transform)) f.SetValue(target, Child((Component)(object)target, f.Name).transform);
+                else if (owner == null) continue;
+                else if (ft == typeof(GameObject)) f.SetValue(target, Child(owner, f.Name));
+                else if (ft == typeof(Transform)) f.SetValue(target, Child(owner, f.Name).transform);
                 else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(target, ScriptableObject.CreateInstance(ft));
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth > 0)
                 {
-                    Component c = Child((Component)(object)target, f.Name).AddComponent(ft);
+                    GameObject go = Child(owner, f.Name);
+                    // A localised label drives the NGUI label beside it.
+                    if (typeof(UILabelLocalised).IsAssignableFrom(ft)) go.AddComponent<UILabel>();
+                    Component c = go.AddComponent(ft);
                     f.SetValue(target, c);
                     if (c is MonoBehaviour) Wire(c, depth - 1);
                 }
                 else if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)
-                    f.SetValue(target, Activator.CreateInstance(ft));
+                    f.SetValue(target, Wire(Activator.CreateInstance(ft), depth, owner));
             }
         }
         return target;
+    }
+
+    /// <summary>A popup the PopupManager creates by id, from a prefab holding T with its fields set.</summary>
+    public static T Popup<T>(string id) where T : Popup
+    {
+        GameObject prefab = (GameObject)Resources.Load("Popups/" + id, typeof(GameObject));
+        T popup = Wire(prefab.AddComponent<T>(), 1);
+        PopupManager.PopupType type = new PopupManager.PopupType { ResourceName = "Popups/" + id };
+        GameWorld.Set(type, "m_popupID", id);
+        GameWorld.Get<List<PopupManager.PopupType>>(PopupManager.Instance, "m_popupTypes").Add(type);
+        return popup;
     }
 
     static GameObject Child(Component parent, string name)
