@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Armourgeddon.Achievements;
 using UnityEngine;
 using Xunit;
 
@@ -50,25 +49,31 @@ public static class GameWorld
     {
         if (Data == null)
         {
-            GameObject root = new GameObject("PersistentGameObject");
-            Ladders = root.AddComponent<LadderManager>();
-            Set(Ladders, "m_ladders", new List<LadderData>());
-            Persistent = root.AddComponent<PersistentGameObject>();
-            Set(Persistent, "m_ladderManager", Ladders);
-            root.AddComponent<GameCenter>();
-            root.AddComponent<AchievementManager>();
-            root.AddComponent<LocalNotificationScheduler>();
+            Persistent = PersistentGameObject.Instance;
+            if (Persistent == null)
+            {
+                Persistent = new GameObject("PersistentGameObject").AddComponent<PersistentGameObject>();
+            }
+            if (GameCenter.Instance == null) Persistent.gameObject.AddComponent<GameCenter>();
+            if (AchievementManager.Instance == null) Persistent.gameObject.AddComponent<AchievementManager>();
+            if (LocalNotificationScheduler.Instance == null) Persistent.gameObject.AddComponent<LocalNotificationScheduler>();
+            Ladders = Persistent.LadderManager;
+            if (Ladders == null)
+            {
+                Ladders = Persistent.gameObject.AddComponent<LadderManager>();
+                Set(Ladders, "m_ladders", new List<LadderData>());
+                Set(Persistent, "m_ladderManager", Ladders);
+            }
 
             PlayerLevelData levels = ScriptableObject.CreateInstance<PlayerLevelData>();
             levels.PlayerLevels = new[]
             {
-                new PlayerLevelData.PlayerLevel { XpThreshold = 0, Level = 1 },
-                new PlayerLevelData.PlayerLevel { XpThreshold = 100, Level = 2 },
+                new PlayerLevelData.PlayerLevel { XpThreshold = 0, Level = 1, LevelNameId = "id_rank_1", LevelInsigniaName = "rank_1" },
+                new PlayerLevelData.PlayerLevel { XpThreshold = 100, Level = 2, LevelNameId = "id_rank_2", LevelInsigniaName = "rank_2" },
                 new PlayerLevelData.PlayerLevel { XpThreshold = 250, Level = 3 },
                 new PlayerLevelData.PlayerLevel { XpThreshold = 500, Level = 4 },
             };
-            GameObject dataObject = new GameObject("PersistentGameData");
-            Data = dataObject.AddComponent<PersistentGameData>();
+            Data = PersistentGameData.Instance ?? new GameObject("PersistentGameData").AddComponent<PersistentGameData>();
             Set(Data, "m_playerLevelData", levels);
         }
 
