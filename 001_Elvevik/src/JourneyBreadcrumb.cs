@@ -70,7 +70,7 @@ public class JourneyBreadcrumb : ScriptableObject
     /// <summary>
     /// Removes from the same set of journeys Drop would visit, auto-drop journeys included.
     /// </summary>
-    public void Remove(List<Journey> journeys = null)
+    public void Remove(List<Journey> journeys)
     {
         List<Journey> removeFromJourneys = GetJourneys(journeys);
 
