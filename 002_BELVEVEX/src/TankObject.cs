@@ -42,14 +42,13 @@ public class TankObject : MonoBehaviour
     }
 
     /// <summary>
-    /// At the end of a round the body goes back to being moved by physics alone, so the last hit
-    /// and the destruction throw carry it through the kill cam.
+    /// At the end of a round the body goes back to smoothed physics moves for the kill cam.
     /// </summary>
     public void EnableDefaultInterpolation()
     {
         if (rigidbody != null)
         {
-            rigidbody.isKinematic = false;
+            rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
         }
     }
 }

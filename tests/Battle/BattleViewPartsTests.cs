@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,16 +8,6 @@ namespace Tests.Battle
     public class BattleViewPartsTests
     {
         public BattleViewPartsTests() { PlayerLoop.Reset(); }
-
-        // Sets a serialized field as Unity's scene loader would.
-        static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-        }
 
         static OrbitCameraFrameProvider Orbit(Vector3 targetPosition)
         {
@@ -41,7 +30,7 @@ namespace Tests.Battle
             Waypoint waypoint = point.AddComponent<Waypoint>();
             BELVEVEX_VFXSequence sequence = point.AddComponent<BELVEVEX_VFXSequence>();
             BELVEVEX_VFXItem item = new BELVEVEX_VFXItem();
-            Set(item, "m_object", fx);
+            BattleScene.Set(item, "m_object", fx);
             sequence.m_list = new List<BELVEVEX_VFXItem> { item };
             waypoint.Init();
 
