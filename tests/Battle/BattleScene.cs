@@ -6,7 +6,8 @@ using UnityEngine;
 namespace Tests.Battle
 {
     // The battle scene's root objects with their serialized fields, as the scene file holds them;
-    // LevelLoader then sets the battle up from the default battle settings.
+    // LevelLoader then sets the battle up from the default battle settings. Left out: the HUD
+    // (inactive) and BattleStateManager, whose state graph is editor-made data.
     class BattleScene
     {
         public BattleGameAB Game;

@@ -110,7 +110,7 @@ namespace Tests.Battle
             DefaultMechanic player = (DefaultMechanic)s.PlayerUnit;
 
             Assert.True(BattleScene.RunUntil(() => player.State == TankState.Aiming));
-            Assert.True(BattleScene.RunUntil(() => Mathf.Abs(player.AimBar.CursorPosition) < 0.5f));
+            Assert.True(BattleScene.RunUntil(() => Mathf.Abs(player.AimBar.CursorPosition) < 0.1f));
             s.Tap();
 
             Assert.True(BattleScene.RunUntil(() => s.Game.State != BattleConstants.BattleState.Combat, 30));
