@@ -73,6 +73,14 @@ public static class FrontendWorld
     {
         PlayerLoop.Reset();
         PlayerPrefs.DeleteAll();
+        // A fresh start: singletons left pointing at destroyed objects are gone.
+        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
+                {
+                    UnityEngine.Object o = (UnityEngine.Object)f.GetValue(null);
+                    if (!ReferenceEquals(o, null) && !o) f.SetValue(null, null);
+                }
         Application.internetReachability = NetworkReachability.NotReachable;
         List<ShopItem> shop = new List<ShopItem>(items);
         List<PlayerTank> tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) };
