@@ -59,7 +59,7 @@ public class FrontendScreenTests
             new Achievement { Id = "hunter", Title = "", UnachievedDescription = "Destroy 4 tanks", Category = AchievementCategory.NumberOfKills, Target = 4 },
         });
         GameWorld.Data.AddCash(100, false);
-        GameWorld.Persistent.Shop.PurchaseItem("tank_1_up0", Shop.PurchaseMethod.Cash);
+        GameWorld.Persistent.Shop.PurchaseItem("tank_1_up00", Shop.PurchaseMethod.Cash);
         GameWorld.Data.TotalNumberOfTanksKilled = 1;
         AchievementManager.Instance.Init();
 
@@ -149,5 +149,58 @@ public class FrontendScreenTests
         Assert.True(GameWorld.Persistent.Shop.IsPurchased("tank_2"));
         Assert.Equal(1, GameWorld.Data.TierTanksOwned[0]);
         FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void BuyingAnUpgradeEquipsItAndAnOwnedLevelCanBeEquippedAgain()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(UpgradesNew));
+        UpgradesNew upgrades = FrontendWorld.Screen<UpgradesNew>();
+        List<UpgradeLevelButton> levels = GameWorld.Get<List<UpgradeLevelButton>>(upgrades, "m_upgradeLevelButtons");
+        for (int level = -1; level < 5; ++level)
+            levels.Add(Scene<UpgradeLevelButton>(upgrades, "Level" + level, "m_upgradeLevel", level));
+        GameWorld.Set(upgrades, "m_upgradeDescriptions", new[] { "id_main_gun", "id_ammo" });
+        TabController tabs = GameWorld.Get<TabController>(upgrades, "m_upgradeTabController");
+        for (int part = 0; part < 2; ++part)
+        {
+            GameWorld.Get<List<UpgradeComponent>>(upgrades, "m_upgradeImageRoots").Add(Scene<UpgradeComponent>(upgrades, "Image" + part));
+            GameWorld.Get<List<TabButton>>(tabs, "m_tabs").Add(Scene<UpgradeTabButton>(tabs, "Tab" + part, "m_screenTab", (UpgradesNew.UpgradeTab)part));
+        }
+        FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
+        GameWorld.Data.AddCash(150, false);
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnUpgradesClicked");
+        PlayerLoop.Run(10);
+        // The next level of the cheapest affordable part is picked: the main gun's first.
+        FrontendWorld.Click(upgrades, "BuyWithCash");
+        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
+        Assert.Equal("tank_1_up00", popup.ItemID);
+        popup.SendMessage("OnYesClicked", popup.gameObject);
+        PlayerLoop.Run(3);
+        Assert.Equal(50, GameWorld.Data.Cash);
+        Assert.Equal(0, GameWorld.Data.GetBoughtUpgradeLevelForTank("tank_1", 0));
+        Assert.Equal(0, GameWorld.Data.GetUpgradeLevelForTank("tank_1", 0));
+
+        // Back to the tank's own part, then the bought one again.
+        FrontendWorld.Click(upgrades, "OnUpgradeLevelClicked", levels[0].gameObject);
+        FrontendWorld.Click(upgrades, "EquipUpgrade");
+        Assert.Equal(-1, GameWorld.Data.GetUpgradeLevelForTank("tank_1", 0));
+        Assert.Equal(10, GameWorld.Get<UpgradeSlider>(upgrades, "m_statSliderOne").StatValue);
+        FrontendWorld.Click(upgrades, "OnUpgradeLevelClicked", levels[1].gameObject);
+        FrontendWorld.Click(upgrades, "EquipUpgrade");
+        Assert.Equal(0, GameWorld.Data.GetUpgradeLevelForTank("tank_1", 0));
+        Assert.Equal(11, GameWorld.Get<UpgradeSlider>(upgrades, "m_statSliderOne").StatValue);
+        Assert.True(GameWorld.Get<GameObject>(levels[1], "m_equippedRoot").activeSelf);
+        FrontendWorld.NoErrors();
+    }
+
+    /// <summary>A child object of the screen holding T, its fields set as the scene has them.</summary>
+    static T Scene<T>(Component parent, string name, params object[] fields) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        T c = FrontendWorld.Wire(go.AddComponent<T>(), 1);
+        for (int i = 0; i < fields.Length; i += 2) GameWorld.Set(c, (string)fields[i], fields[i + 1]);
+        return c;
     }
 }

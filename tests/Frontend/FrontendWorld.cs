@@ -27,19 +27,24 @@ public static class FrontendWorld
     public static readonly List<string> Errors = new List<string>();
 
     /// <summary>
-    /// A tank with one upgradeable part of three levels (shop ids id_up0..2); its shop item costs 1000 cash.
+    /// A tank with two upgradeable parts (main gun, ammo) of five levels, shop ids id_up{part}{level};
+    /// stat bar n starts at 10 and part n-1 adds its level number.
     /// </summary>
     public static PlayerTank Tank(string id, int tier)
     {
         Upgrade upgrade = ScriptableObject.CreateInstance<Upgrade>();
-        UpgradeItem part = new UpgradeItem();
-        for (int level = 0; level < 3; ++level)
+        for (int item = 0; item < 2; ++item)
         {
-            UpgradeLevel upgradeLevel = new UpgradeLevel { ShopId = id + "_up" + level };
-            upgradeLevel.SetProperty("damage", level + 1);
-            part.Levels.Add(upgradeLevel);
+            UpgradeItem part = new UpgradeItem();
+            for (int level = 0; level < 5; ++level)
+            {
+                UpgradeLevel upgradeLevel = new UpgradeLevel { ShopId = id + "_up" + item + level };
+                for (int bar = 1; bar <= 4; ++bar) upgradeLevel.SetProperty("UIBAR" + bar, bar == item + 1 ? level + 1 : 0);
+                part.Levels.Add(upgradeLevel);
+            }
+            upgrade.Items.Add(part);
         }
-        upgrade.Items.Add(part);
+        for (int bar = 1; bar <= 4; ++bar) upgrade.Defaults.Add(new Property("UIBAR" + bar, 10));
         PlayerTank tank = ScriptableObject.CreateInstance<PlayerTank>();
         tank.name = id;
         tank.ID = id;
@@ -66,8 +71,8 @@ public static class FrontendWorld
     }
 
     /// <summary>
-    /// Two tanks on tier 0: tank_1, owned and current, and tank_2 for 1000 cash; each with three
-    /// upgrade levels at 100 cash (10 gold) a level; plus the given items.
+    /// Two tanks on tier 0: tank_1, owned and current, and tank_2 for 1000 cash; each with two parts
+    /// of five upgrade levels at 100 cash a level number (or 10 gold); plus the given items.
     /// </summary>
     public static void Build(ShopItem[] items, params Type[] screens)
     {
@@ -87,7 +92,7 @@ public static class FrontendWorld
         foreach (PlayerTank tank in tanks)
         {
             shop.Add(GameWorld.Item(tank.ID, ShopItem.ShopItemType.Tank, 1000, 50));
-            for (int i = 0; i < 3; ++i) shop.Add(GameWorld.Item(tank.ID + "_up" + i, ShopItem.ShopItemType.Upgrade, 100, 10));
+            for (int i = 0; i < 10; ++i) shop.Add(GameWorld.Item(tank.ID + "_up" + i / 5 + i % 5, ShopItem.ShopItemType.Upgrade, 100 * (i % 5 + 1), 10));
             for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_camo" + i, ShopItem.ShopItemType.Camo, 200, 20));
             for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_swatch" + i, ShopItem.ShopItemType.Swatch, 50, 5));
         }
