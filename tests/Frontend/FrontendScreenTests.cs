@@ -194,6 +194,46 @@ public class FrontendScreenTests
         FrontendWorld.NoErrors();
     }
 
+    [Fact]
+    public void ChoosingAndBuyingACamoInPersonaliseKeepsItOnTheTank()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(PersonaliseNew));
+        PersonaliseNew personalise = FrontendWorld.Screen<PersonaliseNew>();
+        PlayerLoop.Build(() =>
+        {
+            FrontendWorld.Wire(new GameObject("GarageView").AddComponent<GarageView>(), 1);
+            FrontendWorld.Wire(new GameObject("ChallengeTankView").AddComponent<ChallengeTankView>(), 1);
+        });
+        TabController tabs = GameWorld.Get<TabController>(personalise, "m_tabController");
+        GameWorld.Get<List<TabButton>>(tabs, "m_tabs").Add(Scene<SwatchCategoryTabButton>(tabs, "Premium"));
+        FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
+        GameWorld.Data.AddCash(250, false);
+        PlayerLoop.Run(2);
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnCustomClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal("Personalise", FrontendWorld.Frontend.CurrentScreen.name);
+        Transform camos = GameWorld.Get<UIGrid>(personalise, "m_camoButtonGrid").transform;
+        Assert.Equal(2, camos.childCount);
+
+        FrontendWorld.Click(personalise, "OnCamo", camos.GetChild(1).gameObject);
+        Assert.Equal(1, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
+        FrontendWorld.Click(personalise, "PurchaseCamoWithCash");
+        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
+        Assert.Equal("tank_1_camo1", popup.ItemID);
+        popup.SendMessage("OnYesClicked", popup.gameObject);
+        PlayerLoop.Run(3);
+        Assert.Equal(50, GameWorld.Data.Cash);
+        Assert.True(GameWorld.Persistent.Shop.IsPurchased("tank_1_camo1"));
+
+        // Bought means equipped: leaving keeps it.
+        FrontendWorld.Frontend.GoBack();
+        PlayerLoop.Run(10);
+        Assert.Equal("Garage", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.Equal(1, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
+        FrontendWorld.NoErrors();
+    }
+
     /// <summary>A child object of the screen holding T, its fields set as the scene has them.</summary>
     static T Scene<T>(Component parent, string name, params object[] fields) where T : Component
     {

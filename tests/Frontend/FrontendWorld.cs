@@ -56,7 +56,11 @@ public static class FrontendWorld
         tank.Upgrades = upgrade;
         tank.UpgradeMapping = ScriptableObject.CreateInstance<UpgradeMapping>();
         tank.PrefabName = id;
-        ((GameObject)Resources.Load(id, typeof(GameObject))).AddComponent<CamoCompositor>().m_material = new Material((Shader)null);
+        GameObject prefab = (GameObject)Resources.Load(id, typeof(GameObject));
+        prefab.AddComponent<CamoCompositor>().m_material = new Material((Shader)null);
+        prefab.AddComponent<PlayParticles>();
+        Wire(prefab.AddComponent<TurretControl>(), 0);
+        prefab.AddComponent<Rigidbody>();
         tank.CamoList = ScriptableObject.CreateInstance<CamoList>();
         tank.CamoList.OriginalMaterial = new Material((Shader)null);
         Wire(tank.CamoList, 0);
@@ -88,7 +92,8 @@ public static class FrontendWorld
                 }
         Application.internetReachability = NetworkReachability.NotReachable;
         List<ShopItem> shop = new List<ShopItem>(items);
-        List<PlayerTank> tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) };
+        List<PlayerTank> tanks = null;
+        PlayerLoop.Build(() => tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) });
         foreach (PlayerTank tank in tanks)
         {
             shop.Add(GameWorld.Item(tank.ID, ShopItem.ShopItemType.Tank, 1000, 50));
@@ -97,10 +102,14 @@ public static class FrontendWorld
             for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_swatch" + i, ShopItem.ShopItemType.Swatch, 50, 5));
         }
         GameWorld.Reset(shop.ToArray());
+        // The profile's cached camo choices go with the rest of the old profile.
+        GameWorld.Get<IDictionary>(PlayerProfile.Instance, "m_camos").Clear();
         PlayerLoop.Build(() =>
         {
             Wire(GameWorld.Data, 1);
-            GameWorld.Set(GameWorld.Persistent, "m_camoRTs", new[] { new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0) });
+            RenderTexture[] camoTargets = new RenderTexture[5];
+            for (int i = 0; i < camoTargets.Length; ++i) camoTargets[i] = new RenderTexture(256, 256, 0);
+            GameWorld.Set(GameWorld.Persistent, "m_camoRTs", camoTargets);
             Wire(GameWorld.Persistent, 1);
             Wire(GameWorld.Persistent.gameObject.AddComponent<SDFacebook>(), 1);
             FreeTankDealData deal = GameWorld.Get<FreeTankDealData>(GameWorld.Data, "m_freeTankDeal");
