@@ -234,6 +234,39 @@ public class FrontendScreenTests
         FrontendWorld.NoErrors();
     }
 
+    [Fact]
+    public void AGoldPackPressedInTheStoreIsNotPaidForAndGivesNothing()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(StoreNew));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        StoreProduct pack = new StoreProduct { ProductIdentifier = "btgold_2_en", Title = "Gold pack", Type = StoreProduct.ProductType.Gold, Category = "Gold", AmountGiven = 100 };
+        FrontendWorld.Popup<SimplePopup>("Simple");
+        PlayerLoop.Build(() =>
+        {
+            IAPManager iap = FrontendWorld.Wire(new GameObject("IAPManager").AddComponent<IAPManager>(), 1);
+            GameWorld.Get<StoreProductsData>(iap, "m_productsData").Products.Add(pack);
+        });
+        StoreNew store = FrontendWorld.Screen<StoreNew>();
+
+        FrontendWorld.Goto("Store");
+        PlayerLoop.Run(120);
+        // Billing answers not supported: the store never gets its catalogue, keeps waiting and lists no packs.
+        Assert.False(IAPManager.Instance.Initialised);
+        Assert.True(GameWorld.Get<GameObject>(store, "m_spinner").activeSelf);
+        Assert.Equal(0, GameWorld.Get<UIGrid>(store, "m_shownProductsContainer").transform.childCount);
+
+        StoreProductButton button = (StoreProductButton)Object.Instantiate(GameWorld.Get<StoreProductButton>(store, "m_storeButtonPrefab"));
+        button.Product = pack;
+        button.View = StoreProductButton.ProductView.Gold;
+        FrontendWorld.Click(store, "OnProductPressed", button.gameObject);
+        PlayerLoop.Run(120);
+        // No Google account on the device: the player is asked to sign in and nothing is bought.
+        Assert.NotNull(Object.FindObjectOfType(typeof(SimplePopup)));
+        Assert.Equal(0, GameWorld.Data.Gold);
+        Assert.False(GameWorld.Data.IsVIP);
+        FrontendWorld.NoErrors();
+    }
+
     /// <summary>A child object of the screen holding T, its fields set as the scene has them.</summary>
     static T Scene<T>(Component parent, string name, params object[] fields) where T : Component
     {

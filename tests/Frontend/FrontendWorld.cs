@@ -130,7 +130,13 @@ public static class FrontendWorld
             GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
             backdrop.AddComponent<UIWidget>();
             GameWorld.Set(globals.AddComponent<PopupManager>(), "m_popupBackgroundPrefab", backdrop);
-            Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
+            ToolBar toolBar = Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
+            Animation banner = GameWorld.Get<Animation>(toolBar.DealBar, "m_rootAnimation");
+            foreach (string clip in new[] { "m_simpleBannerAnimation", "m_extendedBannerAnimation" })
+            {
+                GameWorld.Set(toolBar.DealBar, clip, clip);
+                banner.AddClip(new AnimationClip { length = 0.5f }, clip);
+            }
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
