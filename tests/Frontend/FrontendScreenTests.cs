@@ -267,6 +267,47 @@ public class FrontendScreenTests
         FrontendWorld.NoErrors();
     }
 
+    [Fact]
+    public void ChoosingACampaignMissionAndEngagingItAsksForTheBattle()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(CampaignMap));
+        LadderData ladder = ScriptableObject.CreateInstance<LadderData>();
+        ladder.LadderID = "campaign_0";
+        ladder.LadderType = LadderData.LadderMissionType.Campaign;
+        for (int i = 0; i < 2; ++i)
+        {
+            LadderMissionData mission = new LadderMissionData { CashReward = 100 * (i + 1), SuppliesRequired = i + 1 };
+            mission.TargetsGroup1.Add(ScriptableObject.CreateInstance<EnemyTank>());
+            ladder.Missions.Add(mission);
+        }
+        GameWorld.Ladders.Ladders.Add(ladder);
+        ladder.Missions[0].GetBattleSettings("campaign_0", 0).SetMissionComplete();
+        CampaignMap map = FrontendWorld.Screen<CampaignMap>();
+        GameWorld.Set(map, "m_campaignDisplayInfos", new[] { new CampaignMap.CampaignDisplayInfo() });
+        UIDraggablePanel pages = GameWorld.Get<UIDraggablePanel>(map, "m_pageDragPanel");
+        pages.gameObject.AddComponent<UIPanel>();
+        pages.gameObject.AddComponent<UISpringPanel>();
+        CampaignMapPage page = GameWorld.Get<CampaignMapPage>(map, "m_mapPagePrefab");
+        FrontendWorld.Wire(GameWorld.Get<CampaignMapButton>(page, "m_buttonPrefab"), 1);
+        int supplies = SuppliesSystem.Instance.CurrentEnergy;
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnNextClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal("CampaignMap", FrontendWorld.Frontend.CurrentScreen.name);
+        Transform buttons = GameWorld.Get<UIGrid>(GameWorld.Get<List<CampaignMapPage>>(map, "m_pages")[0], "m_buttonGrid").transform;
+        Assert.Equal(2, buttons.childCount);
+
+        buttons.GetChild(1).SendMessage("OnClick");
+        FrontendWorld.Click(map, "Engage");
+        PlayerLoop.Run(30);
+        Assert.Equal("PreGameLoad", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.Equal(supplies - 2, SuppliesSystem.Instance.CurrentEnergy);
+        Assert.Equal("campaign_0", MissionSettings.Instance.CurrentBattleSettings.LadderID);
+        Assert.Equal(1, MissionSettings.Instance.CurrentBattleSettings.MissionNumber);
+        Assert.Equal(200, GameResults.Instance.CashReward);
+        FrontendWorld.NoErrors();
+    }
+
     /// <summary>A child object of the screen holding T, its fields set as the scene has them.</summary>
     static T Scene<T>(Component parent, string name, params object[] fields) where T : Component
     {

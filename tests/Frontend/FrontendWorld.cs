@@ -143,6 +143,7 @@ public static class FrontendWorld
             Wire(camera.AddComponent<CameraFadeScript>(), 1);
             GameWorld.Set(camera.AddComponent<CameraController>(), "m_frameProvider", Wire(camera.AddComponent<CameraLookAtScript>(), 1));
             GameObject root = new GameObject("Frontend");
+            root.AddComponent<UIRoot>().manualHeight = 640;
             foreach (Type t in screens)
             {
                 GameObject screen = new GameObject(ScreenName(t));
