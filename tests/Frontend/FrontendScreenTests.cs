@@ -308,6 +308,48 @@ public class FrontendScreenTests
         FrontendWorld.NoErrors();
     }
 
+    [Fact]
+    public void PostGamePaysOutAWonBattleAndGoesBackToTheFrontend()
+    {
+        FrontendWorld.Persistent(new ShopItem[0]);
+        GameResults results = GameResults.Instance;
+        Tests.Battle.BattleScene battle = Tests.Battle.BattleScene.Build((p, e) =>
+        {
+            e.DefaultHitPoints = 10f;
+            p.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+            e.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+        });
+        // The mission's reward, as the campaign map set it up.
+        MissionSettings.Instance.CurrentBattleSettings.m_cashReward = 100;
+        MissionSettings.Instance.CurrentBattleSettings.m_goldReward = 5;
+        battle.Game.IsTargetFiringOff = true;
+        DefaultMechanic player = (DefaultMechanic)battle.PlayerUnit;
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => player.State == TankState.Aiming));
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => Mathf.Abs(player.AimBar.CursorPosition) < 0.1f));
+        battle.Tap();
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => battle.Game.State == Battle.BattleConstants.BattleState.PostGame));
+
+        // The battle HUD's results screen, hidden until the battle is over.
+        PostGame post = null;
+        PlayerLoop.Build(() =>
+        {
+            post = new GameObject("PostGame").AddComponent<PostGame>();
+            post.HUDConnector = new GameObject("HUD").AddComponent<BattleHUDConnector>();
+            FrontendWorld.Wire(post, 2);
+        });
+        post.gameObject.SetActive(true);
+        PlayerLoop.Run(3);
+        PlayerLoop.RegisterScene("01-FrontEndLoader", () => { });
+        FrontendWorld.NoErrors();
+        FrontendWorld.Click(post, "OnNextClicked");
+
+        Assert.Equal(GameResults.GameResult.Win, results.CurrentGameResult);
+        Assert.Equal(100, GameWorld.Data.Cash);
+        Assert.Equal(5, GameWorld.Data.Gold);
+        Assert.Equal(1, GameWorld.Data.TotalWins);
+        Assert.Equal("01-FrontEndLoader", Application.loadedLevelName);
+    }
+
     /// <summary>A child object of the screen holding T, its fields set as the scene has them.</summary>
     static T Scene<T>(Component parent, string name, params object[] fields) where T : Component
     {

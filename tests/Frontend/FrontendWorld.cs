@@ -80,52 +80,11 @@ public static class FrontendWorld
     /// </summary>
     public static void Build(ShopItem[] items, params Type[] screens)
     {
-        PlayerLoop.Reset();
-        PlayerPrefs.DeleteAll();
-        // A fresh start: singletons left pointing at destroyed objects are gone.
-        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
-                {
-                    UnityEngine.Object o = (UnityEngine.Object)f.GetValue(null);
-                    if (!ReferenceEquals(o, null) && !o) f.SetValue(null, null);
-                }
-        Application.internetReachability = NetworkReachability.NotReachable;
-        List<ShopItem> shop = new List<ShopItem>(items);
-        List<PlayerTank> tanks = null;
-        PlayerLoop.Build(() => tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) });
-        foreach (PlayerTank tank in tanks)
-        {
-            shop.Add(GameWorld.Item(tank.ID, ShopItem.ShopItemType.Tank, 1000, 50));
-            for (int i = 0; i < 10; ++i) shop.Add(GameWorld.Item(tank.ID + "_up" + i / 5 + i % 5, ShopItem.ShopItemType.Upgrade, 100 * (i % 5 + 1), 10));
-            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_camo" + i, ShopItem.ShopItemType.Camo, 200, 20));
-            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_swatch" + i, ShopItem.ShopItemType.Swatch, 50, 5));
-        }
-        GameWorld.Reset(shop.ToArray());
-        // The profile's cached camo choices go with the rest of the old profile.
-        GameWorld.Get<IDictionary>(PlayerProfile.Instance, "m_camos").Clear();
-        PlayerLoop.Build(() =>
-        {
-            Wire(GameWorld.Data, 1);
-            RenderTexture[] camoTargets = new RenderTexture[5];
-            for (int i = 0; i < camoTargets.Length; ++i) camoTargets[i] = new RenderTexture(256, 256, 0);
-            GameWorld.Set(GameWorld.Persistent, "m_camoRTs", camoTargets);
-            Wire(GameWorld.Persistent, 1);
-            Wire(GameWorld.Persistent.gameObject.AddComponent<SDFacebook>(), 1);
-            FreeTankDealData deal = GameWorld.Get<FreeTankDealData>(GameWorld.Data, "m_freeTankDeal");
-            GameWorld.Set(deal, "m_freeTankShopID", "tank_2");
-            GameWorld.Set(Wire(GameWorld.Persistent.gameObject.AddComponent<FreeTankDealView>(), 1), "m_dealData", deal);
-            TankManager manager = new GameObject("TankManager").AddComponent<TankManager>();
-            GameWorld.Set(manager, "m_tanks", tanks);
-            Wire(manager, 1);
-        });
-        GameWorld.Set(GameWorld.Data, "m_defaultSelectedTank", "tank_1");
-        Errors.Clear();
-        Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + trace); });
+        Persistent(items);
         PlayerLoop.Build(() =>
         {
             GameObject globals = new GameObject("Globals");
-            foreach (Type t in new[] { typeof(MissionSettings), typeof(GameResults), typeof(SuppliesSystem), typeof(ChallengeRefresher), typeof(WTFJourneyManager) })
+            foreach (Type t in new[] { typeof(MissionSettings), typeof(ChallengeRefresher), typeof(WTFJourneyManager) })
                 Wire(globals.AddComponent(t), 1);
             GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
             backdrop.AddComponent<UIWidget>();
@@ -163,6 +122,57 @@ public static class FrontendWorld
         GameWorld.Persistent.Shop.PurchaseItem("tank_1", Shop.PurchaseMethod.Redemption);
         SuppliesSystem.Instance.Init();
         SuppliesSystem.Instance.ReplenishEnergy();
+    }
+
+    /// <summary>
+    /// A fresh start with only the objects kept across scenes: the player's data, the shop and the tanks.
+    /// </summary>
+    public static void Persistent(ShopItem[] items)
+    {
+        PlayerLoop.Reset();
+        PlayerPrefs.DeleteAll();
+        // A fresh start: singletons left pointing at destroyed objects are gone.
+        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
+                {
+                    UnityEngine.Object o = (UnityEngine.Object)f.GetValue(null);
+                    if (!ReferenceEquals(o, null) && !o) f.SetValue(null, null);
+                }
+        Application.internetReachability = NetworkReachability.NotReachable;
+        List<ShopItem> shop = new List<ShopItem>(items);
+        List<PlayerTank> tanks = null;
+        PlayerLoop.Build(() => tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) });
+        foreach (PlayerTank tank in tanks)
+        {
+            shop.Add(GameWorld.Item(tank.ID, ShopItem.ShopItemType.Tank, 1000, 50));
+            for (int i = 0; i < 10; ++i) shop.Add(GameWorld.Item(tank.ID + "_up" + i / 5 + i % 5, ShopItem.ShopItemType.Upgrade, 100 * (i % 5 + 1), 10));
+            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_camo" + i, ShopItem.ShopItemType.Camo, 200, 20));
+            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_swatch" + i, ShopItem.ShopItemType.Swatch, 50, 5));
+        }
+        GameWorld.Reset(shop.ToArray());
+        // The profile's cached camo choices go with the rest of the old profile.
+        GameWorld.Get<IDictionary>(PlayerProfile.Instance, "m_camos").Clear();
+        PlayerLoop.Build(() =>
+        {
+            Wire(GameWorld.Data, 1);
+            RenderTexture[] camoTargets = new RenderTexture[5];
+            for (int i = 0; i < camoTargets.Length; ++i) camoTargets[i] = new RenderTexture(256, 256, 0);
+            GameWorld.Set(GameWorld.Persistent, "m_camoRTs", camoTargets);
+            Wire(GameWorld.Persistent, 1);
+            Wire(GameWorld.Persistent.gameObject.AddComponent<SDFacebook>(), 1);
+            FreeTankDealData deal = GameWorld.Get<FreeTankDealData>(GameWorld.Data, "m_freeTankDeal");
+            GameWorld.Set(deal, "m_freeTankShopID", "tank_2");
+            GameWorld.Set(Wire(GameWorld.Persistent.gameObject.AddComponent<FreeTankDealView>(), 1), "m_dealData", deal);
+            Wire(GameWorld.Persistent.gameObject.AddComponent<SuppliesSystem>(), 1);
+            Wire(GameWorld.Persistent.gameObject.AddComponent<GameResults>(), 1);
+            TankManager manager = new GameObject("TankManager").AddComponent<TankManager>();
+            GameWorld.Set(manager, "m_tanks", tanks);
+            Wire(manager, 1);
+        });
+        GameWorld.Set(GameWorld.Data, "m_defaultSelectedTank", "tank_1");
+        Errors.Clear();
+        Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + trace); });
     }
 
     public static string ScreenName(Type t)
