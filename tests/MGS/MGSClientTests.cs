@@ -9,80 +9,92 @@ using Xunit;
 public class MGSClientTests
 {
     /// <summary>
-    /// As PostGame and ChallengeMode call it: the challenger finds an opponent, creates a one-turn
-    /// challenge and plays; the opponent lists it, answers with a lower score and reads the
-    /// result; the challenger then sees the win and the ranking points that came with it.
+    /// The challenger sends a turn carrying MultiplayerChallengeSelector's metadata, as PostGame
+    /// does; the opponent's ChallengeRefresher counts it as incoming, the opponent decodes the
+    /// challenger's tanks, answers with a lower score and reads the result; the challenger's
+    /// ChallengeRefresher then counts a finished challenge, won, with ranking points gained.
     /// </summary>
     [Fact]
     public void ChallengeRoundTrip()
     {
+        FrontendWorld.Build(new ShopItem[0]);
+        EnemyTank[] enemies = { Enemy("enemy_1"), Enemy("enemy_2") };
         UserDTO opponent = MGSWorld.LogIn("device-opponent");
         UserDTO challenger = MGSWorld.LogIn("device-challenger");
 
         IMGSResult<List<ChallengeParticipantDTO>> found = MGSWorld.Await<IMGSResult<List<ChallengeParticipantDTO>>>(cb => MGS.Instance.Challenges.FindParticipants(1, cb));
-        Assert.Equal(MGSResultStatus.Success, found.Status);
-        LimitedUserDTO challenged = found.Value.Find(p => p.User.Id == opponent.Id).User;
-
+        Assert.Equal(opponent.Id, found.Value[0].User.Id);
         ChallengeCreateRequest request = new ChallengeCreateRequest
         {
             ChallengeScoringMode = ChallengeDTO.ScoringMode.BestOf,
             ChallengeTurnMode = ChallengeDTO.TurnMode.IGoYouGo,
             NumberOfTurns = 1,
-            Participants = new List<int> { challenger.Id, challenged.Id },
+            Participants = new List<int> { challenger.Id, found.Value[0].User.Id },
             Duration = TimeSpan.FromHours(24)
         };
+        MultiplayerChallengeSelector.ChallengeMetaData sent = new MultiplayerChallengeSelector.ChallengeMetaData
+        {
+            Enemies = enemies, ChallengerTank = PersistentGameData.Instance.CurrentTank, ChallengerTankTPI = 140, PerfectShots = 3, BattleTime = 61.5f
+        };
         IMGSResult<ChallengeDTO> created = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.CreateChallange(request, cb));
-        IMGSResult<ChallengeDTO> sent = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.SubmitTurn(new ChallengeTurnDTO { Score = 1200, MetaData = "AQID" }, created.Value.Id, cb));
-        Assert.Equal(ChallengeDTO.ParticipantState.WaitingForOponents, sent.Value.CurrentState);
+        ChallengeTurnDTO turn = new ChallengeTurnDTO { Score = 1200, MetaData = MultiplayerChallengeSelector.SerializeChallenge(sent) };
+        MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.SubmitTurn(turn, created.Value.Id, cb));
 
         MGSWorld.LogIn("device-opponent");
-        IMGSResult<List<ChallengeDTO>> incoming = MGSWorld.Await<IMGSResult<List<ChallengeDTO>>>(cb => MGS.Instance.Challenges.GetChalenges(cb));
-        ChallengeDTO challenge = incoming.Value.Find(c => c.Id == created.Value.Id);
-        Assert.Equal(ChallengeDTO.ParticipantState.WaitingForTurn, challenge.CurrentState);
-        ChallengeTurnDTO theirTurn = challenge.Participants.Find(p => p.User.Id != MGS.Instance.User.Id).Turns[0];
-        Assert.Equal("AQID", theirTurn.MetaData);
+        ChallengeDTO incoming = Refresh().Find(c => c.Id == created.Value.Id);
+        Assert.Equal(1, ChallengeRefresher.Instance.NumIncomingChallenges);
+        Assert.True(PersistentGameData.Instance.HasChallengeNotifications);
+        ChallengeParticipantDTO them = incoming.Participants.Find(p => p.User.Id != MGS.Instance.User.Id);
+        MultiplayerChallengeSelector.ChallengeMetaData received = MultiplayerChallengeSelector.DeserializeChallenge(them.Turns[0].MetaData);
+        Assert.Equal(enemies, received.Enemies);
+        Assert.Equal("tank_1", received.ChallengerTank.ID);
+        Assert.Equal(140, received.ChallengerTankTPI);
 
-        IMGSResult<ChallengeDTO> answered = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.SubmitTurn(new ChallengeTurnDTO { Score = theirTurn.Score - 300 }, challenge.Id, cb));
+        IMGSResult<ChallengeDTO> answered = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.SubmitTurn(new ChallengeTurnDTO { Score = them.Turns[0].Score - 300 }, incoming.Id, cb));
         Assert.Equal(ChallengeResultDTO.ChallengeResult.Lost, answered.Value.ResultState);
-        IMGSResult<ChallengeDTO> read = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.MarkChallengeResultRead(challenge.Id, cb));
+        IMGSResult<ChallengeDTO> read = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.MarkChallengeResultRead(incoming.Id, cb));
         Assert.Equal(ChallengeDTO.ParticipantState.ResultsAcknowledged, read.Value.CurrentState);
 
         MGSWorld.LogIn("device-challenger");
-        IMGSResult<List<ChallengeDTO>> mine = MGSWorld.Await<IMGSResult<List<ChallengeDTO>>>(cb => MGS.Instance.Challenges.GetChalenges(cb));
-        ChallengeDTO result = mine.Value.Find(c => c.Id == challenge.Id);
-        Assert.Equal(ChallengeDTO.ParticipantState.Finished, result.CurrentState);
+        ChallengeDTO result = Refresh().Find(c => c.Id == incoming.Id);
+        Assert.Equal(1, ChallengeRefresher.Instance.NumFinishedChallenges);
         Assert.Equal(ChallengeResultDTO.ChallengeResult.Win, result.ResultState);
         Assert.True(result.Participants.Find(p => p.UserId == challenger.Id).RankChange.Delta > 0);
+        FrontendWorld.NoErrors();
     }
 
     /// <summary>
-    /// As ChallengeResultsScreen's tutorial reward and ChallengeLeaderboard's pages use it.
+    /// Points submitted to the ranked board (as the challenge tutorial's reward is) show when the
+    /// player opens ChallengeLeaderboard: points and the player's row at rank 1, on the board the
+    /// selector found by name.
     /// </summary>
     [Fact]
     public void LeaderboardSubmitAndReadBack()
     {
-        UserDTO me = MGSWorld.LogIn("device-leader");
-        List<LeaderboardDTO> boards = null;
-        MGS.Instance.Leaderboards.GetLeaderboards((lb, success, code) => boards = lb);
-        MGSWorld.RunUntil(() => boards != null);
-        Guid ranked = boards.Find(b => b.Name == MGSWorld.RankedBoard).LeaderboardID;
+        MGSWorld.LogIn("device-leader");
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(ChallengeLeaderboard));
+        ChallengeLeaderboard screen = FrontendWorld.Screen<ChallengeLeaderboard>();
+        MultiplayerChallengeSelector selector = GameWorld.Get<MultiplayerChallengeSelector>(screen, "m_challengeSelector");
+        GameWorld.Set(selector, "m_rankedLeaderboardName", MGSWorld.RankedBoard);
+        bool? found = null;
+        selector.RefreshLeaderboardID(ok => found = ok);
+        MGSWorld.RunUntil(() => found.HasValue);
+        Assert.True(found.Value);
 
         bool? submitted = null;
-        MGS.Instance.Leaderboards.SubmitToLeaderboard(ranked, 100000, ok => submitted = ok);
+        MGS.Instance.Leaderboards.SubmitToLeaderboard(selector.RankedLeaderboardGUID, 100000, ok => submitted = ok);
         MGSWorld.RunUntil(() => submitted.HasValue);
         Assert.True(submitted.Value);
 
-        LeaderboardRecord record = null;
-        MGS.Instance.Leaderboards.GetMyScore(ranked, (r, success, code) => record = r);
-        MGSWorld.RunUntil(() => record != null);
-        Assert.Equal(100000, record.Entry.Value);
-        Assert.Equal(1, record.Entry.Rank);
-
-        LeaderboardViewDTO page = null;
-        MGS.Instance.Leaderboards.GetScores(ranked, 1, record.Entry.Rank, (view, success, code) => page = view);
-        MGSWorld.RunUntil(() => page != null);
-        Assert.Equal(me.Id, page.Entries[0].User.Id);
-        Assert.Equal(page.TotalEntriesCount, page.PagesCount);
+        FrontendWorld.Goto("ChallengeLeaderboard");
+        UILabel points = GameWorld.Get<UILabel>(screen, "m_currentLeaderboardPtsLabel");
+        MGSWorld.RunUntil(() => points.text == "100000");
+        MGSWorld.RunUntil(() => GameWorld.Get<UILabel>(screen, "m_totalActivePlayersLabel").text != "-");
+        List<LeaderboardEntry> rows = GameWorld.Get<List<LeaderboardEntry>>(screen, "m_leaderboardEntries");
+        LeaderboardRecord mine = GameWorld.Get<LeaderboardRecord>(rows[0], "m_relatedRecord");
+        Assert.Equal(MGS.Instance.User.Id, mine.User.Id);
+        Assert.Equal(1, mine.Entry.Rank);
+        FrontendWorld.NoErrors();
     }
 
     /// <summary>
@@ -103,5 +115,22 @@ public class MGSClientTests
         LoginToMGS.Instance.OnMGSLoggedIn -= loggedIn;
         Assert.Equal(MGSStatusCode.revisionMismatch, refusal.Value);
         Assert.False(MGS.Instance.IsLoggedIn);
+    }
+
+    private static EnemyTank Enemy(string id)
+    {
+        EnemyTank tank = ScriptableObject.CreateInstance<EnemyTank>();
+        tank.ID = id;
+        TankManager.Instance.AllTanks.Add(tank);
+        return tank;
+    }
+
+    private static List<ChallengeDTO> Refresh()
+    {
+        List<ChallengeDTO> received = null;
+        ChallengeRefresher.Instance.OnChallengesReceived = (challenges, ok) => received = challenges;
+        ChallengeRefresher.Instance.GetChallenges();
+        MGSWorld.RunUntil(() => received != null);
+        return received;
     }
 }
