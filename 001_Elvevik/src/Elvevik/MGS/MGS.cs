@@ -60,9 +60,9 @@ namespace Elvevik.MGS.MGSClient
                 if (string.IsNullOrEmpty(url))
                 {
                     TextAsset settings = Resources.Load("MGSSettings", typeof(TextAsset)) as TextAsset;
-                    url = settings != null ? settings.text.Trim() : null;
+                    url = settings != null ? settings.text : null;
                 }
-                return string.IsNullOrEmpty(url) ? DefaultBaseUrl : url;
+                return string.IsNullOrEmpty(url) || url.Trim().Length == 0 ? DefaultBaseUrl : url.Trim();
             }
         }
 
