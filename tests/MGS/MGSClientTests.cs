@@ -6,8 +6,16 @@ using UnityEngine;
 using Xunit;
 
 [Collection("MGS")]
-public class MGSClientTests
+public class MGSClientTests : IDisposable
 {
+    /// <summary>
+    /// Each test leaves an empty player loop, as the other areas' tests expect to find it.
+    /// </summary>
+    public void Dispose()
+    {
+        PlayerLoop.Reset();
+    }
+
     /// <summary>
     /// The challenger sends a turn carrying MultiplayerChallengeSelector's metadata, as PostGame
     /// does; the opponent's ChallengeRefresher counts it as incoming, the opponent decodes the
