@@ -89,7 +89,6 @@ namespace Tests.Battle
                     "m_input", input, "m_aimTarget", aim);
                 Set(view, "m_moveableHud", Add<MoveableHUD>(hudObject, "m_HUDConnector", connector));
 
-
                 Add<LevelLoader>(loaderObject, "m_defaultPlayerTank", player, "m_defaultBattleSettings", settings,
                     "m_view", view, "m_controller", gameObject, "m_terrain", terrain, "m_terrainBattleView", new GameObject("TerrainView"));
                 s.Game = game;
