@@ -130,7 +130,7 @@ public class FrontendScreenTests
         GameObject buttonPrefab = GameWorld.Get<ArmsDealerButton>(dealer, "m_armsDealerButtonPrefab").gameObject;
         buttonPrefab.AddComponent<UIButtonMessage>();
         buttonPrefab.AddComponent<UIDragPanelContents>();
-        PurchasePopup purchase = FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
+        FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
         GameWorld.Set(FrontendWorld.Popup<ArmsDealerUpsellPopup>("ArmsDealerUpsellPopup"), "m_premiumColorSprites", new[] { new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>() });
         GameWorld.Data.AddCash(1200, false);
 
@@ -139,10 +139,7 @@ public class FrontendScreenTests
         Assert.Equal("tank_2", GameWorld.Data.SelectedArmsDealerTankID);
 
         FrontendWorld.Click(dealer, "OnPurchaseWithCash");
-        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
-        Assert.Equal("tank_2", popup.ItemID);
-        popup.SendMessage("OnYesClicked", popup.gameObject);
-        PlayerLoop.Run(3);
+        Assert.Equal("tank_2", FrontendWorld.Accept<PurchasePopup>().ItemID);
 
         Assert.Equal(200, GameWorld.Data.Cash);
         Assert.Contains("tank_2", GameWorld.Data.OwnedTanks);
@@ -173,10 +170,7 @@ public class FrontendScreenTests
         PlayerLoop.Run(10);
         // The next level of the cheapest affordable part is picked: the main gun's first.
         FrontendWorld.Click(upgrades, "BuyWithCash");
-        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
-        Assert.Equal("tank_1_up00", popup.ItemID);
-        popup.SendMessage("OnYesClicked", popup.gameObject);
-        PlayerLoop.Run(3);
+        Assert.Equal("tank_1_up00", FrontendWorld.Accept<PurchasePopup>().ItemID);
         Assert.Equal(50, GameWorld.Data.Cash);
         Assert.Equal(0, GameWorld.Data.GetBoughtUpgradeLevelForTank("tank_1", 0));
         Assert.Equal(0, GameWorld.Data.GetUpgradeLevelForTank("tank_1", 0));
@@ -219,10 +213,7 @@ public class FrontendScreenTests
         FrontendWorld.Click(personalise, "OnCamo", camos.GetChild(1).gameObject);
         Assert.Equal(1, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
         FrontendWorld.Click(personalise, "PurchaseCamoWithCash");
-        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
-        Assert.Equal("tank_1_camo1", popup.ItemID);
-        popup.SendMessage("OnYesClicked", popup.gameObject);
-        PlayerLoop.Run(3);
+        Assert.Equal("tank_1_camo1", FrontendWorld.Accept<PurchasePopup>().ItemID);
         Assert.Equal(50, GameWorld.Data.Cash);
         Assert.True(GameWorld.Persistent.Shop.IsPurchased("tank_1_camo1"));
 

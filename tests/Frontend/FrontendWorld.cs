@@ -30,7 +30,7 @@ public static class FrontendWorld
     /// A tank with two upgradeable parts (main gun, ammo) of five levels, shop ids id_up{part}{level};
     /// stat bar n starts at 10 and part n-1 adds its level number.
     /// </summary>
-    public static PlayerTank Tank(string id, int tier)
+    static PlayerTank Tank(string id, int tier)
     {
         Upgrade upgrade = ScriptableObject.CreateInstance<Upgrade>();
         for (int item = 0; item < 2; ++item)
@@ -197,6 +197,15 @@ public static class FrontendWorld
     {
         screen.SendMessage(handler, button ?? screen.gameObject);
         PlayerLoop.Run(3);
+    }
+
+    /// <summary>The popup on show, answered with its Yes button.</summary>
+    public static T Accept<T>() where T : Popup
+    {
+        T popup = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+        popup.SendMessage("OnYesClicked", popup.gameObject);
+        PlayerLoop.Run(3);
+        return popup;
     }
 
     public static void NoErrors()
