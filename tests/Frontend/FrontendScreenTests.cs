@@ -4,8 +4,13 @@ using UnityEngine;
 using Xunit;
 
 [Collection("GameData")]
-public class FrontendScreenTests
+public class FrontendScreenTests : System.IDisposable
 {
+    public void Dispose()
+    {
+        FrontendWorld.Clear();
+    }
+
     [Fact]
     public void MainMenuGoesToTheGarageAndBackThroughTheHistory()
     {

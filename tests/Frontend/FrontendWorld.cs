@@ -4,6 +4,18 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Xunit.Sdk;
+
+[assembly: FreshSingletons]
+
+// Before each test, no singleton points at an object an earlier test destroyed (as after a restart).
+public class FreshSingletonsAttribute : BeforeAfterTestAttribute
+{
+    public override void Before(MethodInfo methodUnderTest)
+    {
+        FrontendWorld.ClearStale();
+    }
+}
 
 // A screen the scene holds without a script of its own ("PreGameLoad", "Store" for a screen under test elsewhere).
 public class PlainScreen : MonoBehaviour, IFrontendScreen
@@ -129,16 +141,7 @@ public static class FrontendWorld
     /// </summary>
     public static void Persistent(ShopItem[] items)
     {
-        PlayerLoop.Reset();
-        PlayerPrefs.DeleteAll();
-        // A fresh start: singletons left pointing at destroyed objects are gone.
-        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
-                {
-                    UnityEngine.Object o = (UnityEngine.Object)f.GetValue(null);
-                    if (!ReferenceEquals(o, null) && !o) f.SetValue(null, null);
-                }
+        Clear();
         Application.internetReachability = NetworkReachability.NotReachable;
         List<ShopItem> shop = new List<ShopItem>(items);
         List<PlayerTank> tanks = null;
@@ -173,6 +176,28 @@ public static class FrontendWorld
         GameWorld.Set(GameWorld.Data, "m_defaultSelectedTank", "tank_1");
         Errors.Clear();
         Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + trace); });
+    }
+
+    /// <summary>
+    /// Ends the run as a restart would: no objects, no saved prefs, and no singleton left pointing
+    /// at a destroyed object.
+    /// </summary>
+    public static void Clear()
+    {
+        PlayerLoop.Reset();
+        PlayerPrefs.DeleteAll();
+        ClearStale();
+    }
+
+    public static void ClearStale()
+    {
+        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
+                {
+                    UnityEngine.Object o = (UnityEngine.Object)f.GetValue(null);
+                    if (!ReferenceEquals(o, null) && !o) f.SetValue(null, null);
+                }
     }
 
     public static string ScreenName(Type t)
