@@ -4,13 +4,8 @@ using UnityEngine;
 using Xunit;
 
 [Collection("GameData")]
-public class FrontendScreenTests : System.IDisposable
+public class FrontendScreenTests
 {
-    public void Dispose()
-    {
-        FrontendWorld.Clear();
-    }
-
     [Fact]
     public void MainMenuGoesToTheGarageAndBackThroughTheHistory()
     {
