@@ -1,19 +1,39 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Elvevik.MGS.MGSClient;
 using MobileGameServices.DtoModels;
 using UnityEngine;
 using Xunit;
 
-[Collection("MGS")]
+[Collection("GameData")]
 public class MGSClientTests : IDisposable
 {
+    private readonly string m_device = SystemInfo.deviceUniqueIdentifier;
+
     /// <summary>
-    /// Each test leaves an empty player loop, as the other areas' tests expect to find it.
+    /// Each test leaves an empty player loop, no singleton on a destroyed object, and the device as
+    /// it found them.
     /// </summary>
     public void Dispose()
     {
         PlayerLoop.Reset();
+        PlayerPrefs.DeleteAll();
+        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
+        {
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly && !(UnityEngine.Object)f.GetValue(null))
+                {
+                    f.SetValue(null, null);
+                }
+            }
+        }
+        foreach (FieldInfo f in typeof(GameWorld).GetFields(BindingFlags.Static | BindingFlags.Public))
+        {
+            f.SetValue(null, null);
+        }
+        SystemInfo.deviceUniqueIdentifier = m_device;
     }
 
     /// <summary>
@@ -112,9 +132,9 @@ public class MGSClientTests : IDisposable
     [Fact]
     public void LogInOfAnOutdatedClientIsRefused()
     {
+        MGSWorld.LogIn("device-current");
         MGS.Instance.Logout();
         MGS.Instance.ClientVersion = "r41";
-        SystemInfo.deviceUniqueIdentifier = "device-outdated";
         MGSStatusCode? refusal = null;
         Action<bool, MGSStatusCode> loggedIn = (ok, code) => refusal = code;
         LoginToMGS.Instance.OnMGSLoggedIn += loggedIn;

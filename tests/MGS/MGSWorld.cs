@@ -8,37 +8,26 @@ using MobileGameServices.Server;
 using UnityEngine;
 using Xunit;
 
-[CollectionDefinition("MGS", DisableParallelization = true)]
-public class MGSCollection : ICollectionFixture<MGSWorld> { }
-
 /// <summary>
 /// The MGS server stand-in on a free port of 127.0.0.1, named to the client by MGS_BASE_URL as a
 /// player would set it; answers reach the game through the player loop's frames.
 /// </summary>
-public sealed class MGSWorld : IDisposable
+public static class MGSWorld
 {
     public const string Revision = "r42";
     public const string RankedBoard = "Ranked";
 
-    private readonly MGSServer m_server;
-    private readonly string m_device = SystemInfo.deviceUniqueIdentifier;
+    private static readonly MGSServer ms_server = Start();
 
-    public MGSWorld()
+    private static MGSServer Start()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        m_server = new MGSServer(port, Revision, new[] { RankedBoard, "Weekly" });
-        m_server.Start();
-        Environment.SetEnvironmentVariable("MGS_BASE_URL", m_server.BaseUrl);
-    }
-
-    public void Dispose()
-    {
-        m_server.Dispose();
-        SystemInfo.deviceUniqueIdentifier = m_device;
-        Environment.SetEnvironmentVariable("MGS_BASE_URL", null);
+        MGSServer server = new MGSServer(port, Revision, new[] { RankedBoard, "Weekly" });
+        server.Start();
+        return server;
     }
 
     /// <summary>
@@ -60,6 +49,7 @@ public sealed class MGSWorld : IDisposable
     /// </summary>
     public static UserDTO LogIn(string device)
     {
+        Environment.SetEnvironmentVariable("MGS_BASE_URL", ms_server.BaseUrl);
         MGS.Instance.Logout();
         MGS.Instance.ClientVersion = Revision;
         SystemInfo.deviceUniqueIdentifier = device;
