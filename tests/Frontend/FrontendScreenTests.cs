@@ -59,7 +59,7 @@ public class FrontendScreenTests
             new Achievement { Id = "hunter", Title = "", UnachievedDescription = "Destroy 4 tanks", Category = AchievementCategory.NumberOfKills, Target = 4 },
         });
         GameWorld.Data.AddCash(100, false);
-        GameWorld.Persistent.Shop.PurchaseItem("tank_1_up0", Shop.PurchaseMethod.Cash);
+        GameWorld.Persistent.Shop.PurchaseItem("tank_1_up00", Shop.PurchaseMethod.Cash);
         GameWorld.Data.TotalNumberOfTanksKilled = 1;
         AchievementManager.Instance.Init();
 
@@ -149,5 +149,214 @@ public class FrontendScreenTests
         Assert.True(GameWorld.Persistent.Shop.IsPurchased("tank_2"));
         Assert.Equal(1, GameWorld.Data.TierTanksOwned[0]);
         FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void BuyingAnUpgradeEquipsItAndAnOwnedLevelCanBeEquippedAgain()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(UpgradesNew));
+        UpgradesNew upgrades = FrontendWorld.Screen<UpgradesNew>();
+        List<UpgradeLevelButton> levels = GameWorld.Get<List<UpgradeLevelButton>>(upgrades, "m_upgradeLevelButtons");
+        for (int level = -1; level < 5; ++level)
+            levels.Add(Scene<UpgradeLevelButton>(upgrades, "Level" + level, "m_upgradeLevel", level));
+        GameWorld.Set(upgrades, "m_upgradeDescriptions", new[] { "id_main_gun", "id_ammo" });
+        TabController tabs = GameWorld.Get<TabController>(upgrades, "m_upgradeTabController");
+        for (int part = 0; part < 2; ++part)
+        {
+            GameWorld.Get<List<UpgradeComponent>>(upgrades, "m_upgradeImageRoots").Add(Scene<UpgradeComponent>(upgrades, "Image" + part));
+            GameWorld.Get<List<TabButton>>(tabs, "m_tabs").Add(Scene<UpgradeTabButton>(tabs, "Tab" + part, "m_screenTab", (UpgradesNew.UpgradeTab)part));
+        }
+        FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
+        GameWorld.Data.AddCash(150, false);
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnUpgradesClicked");
+        PlayerLoop.Run(10);
+        // The next level of the cheapest affordable part is picked: the main gun's first.
+        FrontendWorld.Click(upgrades, "BuyWithCash");
+        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
+        Assert.Equal("tank_1_up00", popup.ItemID);
+        popup.SendMessage("OnYesClicked", popup.gameObject);
+        PlayerLoop.Run(3);
+        Assert.Equal(50, GameWorld.Data.Cash);
+        Assert.Equal(0, GameWorld.Data.GetBoughtUpgradeLevelForTank("tank_1", 0));
+        Assert.Equal(0, GameWorld.Data.GetUpgradeLevelForTank("tank_1", 0));
+
+        // Back to the tank's own part, then the bought one again.
+        FrontendWorld.Click(upgrades, "OnUpgradeLevelClicked", levels[0].gameObject);
+        FrontendWorld.Click(upgrades, "EquipUpgrade");
+        Assert.Equal(-1, GameWorld.Data.GetUpgradeLevelForTank("tank_1", 0));
+        Assert.Equal(10, GameWorld.Get<UpgradeSlider>(upgrades, "m_statSliderOne").StatValue);
+        FrontendWorld.Click(upgrades, "OnUpgradeLevelClicked", levels[1].gameObject);
+        FrontendWorld.Click(upgrades, "EquipUpgrade");
+        Assert.Equal(0, GameWorld.Data.GetUpgradeLevelForTank("tank_1", 0));
+        Assert.Equal(11, GameWorld.Get<UpgradeSlider>(upgrades, "m_statSliderOne").StatValue);
+        Assert.True(GameWorld.Get<GameObject>(levels[1], "m_equippedRoot").activeSelf);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void ChoosingAndBuyingACamoInPersonaliseKeepsItOnTheTank()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(PersonaliseNew));
+        PersonaliseNew personalise = FrontendWorld.Screen<PersonaliseNew>();
+        PlayerLoop.Build(() =>
+        {
+            FrontendWorld.Wire(new GameObject("GarageView").AddComponent<GarageView>(), 1);
+            FrontendWorld.Wire(new GameObject("ChallengeTankView").AddComponent<ChallengeTankView>(), 1);
+        });
+        TabController tabs = GameWorld.Get<TabController>(personalise, "m_tabController");
+        GameWorld.Get<List<TabButton>>(tabs, "m_tabs").Add(Scene<SwatchCategoryTabButton>(tabs, "Premium"));
+        FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
+        GameWorld.Data.AddCash(250, false);
+        PlayerLoop.Run(2);
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnCustomClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal("Personalise", FrontendWorld.Frontend.CurrentScreen.name);
+        Transform camos = GameWorld.Get<UIGrid>(personalise, "m_camoButtonGrid").transform;
+        Assert.Equal(2, camos.childCount);
+
+        FrontendWorld.Click(personalise, "OnCamo", camos.GetChild(1).gameObject);
+        Assert.Equal(1, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
+        FrontendWorld.Click(personalise, "PurchaseCamoWithCash");
+        PurchasePopup popup = (PurchasePopup)Object.FindObjectOfType(typeof(PurchasePopup));
+        Assert.Equal("tank_1_camo1", popup.ItemID);
+        popup.SendMessage("OnYesClicked", popup.gameObject);
+        PlayerLoop.Run(3);
+        Assert.Equal(50, GameWorld.Data.Cash);
+        Assert.True(GameWorld.Persistent.Shop.IsPurchased("tank_1_camo1"));
+
+        // Bought means equipped: leaving keeps it.
+        FrontendWorld.Frontend.GoBack();
+        PlayerLoop.Run(10);
+        Assert.Equal("Garage", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.Equal(1, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void AGoldPackPressedInTheStoreIsNotPaidForAndGivesNothing()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(StoreNew));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        StoreProduct pack = new StoreProduct { ProductIdentifier = "btgold_2_en", Title = "Gold pack", Type = StoreProduct.ProductType.Gold, Category = "Gold", AmountGiven = 100 };
+        FrontendWorld.Popup<SimplePopup>("Simple");
+        PlayerLoop.Build(() =>
+        {
+            IAPManager iap = FrontendWorld.Wire(new GameObject("IAPManager").AddComponent<IAPManager>(), 1);
+            GameWorld.Get<StoreProductsData>(iap, "m_productsData").Products.Add(pack);
+        });
+        StoreNew store = FrontendWorld.Screen<StoreNew>();
+
+        FrontendWorld.Goto("Store");
+        PlayerLoop.Run(120);
+        // Billing answers not supported: the store never gets its catalogue, keeps waiting and lists no packs.
+        Assert.False(IAPManager.Instance.Initialised);
+        Assert.True(GameWorld.Get<GameObject>(store, "m_spinner").activeSelf);
+        Assert.Equal(0, GameWorld.Get<UIGrid>(store, "m_shownProductsContainer").transform.childCount);
+
+        StoreProductButton button = (StoreProductButton)Object.Instantiate(GameWorld.Get<StoreProductButton>(store, "m_storeButtonPrefab"));
+        button.Product = pack;
+        button.View = StoreProductButton.ProductView.Gold;
+        FrontendWorld.Click(store, "OnProductPressed", button.gameObject);
+        PlayerLoop.Run(120);
+        // No Google account on the device: the player is asked to sign in and nothing is bought.
+        Assert.NotNull(Object.FindObjectOfType(typeof(SimplePopup)));
+        Assert.Equal(0, GameWorld.Data.Gold);
+        Assert.False(GameWorld.Data.IsVIP);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void ChoosingACampaignMissionAndEngagingItAsksForTheBattle()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(CampaignMap));
+        LadderData ladder = ScriptableObject.CreateInstance<LadderData>();
+        ladder.LadderID = "campaign_0";
+        ladder.LadderType = LadderData.LadderMissionType.Campaign;
+        for (int i = 0; i < 2; ++i)
+        {
+            LadderMissionData mission = new LadderMissionData { CashReward = 100 * (i + 1), SuppliesRequired = i + 1 };
+            mission.TargetsGroup1.Add(ScriptableObject.CreateInstance<EnemyTank>());
+            ladder.Missions.Add(mission);
+        }
+        GameWorld.Ladders.Ladders.Add(ladder);
+        ladder.Missions[0].GetBattleSettings("campaign_0", 0).SetMissionComplete();
+        CampaignMap map = FrontendWorld.Screen<CampaignMap>();
+        GameWorld.Set(map, "m_campaignDisplayInfos", new[] { new CampaignMap.CampaignDisplayInfo() });
+        UIDraggablePanel pages = GameWorld.Get<UIDraggablePanel>(map, "m_pageDragPanel");
+        pages.gameObject.AddComponent<UIPanel>();
+        pages.gameObject.AddComponent<UISpringPanel>();
+        CampaignMapPage page = GameWorld.Get<CampaignMapPage>(map, "m_mapPagePrefab");
+        FrontendWorld.Wire(GameWorld.Get<CampaignMapButton>(page, "m_buttonPrefab"), 1);
+        int supplies = SuppliesSystem.Instance.CurrentEnergy;
+
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnNextClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal("CampaignMap", FrontendWorld.Frontend.CurrentScreen.name);
+        Transform buttons = GameWorld.Get<UIGrid>(GameWorld.Get<List<CampaignMapPage>>(map, "m_pages")[0], "m_buttonGrid").transform;
+        Assert.Equal(2, buttons.childCount);
+
+        buttons.GetChild(1).SendMessage("OnClick");
+        FrontendWorld.Click(map, "Engage");
+        PlayerLoop.Run(30);
+        Assert.Equal("PreGameLoad", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.Equal(supplies - 2, SuppliesSystem.Instance.CurrentEnergy);
+        Assert.Equal("campaign_0", MissionSettings.Instance.CurrentBattleSettings.LadderID);
+        Assert.Equal(1, MissionSettings.Instance.CurrentBattleSettings.MissionNumber);
+        Assert.Equal(200, GameResults.Instance.CashReward);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void PostGamePaysOutAWonBattleAndGoesBackToTheFrontend()
+    {
+        FrontendWorld.Persistent(new ShopItem[0]);
+        GameResults results = GameResults.Instance;
+        Tests.Battle.BattleScene battle = Tests.Battle.BattleScene.Build((p, e) =>
+        {
+            e.DefaultHitPoints = 10f;
+            p.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+            e.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+        });
+        // The mission's reward, as the campaign map set it up.
+        MissionSettings.Instance.CurrentBattleSettings.m_cashReward = 100;
+        MissionSettings.Instance.CurrentBattleSettings.m_goldReward = 5;
+        battle.Game.IsTargetFiringOff = true;
+        DefaultMechanic player = (DefaultMechanic)battle.PlayerUnit;
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => player.State == TankState.Aiming));
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => Mathf.Abs(player.AimBar.CursorPosition) < 0.1f));
+        battle.Tap();
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => battle.Game.State == Battle.BattleConstants.BattleState.PostGame));
+
+        // The battle HUD's results screen, hidden until the battle is over.
+        PostGame post = null;
+        PlayerLoop.Build(() =>
+        {
+            post = new GameObject("PostGame").AddComponent<PostGame>();
+            post.HUDConnector = new GameObject("HUD").AddComponent<BattleHUDConnector>();
+            FrontendWorld.Wire(post, 2);
+        });
+        post.gameObject.SetActive(true);
+        PlayerLoop.Run(3);
+        PlayerLoop.RegisterScene("01-FrontEndLoader", () => { });
+        FrontendWorld.NoErrors();
+        FrontendWorld.Click(post, "OnNextClicked");
+
+        Assert.Equal(GameResults.GameResult.Win, results.CurrentGameResult);
+        Assert.Equal(100, GameWorld.Data.Cash);
+        Assert.Equal(5, GameWorld.Data.Gold);
+        Assert.Equal(1, GameWorld.Data.TotalWins);
+        Assert.Equal("01-FrontEndLoader", Application.loadedLevelName);
+    }
+
+    /// <summary>A child object of the screen holding T, its fields set as the scene has them.</summary>
+    static T Scene<T>(Component parent, string name, params object[] fields) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        T c = FrontendWorld.Wire(go.AddComponent<T>(), 1);
+        for (int i = 0; i < fields.Length; i += 2) GameWorld.Set(c, (string)fields[i], fields[i + 1]);
+        return c;
     }
 }

@@ -27,19 +27,24 @@ public static class FrontendWorld
     public static readonly List<string> Errors = new List<string>();
 
     /// <summary>
-    /// A tank with one upgradeable part of three levels (shop ids id_up0..2); its shop item costs 1000 cash.
+    /// A tank with two upgradeable parts (main gun, ammo) of five levels, shop ids id_up{part}{level};
+    /// stat bar n starts at 10 and part n-1 adds its level number.
     /// </summary>
     public static PlayerTank Tank(string id, int tier)
     {
         Upgrade upgrade = ScriptableObject.CreateInstance<Upgrade>();
-        UpgradeItem part = new UpgradeItem();
-        for (int level = 0; level < 3; ++level)
+        for (int item = 0; item < 2; ++item)
         {
-            UpgradeLevel upgradeLevel = new UpgradeLevel { ShopId = id + "_up" + level };
-            upgradeLevel.SetProperty("damage", level + 1);
-            part.Levels.Add(upgradeLevel);
+            UpgradeItem part = new UpgradeItem();
+            for (int level = 0; level < 5; ++level)
+            {
+                UpgradeLevel upgradeLevel = new UpgradeLevel { ShopId = id + "_up" + item + level };
+                for (int bar = 1; bar <= 4; ++bar) upgradeLevel.SetProperty("UIBAR" + bar, bar == item + 1 ? level + 1 : 0);
+                part.Levels.Add(upgradeLevel);
+            }
+            upgrade.Items.Add(part);
         }
-        upgrade.Items.Add(part);
+        for (int bar = 1; bar <= 4; ++bar) upgrade.Defaults.Add(new Property("UIBAR" + bar, 10));
         PlayerTank tank = ScriptableObject.CreateInstance<PlayerTank>();
         tank.name = id;
         tank.ID = id;
@@ -51,7 +56,11 @@ public static class FrontendWorld
         tank.Upgrades = upgrade;
         tank.UpgradeMapping = ScriptableObject.CreateInstance<UpgradeMapping>();
         tank.PrefabName = id;
-        ((GameObject)Resources.Load(id, typeof(GameObject))).AddComponent<CamoCompositor>().m_material = new Material((Shader)null);
+        GameObject prefab = (GameObject)Resources.Load(id, typeof(GameObject));
+        prefab.AddComponent<CamoCompositor>().m_material = new Material((Shader)null);
+        prefab.AddComponent<PlayParticles>();
+        Wire(prefab.AddComponent<TurretControl>(), 0);
+        prefab.AddComponent<Rigidbody>();
         tank.CamoList = ScriptableObject.CreateInstance<CamoList>();
         tank.CamoList.OriginalMaterial = new Material((Shader)null);
         Wire(tank.CamoList, 0);
@@ -66,63 +75,34 @@ public static class FrontendWorld
     }
 
     /// <summary>
-    /// Two tanks on tier 0: tank_1, owned and current, and tank_2 for 1000 cash; each with three
-    /// upgrade levels at 100 cash (10 gold) a level; plus the given items.
+    /// Two tanks on tier 0: tank_1, owned and current, and tank_2 for 1000 cash; each with two parts
+    /// of five upgrade levels at 100 cash a level number (or 10 gold); plus the given items.
     /// </summary>
     public static void Build(ShopItem[] items, params Type[] screens)
     {
-        PlayerLoop.Reset();
-        PlayerPrefs.DeleteAll();
-        // A fresh start: singletons left pointing at destroyed objects are gone.
-        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
-                {
-                    UnityEngine.Object o = (UnityEngine.Object)f.GetValue(null);
-                    if (!ReferenceEquals(o, null) && !o) f.SetValue(null, null);
-                }
-        Application.internetReachability = NetworkReachability.NotReachable;
-        List<ShopItem> shop = new List<ShopItem>(items);
-        List<PlayerTank> tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) };
-        foreach (PlayerTank tank in tanks)
-        {
-            shop.Add(GameWorld.Item(tank.ID, ShopItem.ShopItemType.Tank, 1000, 50));
-            for (int i = 0; i < 3; ++i) shop.Add(GameWorld.Item(tank.ID + "_up" + i, ShopItem.ShopItemType.Upgrade, 100, 10));
-            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_camo" + i, ShopItem.ShopItemType.Camo, 200, 20));
-            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_swatch" + i, ShopItem.ShopItemType.Swatch, 50, 5));
-        }
-        GameWorld.Reset(shop.ToArray());
-        PlayerLoop.Build(() =>
-        {
-            Wire(GameWorld.Data, 1);
-            GameWorld.Set(GameWorld.Persistent, "m_camoRTs", new[] { new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0), new RenderTexture(256, 256, 0) });
-            Wire(GameWorld.Persistent, 1);
-            Wire(GameWorld.Persistent.gameObject.AddComponent<SDFacebook>(), 1);
-            FreeTankDealData deal = GameWorld.Get<FreeTankDealData>(GameWorld.Data, "m_freeTankDeal");
-            GameWorld.Set(deal, "m_freeTankShopID", "tank_2");
-            GameWorld.Set(Wire(GameWorld.Persistent.gameObject.AddComponent<FreeTankDealView>(), 1), "m_dealData", deal);
-            TankManager manager = new GameObject("TankManager").AddComponent<TankManager>();
-            GameWorld.Set(manager, "m_tanks", tanks);
-            Wire(manager, 1);
-        });
-        GameWorld.Set(GameWorld.Data, "m_defaultSelectedTank", "tank_1");
-        Errors.Clear();
-        Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + trace); });
+        Persistent(items);
         PlayerLoop.Build(() =>
         {
             GameObject globals = new GameObject("Globals");
-            foreach (Type t in new[] { typeof(MissionSettings), typeof(GameResults), typeof(SuppliesSystem), typeof(ChallengeRefresher), typeof(WTFJourneyManager) })
+            foreach (Type t in new[] { typeof(MissionSettings), typeof(ChallengeRefresher), typeof(WTFJourneyManager) })
                 Wire(globals.AddComponent(t), 1);
             GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
             backdrop.AddComponent<UIWidget>();
             GameWorld.Set(globals.AddComponent<PopupManager>(), "m_popupBackgroundPrefab", backdrop);
-            Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
+            ToolBar toolBar = Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
+            Animation banner = GameWorld.Get<Animation>(toolBar.DealBar, "m_rootAnimation");
+            foreach (string clip in new[] { "m_simpleBannerAnimation", "m_extendedBannerAnimation" })
+            {
+                GameWorld.Set(toolBar.DealBar, clip, clip);
+                banner.AddClip(new AnimationClip { length = 0.5f }, clip);
+            }
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
             Wire(camera.AddComponent<CameraFadeScript>(), 1);
             GameWorld.Set(camera.AddComponent<CameraController>(), "m_frameProvider", Wire(camera.AddComponent<CameraLookAtScript>(), 1));
             GameObject root = new GameObject("Frontend");
+            root.AddComponent<UIRoot>().manualHeight = 640;
             foreach (Type t in screens)
             {
                 GameObject screen = new GameObject(ScreenName(t));
@@ -142,6 +122,57 @@ public static class FrontendWorld
         GameWorld.Persistent.Shop.PurchaseItem("tank_1", Shop.PurchaseMethod.Redemption);
         SuppliesSystem.Instance.Init();
         SuppliesSystem.Instance.ReplenishEnergy();
+    }
+
+    /// <summary>
+    /// A fresh start with only the objects kept across scenes: the player's data, the shop and the tanks.
+    /// </summary>
+    public static void Persistent(ShopItem[] items)
+    {
+        PlayerLoop.Reset();
+        PlayerPrefs.DeleteAll();
+        // A fresh start: singletons left pointing at destroyed objects are gone.
+        foreach (Type type in typeof(PersistentGameData).Assembly.GetTypes())
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !type.ContainsGenericParameters && !f.IsLiteral && !f.IsInitOnly)
+                {
+                    UnityEngine.Object o = (UnityEngine.Object)f.GetValue(null);
+                    if (!ReferenceEquals(o, null) && !o) f.SetValue(null, null);
+                }
+        Application.internetReachability = NetworkReachability.NotReachable;
+        List<ShopItem> shop = new List<ShopItem>(items);
+        List<PlayerTank> tanks = null;
+        PlayerLoop.Build(() => tanks = new List<PlayerTank> { Tank("tank_1", 0), Tank("tank_2", 0) });
+        foreach (PlayerTank tank in tanks)
+        {
+            shop.Add(GameWorld.Item(tank.ID, ShopItem.ShopItemType.Tank, 1000, 50));
+            for (int i = 0; i < 10; ++i) shop.Add(GameWorld.Item(tank.ID + "_up" + i / 5 + i % 5, ShopItem.ShopItemType.Upgrade, 100 * (i % 5 + 1), 10));
+            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_camo" + i, ShopItem.ShopItemType.Camo, 200, 20));
+            for (int i = 0; i < 2; ++i) shop.Add(GameWorld.Item(tank.ID + "_swatch" + i, ShopItem.ShopItemType.Swatch, 50, 5));
+        }
+        GameWorld.Reset(shop.ToArray());
+        // The profile's cached camo choices go with the rest of the old profile.
+        GameWorld.Get<IDictionary>(PlayerProfile.Instance, "m_camos").Clear();
+        PlayerLoop.Build(() =>
+        {
+            Wire(GameWorld.Data, 1);
+            RenderTexture[] camoTargets = new RenderTexture[5];
+            for (int i = 0; i < camoTargets.Length; ++i) camoTargets[i] = new RenderTexture(256, 256, 0);
+            GameWorld.Set(GameWorld.Persistent, "m_camoRTs", camoTargets);
+            Wire(GameWorld.Persistent, 1);
+            Wire(GameWorld.Persistent.gameObject.AddComponent<SDFacebook>(), 1);
+            FreeTankDealData deal = GameWorld.Get<FreeTankDealData>(GameWorld.Data, "m_freeTankDeal");
+            GameWorld.Set(deal, "m_freeTankShopID", "tank_2");
+            GameWorld.Set(Wire(GameWorld.Persistent.gameObject.AddComponent<FreeTankDealView>(), 1), "m_dealData", deal);
+            Wire(GameWorld.Persistent.gameObject.AddComponent<SuppliesSystem>(), 1);
+            Wire(GameWorld.Persistent.gameObject.AddComponent<GameResults>(), 1);
+            TankManager manager = new GameObject("TankManager").AddComponent<TankManager>();
+            GameWorld.Set(manager, "m_tanks", tanks);
+            Wire(manager, 1);
+        });
+        GameWorld.Set(GameWorld.Data, "m_defaultSelectedTank", "tank_1");
+        Errors.Clear();
+        Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + trace); });
     }
 
     public static string ScreenName(Type t)
