@@ -73,7 +73,7 @@ public static class GameWorld
                 new PlayerLevelData.PlayerLevel { XpThreshold = 250, Level = 3 },
                 new PlayerLevelData.PlayerLevel { XpThreshold = 500, Level = 4 },
             };
-            Data = PersistentGameData.Instance ?? new GameObject("PersistentGameData").AddComponent<PersistentGameData>();
+            Data = PersistentGameData.Instance != null ? PersistentGameData.Instance : new GameObject("PersistentGameData").AddComponent<PersistentGameData>();
             Set(Data, "m_playerLevelData", levels);
         }
 
