@@ -164,8 +164,8 @@ public class ChallengeButton : MonoBehaviour
 	{
 		switch (m_challengeState)
 		{
-			// OPPONENT_TURN_TAKEN means the local player must respond, so the "my turn" widget is
-			// shown; MY_TURN_TAKEN shows the waiting state.
+			// WaitingForTurn means the local player must respond, so the "my turn" widget is
+			// shown; WaitingForOponents shows the waiting state.
 			case ChallengeDTO.ParticipantState.WaitingForTurn:
 				m_myTurnState.SetActive(true);
 				m_opponentTurnState.SetActive(false);

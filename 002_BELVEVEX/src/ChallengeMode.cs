@@ -512,7 +512,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 				inProgressMatchParams.LocalPlayer = ourParticipant.User;
 				inProgressMatchParams.RemotePlayer = otherParticipant.User;
 
-				// In MY_TURN_TAKEN the local turn list was checked to be non-empty when the button
+				// In WaitingForOponents the local turn list was checked to be non-empty when the button
 				// was made. The remote fields are not reset, so they can hold values from an
 				// earlier use of the shared Instance.
 				inProgressMatchParams.LocalMetaData = MultiplayerChallengeSelector.DeserializeChallenge(ourParticipant.Turns[0].MetaData);
@@ -521,7 +521,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 				FrontendManager.Instance.Goto("ChallengeResults");
 				break;
 			case MobileGameServices.DtoModels.ChallengeDTO.ParticipantState.WaitingForTurn:
-				// OnChallengesReceived only keeps OPPONENT_TURN_TAKEN entries whose opponent has
+				// OnChallengesReceived only keeps WaitingForTurn entries whose opponent has
 				// at least one turn, so Turns[0] exists here.
 				MultiplayerChallengeSelector.ChallengeMetaData remoteChallenge = MultiplayerChallengeSelector.DeserializeChallenge(otherParticipant.Turns[0].MetaData);
 				// Enemies are rebuilt from the opponent's stored metadata, so the responder faces
@@ -572,7 +572,7 @@ public class ChallengeMode : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 	}
 
 	/// <summary>
-	/// Order: OPPONENT_TURN_TAKEN, then MY_TURN_TAKEN, then CHALLENGE_COMPLETE, then the rest, with
+	/// Order: WaitingForTurn, then WaitingForOponents, then Finished, then the rest, with
 	/// higher IDs first inside each group. Two different states that are not in the list fall
 	/// through to the ID comparison.
 	/// </summary>

@@ -280,7 +280,7 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                     SetRemotePlayerInfo(resultsParams);
                 }
                 
-                // Only ChallengerWon counts as a local win, apart from the refusal case below.
+                // Only Win counts as a local win, apart from the refusal case below.
                 bool localWon = resultsParams.Result == ChallengeResultDTO.ChallengeResult.Win;
                 
                 if(resultsParams.Result == ChallengeResultDTO.ChallengeResult.Forfit)
@@ -340,7 +340,7 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                 }
                 // Cash is granted only after the server confirms the result was marked read. This
                 // stops the reward from being paid twice when the screen is reopened in the
-                // CompletedRead state.
+                // ResultsAcknowledged state.
                 if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.Finished)
                 {
                     Action<IMGSResult<ChallengeDTO>> challengeResult = delegate(IMGSResult<ChallengeDTO> result) 
