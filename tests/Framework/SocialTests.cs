@@ -14,6 +14,7 @@ namespace Tests.Framework
         public SocialTests()
         {
             PlayerLoop.Reset();
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             GameObject cameraObject = new GameObject("UICamera");
             cameraObject.AddComponent<Camera>();
             Loader.Add<FrontendManager>(new GameObject("Frontend"), "m_nguiCamera", cameraObject.AddComponent<UICamera>());
@@ -37,27 +38,36 @@ namespace Tests.Framework
         void Result(bool success, SocialMethod method) { m_results.Add(success + " " + method); }
 
         [Fact]
-        public void AFacebookShareWhileNotSignedInReachesTheCallbackWhenThePickerCloses()
+        public void AFacebookShareWhileNotSignedInAsksTheSignInAndPaysNothing()
         {
             Assert.Same(m_social, MonoSingleton<SocialManager>.Instance);
             List<string> events = new List<string>();
-            m_social.OnShareResult += (success, method, share) => events.Add(share.ID);
+            m_social.OnShareResult += (success, method, share) => events.Add(success + " " + share.ID);
+            int refusals = 0;
+            System.Action<Prime31.P31Error> refused = error => ++refusals;
+            Prime31.FacebookManager.loginFailedEvent += refused;
+            try
+            {
+                m_social.Share("victory", Result);
+                SocialPopup picker = Object.FindObjectOfType<SocialPopup>();
+                Assert.True(picker.gameObject.activeSelf);
 
-            m_social.Share("victory", Result);
-            SocialPopup picker = Object.FindObjectOfType<SocialPopup>();
-            Assert.True(picker.gameObject.activeSelf);
+                // Facebook is picked: the Android sign-in is asked, answers not signed in, and the
+                // session leaves LoggingIn; nothing is shared, so no success reaches a reward.
+                picker.SendMessage("OnFacebookClicked", picker.gameObject);
+                PlayerLoop.Run(5);
+                Assert.Equal(1, refusals);
+                Assert.Equal("NoSession", Loader.Get<object>(SDFacebook.Instance, "m_sessionState").ToString());
+                Assert.False(SDFacebook.Instance.IsLoggedIn);
+                Assert.Empty(m_results);
 
-            // Facebook is picked; sign-in is asked for and answers not signed in, so nothing is shared.
-            picker.SendMessage("OnFacebookClicked", picker.gameObject);
-            PlayerLoop.Run(5);
-            Assert.False(SDFacebook.Instance.IsLoggedIn);
-            Assert.Empty(m_results);
-
-            picker.SendMessage("OnCloseClicked", picker.gameObject);
-            Assert.Equal(new[] { "False None" }, m_results);
-            Assert.Equal(new[] { "victory" }, events);
-            PlayerLoop.Frame();
-            Assert.Null(Object.FindObjectOfType<SocialPopup>());
+                picker.SendMessage("OnCloseClicked", picker.gameObject);
+                Assert.Equal(new[] { "False None" }, m_results);
+                Assert.Equal(new[] { "False victory" }, events);
+                PlayerLoop.Frame();
+                Assert.Null(Object.FindObjectOfType<SocialPopup>());
+            }
+            finally { Prime31.FacebookManager.loginFailedEvent -= refused; }
         }
 
         [Fact]
@@ -72,13 +82,9 @@ namespace Tests.Framework
         public void ATwitterShareOfflineShowsTheNetworkErrorAndReportsNothing()
         {
             Application.internetReachability = NetworkReachability.NotReachable;
-            try
-            {
-                m_social.ShareTwitter("victory", Result);
-                Assert.True(PopupManager.Instance.IsPopupAlreadyQueued("Simple"));
-                Assert.Empty(m_results);
-            }
-            finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+            m_social.ShareTwitter("victory", Result);
+            Assert.True(PopupManager.Instance.IsPopupAlreadyQueued("Simple"));
+            Assert.Empty(m_results);
         }
     }
 }
