@@ -15,8 +15,8 @@ namespace Player
         // Scene name -> root objects, each a name and the components (by class name) on it.
         static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
         {
-            // EmptyScene waits on ServerDataManager (EmptyScene.Update).
-            { "00-Empty", new[] { new[] { "EmptyScene", "EmptyScene" }, new[] { "ServerDataManager", "ServerDataManager" } } },
+            // EmptyScene asks JourneyManager for the entry point (EmptyScene.Start) and waits on ServerDataManager (EmptyScene.Update).
+            { "00-Empty", new[] { new[] { "EmptyScene", "EmptyScene" }, new[] { "ServerDataManager", "ServerDataManager" }, new[] { "WTFJourneyManager", "WTFJourneyManager" } } },
             // FrontendListener waits on FrontendManager.OnLoaded.
             { "01-FrontEndLoader", new[] { new[] { "FrontendManager", "FrontendManager", "FrontendListener" } } },
             // MechanicsLoader and PostGame load it; MechanicMenu's buttons leave it.

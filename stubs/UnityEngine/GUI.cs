@@ -1,15 +1,22 @@
 // Stand-in for Unity's immediate-mode GUI and Gizmos (UnityEngine), written from the game's calls: nothing is
-// drawn and no button is ever pressed.
+// drawn; a button answers true in the frame in which it was clicked (PlayerLoop.ClickButton names it by its text).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        internal static readonly List<string> s_Clicks = new List<string>();
+
+        public static bool Button(Rect position, string text) { return Clicked(text); }
+
+        // A click goes to the first button of its text drawn in that frame, as Unity's button uses the event.
+        internal static bool Clicked(string text) { return s_Clicks.Remove(text); }
     }
 
     public static class GUILayout
     {
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }

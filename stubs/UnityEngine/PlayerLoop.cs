@@ -3,10 +3,11 @@
 //   RegisterScene(name, build)  a scene for Application.LoadLevel; its index is the order of registration
 //   Build(build)                builds objects into the current scene as the loader does: Awake/OnEnable after build returns
 //   Frame() / Run(frames)       one frame / that many frames (Run stops early once Application.Quit was called).
-//                               A frame: pending scene load, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate,
+//                               A frame: pending scene load, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, OnGUI,
 //                               end-of-frame coroutines, due Destroys (OnDisable, OnDestroy), OnApplicationQuit after Quit.
-//   Reset()                     destroys every object, resets Time and FrameTime, scene name, quit flag, Input, PlayerPrefs cache, log callback
+//   Reset()                     destroys every object, resets Time and FrameTime, scene name, quit flag, Input, clicks, PlayerPrefs cache, log callback
 //   SetKey, SetMouseButton, SetMousePosition, SetTouchCount  input state; a key set down reads as Down until the next frame ends
+//   ClickButton(text)           clicks the GUI.Button/GUILayout.Button of that text: it answers true in the next frame's OnGUI
 //   Plain settable state (not reset): Screen.width/height/dpi, SystemInfo.*, Application.platform/internetReachability/systemLanguage,
 //   PlayerLoop.DebugBuild (Debug.isDebugBuild), PlayerLoop.FrameTime (unscaled seconds a frame, 1/30).
 using System;
@@ -79,6 +80,8 @@ namespace UnityEngine
                 Messages.Call(inv.Owner, inv.Name);
             }
             Call(live, "LateUpdate");
+            Call(live, "OnGUI");
+            GUI.s_Clicks.Clear();
             StepCoroutines(true);
             foreach (KeyValuePair<Object, float> d in s_DestroyQueue.ToArray())
                 if (d.Value <= Time.time) { s_DestroyQueue.Remove(d); DestroyNow(d.Key); }
@@ -109,6 +112,7 @@ namespace UnityEngine
             Application.s_LoadedLevelName = "";
             Application.s_LogCallback = null;
             Input.Reset();
+            GUI.s_Clicks.Clear();
             PlayerPrefs.s_Values = null;
             Resources.s_Cache.Clear();
         }
@@ -117,6 +121,7 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool down) { Input.Set(KeyCode.Mouse0 + button, down); }
         public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
         public static void SetTouchCount(int count) { Input.s_TouchCount = count; }
+        public static void ClickButton(string text) { GUI.s_Clicks.Add(text); }
 
         static bool Runs(MonoBehaviour b) { return !b.m_Destroyed && b.m_Enabled && b.m_Awoken && b.gameObject.activeInHierarchy; }
 

@@ -25,5 +25,40 @@ namespace Tests.Start
             Assert.NotNull(Object.FindObjectOfType(typeof(DeviceChecker)));
             Assert.Equal("", Application.loadedLevelName);
         }
+
+        [Fact]
+        public void TheEmptySceneOfTheStartAsksTheJourneyForTheEntryPointAndLoadsTheFrontend()
+        {
+            PlayerLoop.Reset();
+            Player.Program.Main(new[] { "0" });
+            // The crack check stops the start before DeviceChecker loads 00-Empty: the test loads it behind the check.
+            Application.LoadLevel("00-Empty");
+            PlayerLoop.Run(5);
+
+            Assert.Equal("01-FrontEndLoader", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void ClickingConcept4InTheMechanicsMenuPicksItsMechanicAndLoadsTheTestScene()
+        {
+            PlayerLoop.Reset();
+            PlayerLoop.RegisterScene("MechanicsMenu", () => new GameObject("MechanicMenu").AddComponent<MechanicMenu>());
+            PlayerLoop.RegisterScene("Mechanics_TestScene", () => { });
+            PlayerLoop.Build(() => new GameObject("MechanicsLoader").AddComponent<MechanicsLoader>());
+            PlayerLoop.Run(2);
+            Assert.Equal("MechanicsMenu", Application.loadedLevelName);
+
+            PlayerLoop.ClickButton("Concept 4");
+            try
+            {
+                PlayerLoop.Run(2);
+                Assert.Equal(BattleMechanicType.Mechanic_C4, BattleMechanic.MechanicType);
+                Assert.Equal("Mechanics_TestScene", Application.loadedLevelName);
+            }
+            finally
+            {
+                BattleMechanic.MechanicType = BattleMechanicType.Mechanic_C7;
+            }
+        }
     }
 }
