@@ -282,6 +282,7 @@ public class FrontendManager : MonoBehaviour
             ((IFrontendScreen)m_previousScreen).DisableScreen();
         }
         m_currentScreen = m_nextScreen;
+        BackKeyEnums.m_menuState = m_currentScreen.name == "MainMenu" ? menuState.onMainMenu_Screen : menuState.NONE;
         IFrontendScreen entering = (IFrontendScreen)m_currentScreen;
         entering.EnableScreen(m_nextParams);
         entering.PlayEnterAnimation();

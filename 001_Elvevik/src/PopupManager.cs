@@ -362,6 +362,9 @@ public class PopupManager : MonoBehaviour
    /// </summary>
 	public void Update()
 	{
+		// Android's back key comes as Escape; the screen or popup whose state matches acts on it.
+		if( Input.GetKeyDown( KeyCode.Escape ) ) BackKeyEnums.m_exitBackKey = true;
+
 		// Queued popups are shown one per frame, and only once no popup is current.
 		if( ( m_currentPopupMessage == null ) && ( m_popupMessages.Count > 0 ) )
 		{

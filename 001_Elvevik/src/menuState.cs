@@ -8,7 +8,7 @@ public enum menuState
     onSpecialSplash_Screen,
     onMainMenu_Screen,
     VIPPopup,
-    ArmsDealerUpsell,
+    ArmsDealerUpsellPopup,
     Pause,
     MechanicsEnd,
     MenuState_MenuConstsEnd

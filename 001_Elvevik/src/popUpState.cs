@@ -8,5 +8,5 @@ public enum popUpState
     PauseRestart,
     PauseQuitPopUp,
     BattlePausedMenu,
-    ArmsDealerUpsell
+    ArmsDealerUpsellPopup
 }

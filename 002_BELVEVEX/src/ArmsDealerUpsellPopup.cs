@@ -168,10 +168,10 @@ public class ArmsDealerUpsellPopup : Popup
 		{
 			switch(BackKeyEnums.m_popUpState)
 			{
-			case popUpState.ArmsDealerUpsell:
+			case popUpState.ArmsDealerUpsellPopup:
 				if(BackKeyEnums.m_activeBackKey)
 				{
-					if (BackKeyEnums.m_exitBackKey && BackKeyEnums.m_menuState == menuState.ArmsDealerUpsell)
+					if (BackKeyEnums.m_exitBackKey && BackKeyEnums.m_menuState == menuState.ArmsDealerUpsellPopup)
 					{
 						Debug.Log("------------------PopupProgressorScript----------------------");
 						OnTapThrough();

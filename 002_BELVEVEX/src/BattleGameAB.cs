@@ -225,6 +225,7 @@ public class BattleGameAB : BattleGameBase
 
     public void BeginBattle()
     {
+        BackKeyEnums.setGameState(gameState.Battle);
         ChangeState(BattleConstants.BattleState.Locking);
     }
 

@@ -63,6 +63,9 @@ public class PausePopup : Popup
         AudioManager.MuteSound(true);
         // Added on every Open, so a popup opened more than once calls OnClose once per Open.
         OnClosed += OnClose;
+        BackKeyEnums.setGameState(gameState.BattleStageScene);
+        BackKeyEnums.m_menuState = menuState.Pause;
+        BackKeyEnums.m_popUpState = popUpState.BattlePausedMenu;
         SetMusicButton(PersistentGameData.Instance.MusicEnabled);
         SetSoundButton(PersistentGameData.Instance.SFXEnabled);
 
@@ -236,6 +239,7 @@ public class PausePopup : Popup
     private void OnClose()
     {
         AudioManager.MuteSound(!PersistentGameData.Instance.SFXEnabled);
+        BackKeyEnums.setGameState(gameState.Battle);
     }
 
     #region Confirmation Callbacks
