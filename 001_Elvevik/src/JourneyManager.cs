@@ -253,9 +253,6 @@ public class JourneyManager : MonoBehaviour
                 active = journey;
             }
         }
-        if (active != ActiveJourney)
-        {
-            ActiveJourney = active;
-        }
+        ActiveJourney = active;
     }
 }

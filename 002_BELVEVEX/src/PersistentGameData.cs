@@ -1311,6 +1311,10 @@ public class PersistentGameData : MonoBehaviour
         UnlockedTanks.Clear ();
         OwnedTanks.Clear ();
 
+        PlayerProfileManager.ClearPurchasedItems();
+        PlayerProfileManager.ClearWaitingForDeliveryItems();
+        PersistentGameObject.Instance.Shop.Reset();
+
 		if (TankManager.Instance != null)
 		{
 			SetupInitialTankStates();
@@ -1365,10 +1369,6 @@ public class PersistentGameData : MonoBehaviour
 		SuppliesSystem.Instance.Init();
         UnlockedAchievementIds.Clear();
         AchievementManager.Instance.Reset();
-
-        PlayerProfileManager.ClearPurchasedItems();
-        PlayerProfileManager.ClearWaitingForDeliveryItems();
-        PersistentGameObject.Instance.Shop.Reset();
 
         PlayerProfileManager.NumberOfFriendsInvitedToday = 0;
         PlayerProfileManager.NumberOfFBFriendsInvitedToday = 0;
@@ -2078,6 +2078,7 @@ public class PersistentGameData : MonoBehaviour
         }
 
         this.PlayerProfileManager.DeliverPurchasedItem(itemId);
+        PersistentGameObject.Instance.Shop.Deliver(shopItem);
     }
 
     public void RedeemFreeTank()

@@ -25,7 +25,7 @@ public class Shop
     }
 
     /// <summary>
-    /// Raised with the item id when a timed delivery arrives.
+    /// Raised with the item id when a delivery arrives, on time or hurried.
     /// </summary>
     public static event Action<string> ItemHasBeenDelivered;
 
@@ -192,16 +192,19 @@ public class Shop
             if (waiting.RemainingDeliveryTime <= 0)
             {
                 PersistentGameData.Instance.DeliverPurchasedItem(waiting.ItemID);
-                ShopItem item = GetItem(waiting.ItemID);
-                if (item != null)
-                {
-                    Receive(item);
-                }
-                if (ItemHasBeenDelivered != null)
-                {
-                    ItemHasBeenDelivered(waiting.ItemID);
-                }
             }
+        }
+    }
+
+    /// <summary>
+    /// Hands over an item that has arrived, on time or hurried, and tells the listeners.
+    /// </summary>
+    public void Deliver(ShopItem item)
+    {
+        Receive(item);
+        if (ItemHasBeenDelivered != null)
+        {
+            ItemHasBeenDelivered(item.ItemID);
         }
     }
 

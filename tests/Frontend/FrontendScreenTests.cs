@@ -7,7 +7,7 @@ using Xunit;
 public class FrontendScreenTests
 {
     [Fact]
-    public void MainMenuGoesToTheGarageAndBackThroughTheHistory()
+    public void MainMenuGoesToTheGarageAndTheToolbarsBackReturnsThroughTheHistory()
     {
         FrontendWorld.Build(new ShopItem[0], typeof(MainMenuUI), typeof(Garage));
         Assert.Equal("MainMenu", FrontendWorld.Frontend.CurrentScreen.name);
@@ -17,7 +17,7 @@ public class FrontendScreenTests
         Assert.Equal("Garage", FrontendWorld.Frontend.CurrentScreen.name);
         Assert.False(FrontendWorld.Screen<MainMenuUI>().gameObject.activeSelf);
 
-        FrontendWorld.Frontend.GoBack();
+        FrontendWorld.Click(ToolBar.Instance, "OnBackClicked");
         PlayerLoop.Run(10);
         Assert.Equal("MainMenu", FrontendWorld.Frontend.CurrentScreen.name);
         Assert.False(FrontendWorld.Screen<Garage>().gameObject.activeSelf);
@@ -80,6 +80,23 @@ public class FrontendScreenTests
         FrontendWorld.Frontend.GoBack();
         PlayerLoop.Run(10);
         Assert.Equal(0, grid.childCount);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void ResettingTheProfileTakesBackABoughtTank()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Options));
+        FrontendWorld.Popup<ProfileResetPopUp>("ProfileResetPopUp");
+        GameWorld.Data.AddCash(1000, false);
+        GameWorld.Persistent.Shop.PurchaseItem("tank_2", Shop.PurchaseMethod.Cash);
+        Assert.Contains("tank_2", GameWorld.Data.OwnedTanks);
+
+        PopupManager.Instance.CreatePopUpMessage("ProfileResetPopUp");
+        PlayerLoop.Run(3);
+        FrontendWorld.Accept<ProfileResetPopUp>();
+        Assert.DoesNotContain("tank_2", GameWorld.Data.OwnedTanks);
+        Assert.False(GameWorld.Persistent.Shop.IsPurchased("tank_2"));
         FrontendWorld.NoErrors();
     }
 
@@ -259,7 +276,7 @@ public class FrontendScreenTests
     }
 
     [Fact]
-    public void ChoosingACampaignMissionAndEngagingItAsksForTheBattle()
+    public void ChoosingACampaignMissionAndEngagingItLoadsTheBattle()
     {
         FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(CampaignMap));
         LadderData ladder = ScriptableObject.CreateInstance<LadderData>();
@@ -267,7 +284,7 @@ public class FrontendScreenTests
         ladder.LadderType = LadderData.LadderMissionType.Campaign;
         for (int i = 0; i < 2; ++i)
         {
-            LadderMissionData mission = new LadderMissionData { CashReward = 100 * (i + 1), SuppliesRequired = i + 1 };
+            LadderMissionData mission = new LadderMissionData { CashReward = 100 * (i + 1), SuppliesRequired = i + 1, SceneToLoad = "13-BattleScene" };
             mission.TargetsGroup1.Add(ScriptableObject.CreateInstance<EnemyTank>());
             ladder.Missions.Add(mission);
         }
@@ -281,6 +298,9 @@ public class FrontendScreenTests
         CampaignMapPage page = GameWorld.Get<CampaignMapPage>(map, "m_mapPagePrefab");
         FrontendWorld.Wire(GameWorld.Get<CampaignMapButton>(page, "m_buttonPrefab"), 1);
         int supplies = SuppliesSystem.Instance.CurrentEnergy;
+        // The loading scene as the Player builds it; the battle scene's own roots are not needed here.
+        PlayerLoop.RegisterScene("LoadingScene", () => new GameObject("LoadingManager").AddComponent<LoadingManager>());
+        PlayerLoop.RegisterScene("13-BattleScene", () => { });
 
         FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnNextClicked");
         PlayerLoop.Run(10);
@@ -290,12 +310,12 @@ public class FrontendScreenTests
 
         buttons.GetChild(1).SendMessage("OnClick");
         FrontendWorld.Click(map, "Engage");
-        PlayerLoop.Run(30);
-        Assert.Equal("PreGameLoad", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => Application.loadedLevelName == "LoadingScene"));
         Assert.Equal(supplies - 2, SuppliesSystem.Instance.CurrentEnergy);
         Assert.Equal("campaign_0", MissionSettings.Instance.CurrentBattleSettings.LadderID);
         Assert.Equal(1, MissionSettings.Instance.CurrentBattleSettings.MissionNumber);
         Assert.Equal(200, GameResults.Instance.CashReward);
+        Assert.True(Tests.Battle.BattleScene.RunUntil(() => Application.loadedLevelName == "13-BattleScene"));
         FrontendWorld.NoErrors();
     }
 

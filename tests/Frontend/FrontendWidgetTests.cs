@@ -22,10 +22,10 @@ public class FrontendWidgetTests
     [Fact]
     public void HurryingADeliveryPaysItsGoldAndHandsTheItemOver()
     {
-        GameWorld.Reset(GameWorld.Item("upgrade_1", ShopItem.ShopItemType.Upgrade, 300, 0, 600));
+        GameWorld.Reset(GameWorld.Item("tank_1", ShopItem.ShopItemType.Tank, 300, 0, 600));
         Shop shop = GameWorld.Persistent.Shop;
         GameWorld.Data.AddCash(300, false);
-        Assert.Equal(Shop.PurchaseState.WaitingForDelivery, shop.PurchaseItem("upgrade_1", Shop.PurchaseMethod.Cash, 0f));
+        Assert.Equal(Shop.PurchaseState.WaitingForDelivery, shop.PurchaseItem("tank_1", Shop.PurchaseMethod.Cash, 0f));
         GameWorld.Data.AddGold(25, 0);
         if (LocalNotificationScheduler.Instance == null)
         {
@@ -48,7 +48,7 @@ public class FrontendWidgetTests
             }
             GameWorld.Set(box, "m_deliverCostLabel", cost);
         });
-        box.Setup(shop.GetItem("upgrade_1"));
+        box.Setup(shop.GetItem("tank_1"));
         // Ten minutes left at 2 gold a minute.
         Assert.Equal("20", cost.text);
 
@@ -62,14 +62,16 @@ public class FrontendWidgetTests
             }
         });
         string delivered = null;
-        popup.Item = shop.GetItem("upgrade_1");
+        popup.Item = shop.GetItem("tank_1");
         popup.OnDeliverFinished = id => delivered = id;
         popup.SendMessage("OnYesClicked", (GameObject)null);
 
-        Assert.Equal("upgrade_1", delivered);
+        Assert.Equal("tank_1", delivered);
         Assert.Equal(5, GameWorld.Data.Gold);
-        Assert.False(GameWorld.Data.IsWaitingForDelivery("upgrade_1"));
+        Assert.False(GameWorld.Data.IsWaitingForDelivery("tank_1"));
         Assert.Equal(1, GameWorld.Data.TotalHurriedDeliveries);
+        Assert.True(shop.IsPurchased("tank_1"));
+        Assert.Contains("tank_1", GameWorld.Data.OwnedTanks);
     }
 
     [Fact]

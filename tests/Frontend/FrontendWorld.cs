@@ -17,21 +17,10 @@ public class FreshSingletonsAttribute : BeforeAfterTestAttribute
     }
 }
 
-// A screen the scene holds without a script of its own ("PreGameLoad", "Store" for a screen under test elsewhere).
-public class PlainScreen : MonoBehaviour, IFrontendScreen
-{
-    public void EnableScreen(IScreenSetupParams setupParams) { gameObject.SetActive(true); }
-    public void EnterScreen() { }
-    public void ExitScreen() { }
-    public void DisableScreen() { gameObject.SetActive(false); }
-    public void PlayEnterAnimation() { }
-    public void PlayExitAnimation() { }
-}
-
 /// <summary>
 /// The frontend scene: GameWorld's persistent objects, the scene's singletons, the toolbar, a main
-/// camera and a FrontendManager over the screens asked for, each with its serialized fields filled
-/// as Unity's loader would (strings empty, arrays and lists empty, referenced objects present).
+/// camera and a FrontendManager over the screens asked for and PreGameLoad, each with its serialized
+/// fields filled as Unity's loader would (strings empty, arrays and lists empty, referenced objects present).
 /// </summary>
 public static class FrontendWorld
 {
@@ -123,12 +112,12 @@ public static class FrontendWorld
             }
             GameObject preGame = new GameObject("PreGameLoad");
             preGame.transform.parent = root.transform;
-            preGame.AddComponent<PlainScreen>();
+            preGame.AddComponent<PreGameLoad>();
             Frontend = root.AddComponent<FrontendManager>();
             GameObject uiCamera = new GameObject("UICamera");
             uiCamera.AddComponent<Camera>();
             GameWorld.Set(Frontend, "m_nguiCamera", uiCamera.AddComponent<UICamera>());
-            GameWorld.Set(Frontend, "m_defaultScreen", screens.Length > 0 ? ScreenName(screens[0]) : "PreGameLoad");
+            GameWorld.Set(Frontend, "m_defaultScreen", screens.Length > 0 ? ScreenName(screens[0]) : "");
         });
         PlayerLoop.Frame();
         GameWorld.Persistent.Shop.PurchaseItem("tank_1", Shop.PurchaseMethod.Redemption);
