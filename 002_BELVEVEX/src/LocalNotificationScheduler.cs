@@ -271,6 +271,17 @@ public void ScheduleLocalNotification(string notificationID, DateTime when, para
 
 public void ScheduleLocalNotification(string notificationID, string subId, DateTime when, params string[] args)
 {
+	LocalNotificationConfig config = m_notificationConfigs.Where(x => x.ID == notificationID).FirstOrDefault();
+	
+	LocalNotificationService.Notification notification = new LocalNotificationService.Notification();
+	notification.fireDate = when;
+	notification.alertBody = Localiser.Instance.GetString(config.BodyStringID, args);
+	notification.alertAction = Localiser.Instance.GetString(config.ActionButtonStringID);
+	notification.repeatIntervalHours = config.Repeat ? config.RepeatIntervalHours : 0;
+	notification.userInfo[c_userInfoSceneChange] = config.GotoSceneName;
+	notification.userInfo[c_subID] = subId;
+	
+	LocalNotificationService.scheduleNotification(notificationID + "/" + subId, notification);
 }
 
 public void CancelNotification(string notificationID)
@@ -280,10 +291,20 @@ public void CancelNotification(string notificationID)
 
 public void CancelNotification(string notificationID, string subId)
 {
+	LocalNotificationService.cancelNotification(notificationID + "/" + subId);
 }
 
 void ProcessNotifications()
 {
+	LocalNotificationService.Notification notification = LocalNotificationService.launchNotification();
+	
+	if (notification != null)
+	{
+		// The frontend opens on the notification's screen with MainMenu and Garage behind it.
+		m_doSceneChange = true;
+		m_gotoScene = notification.userInfo[c_userInfoSceneChange];
+		m_sceneHistory = new string[] { "MainMenu", "Garage" };
+	}
 }
 
 #endregion // Methods
