@@ -52,6 +52,10 @@ public class FrontendListener : MonoBehaviour
         } else {
             PlacementManager.PushRequest("launch");
         }
+
+        if (LevelUpRewardPopup.UnClaimedRewards) {
+            LevelUpRewardPopup.ClaimRewards();
+        }
     }
 
     private void OnServerDataLoaded()

@@ -692,7 +692,7 @@ public class LevelUpRewardPopup : Popup
 	/// </summary>
 	public void StoreUnClaimedRewards()
 	{
-		SecurePrefs.SetInt("unclaimed_rewards", 1);
+		UnClaimedRewards = true;
 		SecurePrefs.SetInt("cash_reward_val0", CashReward);
 		SecurePrefs.SetInt("gold_reward_val1", GoldReward);
 		SecurePrefs.SetInt("share_cash_val2", ShareCashReward);

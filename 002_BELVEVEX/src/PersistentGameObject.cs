@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The object that lives through every scene and holds the game's lasting parts: the shop, the
 /// ladders, the challenge data, the camo render textures and the ad rewards. It ticks the shop's
-/// deliveries and saves the profile when it has changed.
+/// deliveries, saves the profile when it has changed and opens the level-up reward popup.
 /// </summary>
 public class PersistentGameObject : MonoBehaviour
 {
@@ -20,6 +20,9 @@ public class PersistentGameObject : MonoBehaviour
     [SerializeField] private CutsceneManager m_cutsceneManager;
 
     private static PersistentGameObject ms_instance;
+
+    // The player's level as of the last frame; a higher one reported by AddXP is a level-up.
+    private int m_playerLevel;
 
     public static PersistentGameObject Instance { get { return ms_instance; } }
 
@@ -41,6 +44,7 @@ public class PersistentGameObject : MonoBehaviour
         {
             ms_instance = this;
             DontDestroyOnLoad(gameObject);
+            PersistentGameData.PlayerXpHasChanged += OnPlayerXpHasChanged;
         }
         else
         {
@@ -53,6 +57,7 @@ public class PersistentGameObject : MonoBehaviour
         if (ms_instance == this)
         {
             ms_instance = null;
+            PersistentGameData.PlayerXpHasChanged -= OnPlayerXpHasChanged;
         }
     }
 
@@ -61,6 +66,7 @@ public class PersistentGameObject : MonoBehaviour
         if (PersistentGameData.Instance != null)
         {
             m_shop.UpdateDeliveries();
+            m_playerLevel = PersistentGameData.Instance.PlayerLevel;
         }
     }
 
@@ -90,6 +96,30 @@ public class PersistentGameObject : MonoBehaviour
         {
             PlayerProfile.Instance.SaveProfile();
         }
+    }
+
+    /// <summary>
+    /// A new level opens the level-up popup with that level's rewards, kept until they are claimed
+    /// (a scene change in between leaves them for the frontend to show again).
+    /// </summary>
+    void OnPlayerXpHasChanged(float progress, int level)
+    {
+        if (level > m_playerLevel && PopupManager.Instance != null)
+        {
+            PlayerLevelData.PlayerLevel levelData = PersistentGameData.Instance.CurrentPlayerLevelData.PlayerLevels[level - 1];
+            LevelUpRewardPopup popup = PopupManager.Instance.CreatePopUpMessage("LevelUpRewardPopUp", true) as LevelUpRewardPopup;
+            if (popup != null)
+            {
+                popup.CashReward = levelData.CashReward;
+                popup.GoldReward = levelData.GoldReward;
+                popup.ShareCashReward = levelData.ShareCashReward;
+                popup.ShareGoldReward = levelData.ShareGoldReward;
+                popup.PlayerLevel = level;
+                popup.RefreshShareButton();
+                popup.StoreUnClaimedRewards();
+            }
+        }
+        m_playerLevel = level;
     }
 
     public static void SetTimestamp(string key)

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The player levels in order: the XP at which each is reached, its name and its insignia.
+/// The player levels in order: the XP at which each is reached, its name, its insignia and the
+/// rewards the level-up popup offers for reaching it (to collect, and for sharing).
 /// </summary>
 public class PlayerLevelData : ScriptableObject
 {
@@ -13,6 +14,10 @@ public class PlayerLevelData : ScriptableObject
         public int Level;
         public string LevelNameId;
         public string LevelInsigniaName;
+        public int CashReward;
+        public int GoldReward;
+        public int ShareCashReward;
+        public int ShareGoldReward;
     }
 
     [SerializeField] private PlayerLevel[] m_playerLevels = new PlayerLevel[0];

@@ -1,47 +1,118 @@
+using System.Collections.Generic;
+using Tests.Battle;
 using UnityEngine;
 using Xunit;
 
 [Collection("GameData")]
-public class LevelUpRewardTests
+public class LevelUpRewardTests : System.IDisposable
 {
-    static T Widget<T>(object owner, string field) where T : Component
+    // These tests leave the popups, the frontend and a pending scene load behind; the game's tests after them need none.
+    public void Dispose()
     {
-        T widget = new GameObject(field).AddComponent<T>();
-        GameWorld.Set(owner, field, widget);
-        return widget;
+        FrontendWorld.Clear();
+    }
+
+    /// <summary>The scene's popup manager on the object, with its backdrop and popup types.</summary>
+    static void Popups(GameObject owner, List<PopupManager.PopupType> types)
+    {
+        GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
+        backdrop.AddComponent<UIWidget>();
+        PopupManager popups = owner.AddComponent<PopupManager>();
+        GameWorld.Set(popups, "m_popupBackgroundPrefab", backdrop);
+        GameWorld.Set(popups, "m_popupTypes", types);
+    }
+
+    const string c_frontendScene = "LevelUpRewardTests.Frontend";
+    static List<PopupManager.PopupType> ms_popupTypes;
+
+    static LevelUpRewardTests()
+    {
+        // A frontend scene: its manager over one screen, FrontendListener, the toolbar and the popups.
+        PlayerLoop.RegisterScene(c_frontendScene, () =>
+        {
+            GameObject root = new GameObject("Frontend");
+            new GameObject("PreGameLoad").AddComponent<PlainScreen>().transform.parent = root.transform;
+            root.AddComponent<Camera>();
+            FrontendManager frontend = root.AddComponent<FrontendManager>();
+            GameWorld.Set(frontend, "m_nguiCamera", root.AddComponent<UICamera>());
+            GameWorld.Set(frontend, "m_defaultScreen", "PreGameLoad");
+            root.AddComponent<FrontendListener>();
+            FrontendWorld.Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
+            Popups(root, ms_popupTypes);
+        });
     }
 
     [Fact]
-    public void CollectingTheLevelUpRewardPaysItOnce()
+    public void AWonBattleThatRaisesTheLevelOffersThatLevelsRewardAndCollectingPaysItOnce()
     {
-        GameWorld.Reset();
-        LevelUpRewardPopup popup = new GameObject("LevelUpRewardPopup").AddComponent<LevelUpRewardPopup>();
-        Widget<UISprite>(popup, "m_insignia");
-        Widget<UILabel>(popup, "m_levelRank");
-        GameObject levelName = new GameObject("m_levelNameLbl");
-        levelName.AddComponent<UILabel>();
-        GameWorld.Set(popup, "m_levelNameLbl", levelName.AddComponent<UILabelLocalised>());
-        Widget<UILabel>(popup, "m_collectMultiplierLbl");
-        Widget<UIButtonDisable>(popup, "m_rewardBtnDisable");
-        Widget<UIPanelAlpha>(popup, "m_rewardButton");
-        foreach (string sprite in new[] { "m_rewardBtnBackgroundImage", "m_rewardBtnGoldImage", "m_rewardBtnGlowImage" })
+        FrontendWorld.Persistent(new ShopItem[0]);
+        BattleScene battle = BattleScene.Build((p, e) =>
         {
-            Widget<UISprite>(popup, sprite);
-        }
-        Widget<UILabel>(popup, "m_rewardLabel");
-        Widget<UILabel>(popup, "m_rewardAmountLabel");
+            e.DefaultHitPoints = 10f;
+            p.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+            e.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+        });
+        // 10000 cash earns 100 XP, level 2's threshold.
+        MissionSettings.Instance.CurrentBattleSettings.m_cashReward = 10000;
+        PlayerLevelData.PlayerLevel level2 = GameWorld.Data.CurrentPlayerLevelData.PlayerLevels[1];
+        level2.CashReward = 300;
+        level2.GoldReward = 7;
+        battle.Game.IsTargetFiringOff = true;
+        DefaultMechanic player = (DefaultMechanic)battle.PlayerUnit;
+        Assert.True(BattleScene.RunUntil(() => player.State == TankState.Aiming));
+        Assert.True(BattleScene.RunUntil(() => Mathf.Abs(player.AimBar.CursorPosition) < 0.1f));
+        battle.Tap();
+        Assert.True(BattleScene.RunUntil(() => battle.Game.State == Battle.BattleConstants.BattleState.PostGame));
 
-        popup.PlayerLevel = 2;
-        popup.CashReward = 500;
-        popup.GoldReward = 5;
+        // The battle HUD's results screen and popups.
+        PostGame post = null;
+        PlayerLoop.Build(() =>
+        {
+            post = new GameObject("PostGame").AddComponent<PostGame>();
+            post.HUDConnector = new GameObject("HUD").AddComponent<BattleHUDConnector>();
+            FrontendWorld.Wire(post, 2);
+            Popups(new GameObject("PopupManager"), new List<PopupManager.PopupType>());
+        });
+        post.gameObject.SetActive(true);
+        PlayerLoop.Run(3);
+        FrontendWorld.Popup<LevelUpRewardPopup>("LevelUpRewardPopUp");
+        PlayerLoop.RegisterScene("01-FrontEndLoader", () => { });
+        post.SendMessage("OnNextClicked", post.gameObject);
+
+        LevelUpRewardPopup popup = (LevelUpRewardPopup)Object.FindObjectOfType(typeof(LevelUpRewardPopup));
+        Assert.Equal(2, popup.PlayerLevel);
+        Assert.Equal(300, popup.CashReward);
+        Assert.Equal(7, popup.GoldReward);
         popup.SendMessage("OnCollectClicked", popup.gameObject);
         popup.SendMessage("OnCollectClicked", popup.gameObject);
+        Assert.Equal(10300, GameWorld.Data.Cash);
+        Assert.Equal(7, GameWorld.Data.Gold);
+        FrontendWorld.NoErrors();
+    }
 
-        Assert.Equal(500, GameWorld.Data.Cash);
-        Assert.Equal(5, GameWorld.Data.Gold);
-        Assert.True(popup.RewardCollected);
-        Assert.Equal(1, SecurePrefs.GetInt("reward_collected", 0));
-        Assert.Equal("5", GameWorld.Get<UILabel>(popup, "m_collectMultiplierLbl").text);
-        UnityEngine.Object.Destroy(popup.gameObject);
+    [Fact]
+    public void ALevelUpPopupGoneBeforeCollectingIsRebuiltByTheNextFrontendLoad()
+    {
+        FrontendWorld.Persistent(new ShopItem[0]);
+        // The player's data lives through scene loads, as in the game.
+        Object.DontDestroyOnLoad(GameWorld.Data.gameObject);
+        ms_popupTypes = new List<PopupManager.PopupType>();
+        Application.LoadLevel(c_frontendScene);
+        PlayerLoop.Frame();
+        FrontendWorld.Popup<LevelUpRewardPopup>("LevelUpRewardPopUp");
+        GameWorld.Data.CurrentPlayerLevelData.PlayerLevels[1].CashReward = 300;
+        GameWorld.Data.AddXP(100);
+        Assert.NotNull(Object.FindObjectOfType(typeof(LevelUpRewardPopup)));
+
+        // The frontend is loaded again before the reward is collected.
+        Application.LoadLevel(c_frontendScene);
+        PlayerLoop.Frame();
+
+        LevelUpRewardPopup popup = (LevelUpRewardPopup)Object.FindObjectOfType(typeof(LevelUpRewardPopup));
+        Assert.Equal(2, popup.PlayerLevel);
+        Assert.Equal(300, popup.CashReward);
+        popup.SendMessage("OnCollectClicked", popup.gameObject);
+        Assert.Equal(300, GameWorld.Data.Cash);
+        FrontendWorld.NoErrors();
     }
 }
