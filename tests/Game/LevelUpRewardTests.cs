@@ -27,15 +27,14 @@ public class LevelUpRewardTests : System.IDisposable
 
     static LevelUpRewardTests()
     {
-        // A frontend scene: its manager over one screen, FrontendListener, the toolbar and the popups.
+        // A frontend scene: its manager (no screen needed), FrontendListener, the toolbar and the popups.
         PlayerLoop.RegisterScene(c_frontendScene, () =>
         {
             GameObject root = new GameObject("Frontend");
-            new GameObject("PreGameLoad").AddComponent<PlainScreen>().transform.parent = root.transform;
             root.AddComponent<Camera>();
             FrontendManager frontend = root.AddComponent<FrontendManager>();
             GameWorld.Set(frontend, "m_nguiCamera", root.AddComponent<UICamera>());
-            GameWorld.Set(frontend, "m_defaultScreen", "PreGameLoad");
+            GameWorld.Set(frontend, "m_defaultScreen", "");
             root.AddComponent<FrontendListener>();
             FrontendWorld.Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
             Popups(root, ms_popupTypes);
