@@ -62,9 +62,7 @@ public class BackKeyTests
             GameObject globalUI = new GameObject("GlobalUI");
             globalUI.transform.parent = ui.transform;
             new GameObject("HUD").transform.parent = globalUI.transform;
-            GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
-            backdrop.AddComponent<UIWidget>();
-            GameWorld.Set(ui.AddComponent<PopupManager>(), "m_popupBackgroundPrefab", backdrop);
+            FrontendWorld.Popups(ui);
             GameWorld.Set(hud, "m_HUDConnector", Object.FindObjectOfType(typeof(BattleHUDConnector)));
             FrontendWorld.Wire(hud, 2);
             hud.gameObject.SetActive(true);

@@ -87,9 +87,7 @@ public static class FrontendWorld
             GameObject globals = new GameObject("Globals");
             foreach (Type t in new[] { typeof(MissionSettings), typeof(ChallengeRefresher), typeof(WTFJourneyManager) })
                 Wire(globals.AddComponent(t), 1);
-            GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
-            backdrop.AddComponent<UIWidget>();
-            GameWorld.Set(globals.AddComponent<PopupManager>(), "m_popupBackgroundPrefab", backdrop);
+            Popups(globals);
             ToolBar toolBar = Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
             Animation banner = GameWorld.Get<Animation>(toolBar.DealBar, "m_rootAnimation");
             foreach (string clip in new[] { "m_simpleBannerAnimation", "m_extendedBannerAnimation" })
@@ -263,6 +261,16 @@ public static class FrontendWorld
             }
         }
         return target;
+    }
+
+    /// <summary>The scene's PopupManager on the object, with its backdrop prefab.</summary>
+    public static PopupManager Popups(GameObject owner)
+    {
+        GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
+        backdrop.AddComponent<UIWidget>();
+        PopupManager popups = owner.AddComponent<PopupManager>();
+        GameWorld.Set(popups, "m_popupBackgroundPrefab", backdrop);
+        return popups;
     }
 
     /// <summary>A popup the PopupManager creates by id, from a prefab holding T with its fields set.</summary>

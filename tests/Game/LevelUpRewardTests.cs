@@ -12,16 +12,6 @@ public class LevelUpRewardTests : System.IDisposable
         FrontendWorld.Clear();
     }
 
-    /// <summary>The scene's popup manager on the object, with its backdrop and popup types.</summary>
-    static void Popups(GameObject owner, List<PopupManager.PopupType> types)
-    {
-        GameObject backdrop = (GameObject)Resources.Load("Popups/Backdrop", typeof(GameObject));
-        backdrop.AddComponent<UIWidget>();
-        PopupManager popups = owner.AddComponent<PopupManager>();
-        GameWorld.Set(popups, "m_popupBackgroundPrefab", backdrop);
-        GameWorld.Set(popups, "m_popupTypes", types);
-    }
-
     const string c_frontendScene = "LevelUpRewardTests.Frontend";
     static List<PopupManager.PopupType> ms_popupTypes;
 
@@ -37,7 +27,7 @@ public class LevelUpRewardTests : System.IDisposable
             GameWorld.Set(frontend, "m_defaultScreen", "");
             root.AddComponent<FrontendListener>();
             FrontendWorld.Wire(new GameObject("ToolBar").AddComponent<ToolBar>(), 2);
-            Popups(root, ms_popupTypes);
+            GameWorld.Set(FrontendWorld.Popups(root), "m_popupTypes", ms_popupTypes);
         });
     }
 
@@ -70,7 +60,7 @@ public class LevelUpRewardTests : System.IDisposable
             post = new GameObject("PostGame").AddComponent<PostGame>();
             post.HUDConnector = new GameObject("HUD").AddComponent<BattleHUDConnector>();
             FrontendWorld.Wire(post, 2);
-            Popups(new GameObject("PopupManager"), new List<PopupManager.PopupType>());
+            FrontendWorld.Popups(new GameObject("PopupManager"));
         });
         post.gameObject.SetActive(true);
         PlayerLoop.Run(3);
