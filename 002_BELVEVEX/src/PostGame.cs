@@ -95,11 +95,12 @@ public class PostGame : MonoBehaviour
             SkipAnimations();
         }
 
-        // The back key on this screen while paused acts as Next.
+        // The back key on this screen while paused acts as Next, once a press.
         if(BackKeyEnums.m_gameState == gameState.GameState_PAUSE && BackKeyEnums.m_menuState != menuState.MenuState_MenuConstsEnd
             && BackKeyEnums.m_activeBackKey && BackKeyEnums.m_exitBackKey && GlobalHUD.m_IngameState == Battle.BattleConstants.BattleState.PostGame)
         {
             OnNextClicked(null);
+            BackKeyEnums.m_exitBackKey = false;
         }
 
         if (MissionSettings.Instance != null &&
@@ -1015,6 +1016,7 @@ public class PostGame : MonoBehaviour
         }
 
         m_started = true;
+        BackKeyEnums.setGameState(gameState.GameState_PAUSE);
 
         // Analytics - if used FF, record in analytics and reset bool
         if (AnalyticsManager.Instance != null && AnalyticsCarrier.HasUsedFastForward)

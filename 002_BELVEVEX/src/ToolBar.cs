@@ -129,6 +129,20 @@ public class ToolBar : MonoBehaviour
     }
 
     /// <summary>
+    /// The back key on a frontend screen other than the main menu, with no popup, is the back button,
+    /// unless the toolbar's journey crumb (in Update, for the same press) found a journey dialog open.
+    /// </summary>
+    void LateUpdate()
+    {
+        if (BackKeyEnums.m_activeBackKey && BackKeyEnums.m_exitBackKey && BackKeyEnums.m_gameState == gameState.Frontend
+            && BackKeyEnums.m_menuState == menuState.NONE && !BackKeyEnums.m_IsJourney)
+        {
+            OnBackClicked(null);
+            BackKeyEnums.m_exitBackKey = false;
+        }
+    }
+
+    /// <summary>
     /// Goes back through the frontend history unless the back button is off, the active journey
     /// keeps the player here, or the screen's handler refuses.
     /// </summary>

@@ -53,7 +53,78 @@ public class BackKeyTests
     {
         FrontendWorld.Persistent(new ShopItem[0]);
         BattleScene s = BattleScene.Build((p, e) => e.MetaData = ScriptableObject.CreateInstance<TankMetaData>());
-        // The battle HUD, and the NGUI camera it hides while paused, with the popup manager.
+        GlobalHUD hud = Hud(s);
+        FrontendWorld.Popup<PausePopup>("PausePopup");
+        s.Game.IsTargetFiringOff = true;
+        Assert.True(BattleScene.RunUntil(() => ((DefaultMechanic)s.PlayerUnit).State == TankState.Aiming));
+
+        Escape();
+        Assert.True(hud.IsPauseMenuShowing);
+        Assert.True(s.Game.IsStopped);
+        Escape();
+        Assert.False(s.Game.IsStopped);
+        Escape();
+        Assert.True(s.Game.IsStopped);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void BackOnALostBattlesResultsGoesOnToTheFrontend()
+    {
+        FrontendWorld.Persistent(new ShopItem[0]);
+        // Every enemy shot is at least good (10 damage) and the player does not fire.
+        BattleScene s = BattleScene.Build((p, e) =>
+        {
+            p.DefaultHitPoints = 10f;
+            e.AIOddsForGood = 1f;
+            p.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+            e.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
+        });
+        s.Game.IsPlayerFiringOff = true;
+        // The HUD's results screen prefab.
+        PlayerLoop.Build(() =>
+        {
+            PostGame results = (PostGame)Resources.Load("PostGame", typeof(PostGame));
+            results.HUDConnector = (BattleHUDConnector)Object.FindObjectOfType(typeof(BattleHUDConnector));
+            GameWorld.Set(GameWorld.Get<GlobalHUD>(s.View, "m_globalHud"), "m_postGameRoot", FrontendWorld.Wire(results, 2));
+        });
+        Hud(s);
+        Assert.True(BattleScene.RunUntil(() => s.Game.State == Battle.BattleConstants.BattleState.PostGame, 1800));
+        PlayerLoop.Run(3);
+        PlayerLoop.RegisterScene("01-FrontEndLoader", () => { });
+
+        Escape();
+        Assert.Equal(GameResults.GameResult.Loss, GameResults.Instance.CurrentGameResult);
+        Assert.Equal(1, GameWorld.Data.TotalLosses);
+        Assert.Equal("01-FrontEndLoader", Application.loadedLevelName);
+        Assert.False(BackKeyEnums.m_exitBackKey);
+    }
+
+    [Fact]
+    public void BackOnTheGarageGoesBackToTheMainMenu()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(MainMenuUI), typeof(Garage));
+        // The toolbar's back button drops its journey crumbs for the back key.
+        PlayerLoop.Build(() =>
+        {
+            GameObject back = GameWorld.Get<GameObject>(ToolBar.Instance, "m_backButton");
+            back.name = "BackBtn";
+            FrontendWorld.Wire(back.AddComponent<JourneyDropCrumb>(), 1);
+        });
+        FrontendWorld.Click(FrontendWorld.Screen<MainMenuUI>(), "OnNextClicked");
+        PlayerLoop.Run(10);
+        Assert.Equal("Garage", FrontendWorld.Frontend.CurrentScreen.name);
+
+        Escape();
+        PlayerLoop.Run(10);
+        Assert.Equal("MainMenu", FrontendWorld.Frontend.CurrentScreen.name);
+        Assert.Null(Object.FindObjectOfType(typeof(TwoButtonPopup)));
+        FrontendWorld.NoErrors();
+    }
+
+    /// <summary>The battle HUD, and the NGUI camera it hides while paused, with the popup manager.</summary>
+    static GlobalHUD Hud(BattleScene s)
+    {
         GlobalHUD hud = GameWorld.Get<GlobalHUD>(s.View, "m_globalHud");
         PlayerLoop.Build(() =>
         {
@@ -68,17 +139,6 @@ public class BackKeyTests
             hud.gameObject.SetActive(true);
         });
         PlayerLoop.Frame();
-        FrontendWorld.Popup<PausePopup>("PausePopup");
-        s.Game.IsTargetFiringOff = true;
-        Assert.True(BattleScene.RunUntil(() => ((DefaultMechanic)s.PlayerUnit).State == TankState.Aiming));
-
-        Escape();
-        Assert.True(hud.IsPauseMenuShowing);
-        Assert.True(s.Game.IsStopped);
-        Escape();
-        Assert.False(s.Game.IsStopped);
-        Escape();
-        Assert.True(s.Game.IsStopped);
-        FrontendWorld.NoErrors();
+        return hud;
     }
 }
