@@ -81,13 +81,6 @@ public class BackKeyTests
             e.MetaData = ScriptableObject.CreateInstance<TankMetaData>();
         });
         s.Game.IsPlayerFiringOff = true;
-        // The HUD's results screen prefab.
-        PlayerLoop.Build(() =>
-        {
-            PostGame results = (PostGame)Resources.Load("PostGame", typeof(PostGame));
-            results.HUDConnector = (BattleHUDConnector)Object.FindObjectOfType(typeof(BattleHUDConnector));
-            GameWorld.Set(GameWorld.Get<GlobalHUD>(s.View, "m_globalHud"), "m_postGameRoot", FrontendWorld.Wire(results, 2));
-        });
         Hud(s);
         Assert.True(BattleScene.RunUntil(() => s.Game.State == Battle.BattleConstants.BattleState.PostGame, 1800));
         PlayerLoop.Run(3);
@@ -122,7 +115,10 @@ public class BackKeyTests
         FrontendWorld.NoErrors();
     }
 
-    /// <summary>The battle HUD, and the NGUI camera it hides while paused, with the popup manager.</summary>
+    /// <summary>
+    /// The battle HUD with its results screen prefab, and the NGUI camera it hides while paused, with
+    /// the popup manager.
+    /// </summary>
     static GlobalHUD Hud(BattleScene s)
     {
         GlobalHUD hud = GameWorld.Get<GlobalHUD>(s.View, "m_globalHud");
@@ -134,7 +130,11 @@ public class BackKeyTests
             globalUI.transform.parent = ui.transform;
             new GameObject("HUD").transform.parent = globalUI.transform;
             FrontendWorld.Popups(ui);
-            GameWorld.Set(hud, "m_HUDConnector", Object.FindObjectOfType(typeof(BattleHUDConnector)));
+            BattleHUDConnector connector = (BattleHUDConnector)Object.FindObjectOfType(typeof(BattleHUDConnector));
+            GameWorld.Set(hud, "m_HUDConnector", connector);
+            PostGame results = (PostGame)Resources.Load("PostGame", typeof(PostGame));
+            results.HUDConnector = connector;
+            GameWorld.Set(hud, "m_postGameRoot", FrontendWorld.Wire(results, 2));
             FrontendWorld.Wire(hud, 2);
             hud.gameObject.SetActive(true);
         });
