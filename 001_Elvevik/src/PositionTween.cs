@@ -51,9 +51,9 @@ public class PositionTween : TweenBase
 			// forward, so a rotated item moves along its own axes.
 			Vector3 position =
 				this.m_localPosition + 
-				this.transform.right * this.m_offset.x +
-				this.transform.up * this.m_offset.y +
-				this.transform.forward * this.m_offset.z;
+				this.transform.localRotation * Vector3.right * this.m_offset.x +
+				this.transform.localRotation * Vector3.up * this.m_offset.y +
+				this.transform.localRotation * Vector3.forward * this.m_offset.z;
 			this.transform.localPosition =
 				Vector3.Lerp( this.m_localPosition, position, tween );
 		}
