@@ -228,8 +228,8 @@ public class RadialSprite : MonoBehaviour
             m_arcLength = m_capSize * 2;
         }
 
-        // A sweep of 0 gives no sections, and then the section loop divides 0 by 0.
-        m_sections = Mathf.CeilToInt(Sweep / m_angleStep);
+        // At least one section is kept, so a sweep of 0 still gives a valid (flat) mesh.
+        m_sections = Mathf.Max(1, Mathf.CeilToInt(Sweep / m_angleStep));
 
         Vector3[] vertices = new Vector3[(m_sections + 1) * 2];
         Vector2[] uvs = new Vector2[(m_sections + 1) * 2];
