@@ -95,7 +95,9 @@ public class RalletecQualityLevel {
 			// 129 and 399, scores about 1804, above 800, so high.
 			float vPixels = m_iScreenWidth * m_iScreenHeight*0.64f/1000000f;
 			float vScore = m_iFillRate/vPixels;
-			if (vScore>m_highMark){
+			if (ForceHighQuality){
+				m_iQualityLevel = 3;
+			}else if (vScore>m_highMark){
 				m_iQualityLevel = 2;
 			}else if(vScore>m_mediumMark){
 				m_iQualityLevel = 1;
@@ -145,7 +147,9 @@ public class RalletecQualityLevel {
 
 			float vPixels = m_iScreenWidth * m_iScreenHeight*0.64f/1000000f;
 			float vScore = m_iFillRate/vPixels;
-			if (vScore>m_highMark){
+			if (ForceHighQuality){
+				m_iQualityLevel = 3;
+			}else if (vScore>m_highMark){
 				m_iQualityLevel = 2;
 			}else if(vScore>m_mediumMark){
 				m_iQualityLevel = 1;
