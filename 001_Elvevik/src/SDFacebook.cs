@@ -585,6 +585,11 @@ public class SDFacebook : MonoBehaviour
         {
             m_instance = this;
         }
+        else if (m_instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Debug.Log("Regestering Callbacks");
         FacebookManager.loginFailedEvent += LoginFailedEvent;
         FacebookManager.sessionOpenedEvent += SessionOpenedEvent;
@@ -1194,7 +1199,7 @@ if(FacebookAndroid.isSessionValid())
 #endif
 
 #if UNITY_ANDROID
-        FacebookAndroid.reauthorizeWithPublishPermissions(new string[] { "publish_actions", "manage_friendlists" }, FacebookSessionDefaultAudience.Everyone);
+        FacebookAndroid.reauthorizeWithPublishPermissions(requestedPermissions, FacebookSessionDefaultAudience.Everyone);
 #endif
     }
 
@@ -1529,6 +1534,10 @@ if(FacebookAndroid.isSessionValid())
             case InternalEvent.RequestSent:
                 if (m_currentRequest != null)
                 {
+                    if (m_currentRequest.RequiredPermissions != null)
+                    {
+                        m_permissions.UnionWith(m_currentRequest.RequiredPermissions);
+                    }
                     m_currentRequest.Notify(true);
                     m_currentRequest = null;
                 }
