@@ -49,9 +49,9 @@ public class SDUIMaterialsRegister
   {
     if (dangerousMaterial != null)
     {
-      // Only materials whose own name exactly matches a listed name are kept; other materials are
+      // Only materials whose main texture name exactly matches a listed name are kept; other materials are
       // ignored.
-      if(s_dangerousTextureNames.Contains(dangerousMaterial.name))
+      if(dangerousMaterial.mainTexture != null && s_dangerousTextureNames.Contains(dangerousMaterial.mainTexture.name))
       {
         s_dangerousMaterials.Add(dangerousMaterial);
       }
