@@ -126,7 +126,10 @@ public abstract class StateMachine<T> : MonoBehaviour, IStateMachine where T : S
             {
                 Debug.Log(instance);
             }
-            m_state2Definition.Add((State<T>)instance, stateDefinition);
+            if (instance != null)
+            {
+                m_state2Definition.Add((State<T>)instance, stateDefinition);
+            }
         }
         // Transition checks this flag to initialise on the first event.
         m_initialised = true;
