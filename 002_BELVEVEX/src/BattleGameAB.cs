@@ -756,7 +756,8 @@ public class BattleGameAB : BattleGameBase
       BattleSettings.ClearSavedMissionDetails();
 
       // set whether the player has quit the game or not
-      GameResultsManager.PlayerQuit = playerQuit;
+      if (GameResultsManager != null)
+        GameResultsManager.PlayerQuit = playerQuit;
       
         if (m_battleState == BattleConstants.BattleState.Victory ||
             m_battleState == BattleConstants.BattleState.Defeat ||
