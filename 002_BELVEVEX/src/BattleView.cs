@@ -348,7 +348,10 @@ public class BattleView : MonoBehaviour
                     m_TargetWaypointController.Init();
                 }
 
-                m_EnemyTank.Turret.LooseTurret = true;
+                if (m_EnemyTank.Turret != null)
+                {
+                    m_EnemyTank.Turret.LooseTurret = true;
+                }
             }
         }
 
@@ -376,6 +379,7 @@ public class BattleView : MonoBehaviour
             Game.OnStateChange -= OnBattleStateChange;
 
             Game.OnShotFired -= OnShotFired;
+            Game.Reset -= OnBattleReset;
         }
 
         m_WaypointControl.OnWayPointChanged -= HandleWayPointChange;
@@ -425,7 +429,8 @@ public class BattleView : MonoBehaviour
         else if (m_wasPaused && !m_globalHud.IsPauseMenuShowing)
         {
             m_wasPaused = m_globalHud.IsPauseMenuShowing;
-            PlayTargetSound (ActiveEnemyTank.EngineSFXName);
+            if (m_EnemyTank != null)
+                PlayTargetSound (ActiveEnemyTank.EngineSFXName);
             PlayTankSound (ActivePlayerTank.EngineSFXName);
         }
 
