@@ -791,9 +791,11 @@ public class CampaignMap : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb
 			m_pages[i].RefreshPage();
 		}
 		RefreshInfoPanels(false);
-		// Assumes a button is selected whenever upgrades are delivered while this screen is
-		// listening.
-		m_missionInfoPanel.UpdateInfo(SelectedButton.Ladder, SelectedButton.MissionNumber);
+		// The mission info is only rebuilt when the current page has a selected button.
+		if (SelectedButton != null)
+		{
+			m_missionInfoPanel.UpdateInfo(SelectedButton.Ladder, SelectedButton.MissionNumber);
+		}
 		RefreshEngageButton();
 	}
 
