@@ -154,7 +154,7 @@ public class ChallengeButton : MonoBehaviour
 		// to a destroyed button.
 		FacebookImageCacher.ImageReleased_Event -= FacebookImageReleased;
 
-		if (m_opponent != null)
+		if (m_opponent != null && m_isVisible)
 		{
 			FacebookImageCacher.ReleaseImage(m_opponent.User.FacebookID);
 		}

@@ -137,12 +137,12 @@ public class LeaderboardEntry : MonoBehaviour
     #region Popular Unity Method
 
     /// <summary>
-    /// Releases the avatar even if the row was never hidden, and always drops the event handler so
-    /// the cacher holds no reference to a destroyed row.
+    /// Releases the avatar only while the row is shown, since hiding it released it already, and
+    /// always drops the event handler so the cacher holds no reference to a destroyed row.
     /// </summary>
     void OnDestroy()
     {
-        if (m_relatedRecord.User != null)
+        if (m_relatedRecord.User != null && m_isVisible)
         {
             // Clear memory
             FacebookImageCacher.ReleaseImage(m_relatedRecord.User.FacebookID);
