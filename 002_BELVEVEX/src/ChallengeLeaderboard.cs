@@ -176,8 +176,9 @@ public class ChallengeLeaderboard : MonoBehaviour, IFrontendScreen {
                 
                 RefreshLeaderboard(refreshType);
             } else {
-                // The spinner and refreshing flag are left set here. A retry through
-                // OnRefreshPressed runs the whole sequence again.
+                // A retry through OnRefreshPressed runs the whole sequence again.
+                m_isRefreshingEntries = false;
+                m_fullLoadingSpinner.SetActive(false);
                 EnableLeaderboardError(true);
                 EnableNavigationalButtons(true);
             }
@@ -248,13 +249,13 @@ public class ChallengeLeaderboard : MonoBehaviour, IFrontendScreen {
                     m_fullLoadingSpinner.SetActive(false);
                 });
             } else if (refreshType == LeaderboardRefresh.Top) {
-                // m_totalPages is not set here. Paging forward from the top depends on a value
-                // left by an earlier Me or Page load.
+                // m_totalPages is taken from the top records view so paging forward works.
                 MGS.Instance.Leaderboards.GetTopRecords(m_challengeSelector.RankedLeaderboardGUID, m_numRecordsPerPage, (LeaderboardViewDTO leaderboardView,
                                                                                        bool success, MGSStatusCode code) => {
                     if (success) {
                         UpdateEntries(leaderboardView);
                         m_currentPage = 1;
+                        m_totalPages = leaderboardView.PagesCount;
                     } else {
                         EnableLeaderboardError(true);
                         EnableNavigationalButtons(true);
@@ -329,7 +330,7 @@ public class ChallengeLeaderboard : MonoBehaviour, IFrontendScreen {
             if (leaderboardView.Entries[i] == myRecord) {
                 entry.UpdateEntryState(LeaderboardEntry.EntryState.Me, i);
                 isInLeaderboard = true;
-            } else if (leaderboardView.Entries[i].User != null && m_cachedFriends.ContainsKey(leaderboardView.Entries[i].User.Id)) {
+            } else if (leaderboardView.Entries[i].User != null && m_cachedFriends != null && m_cachedFriends.ContainsKey(leaderboardView.Entries[i].User.Id)) {
                 entry.UpdateEntryState(LeaderboardEntry.EntryState.Friend, i);
             } else {
                 entry.UpdateEntryState(LeaderboardEntry.EntryState.Normal, i);
@@ -407,7 +408,7 @@ public class ChallengeLeaderboard : MonoBehaviour, IFrontendScreen {
         // gives negative y and moves to the next page, pulling past the top moves back.
         Vector3 multipleDragAmount = m_dragPanel.panel.CalculateConstrainOffset(m_dragPanel.bounds.min, m_dragPanel.bounds.max);
         
-        if(multipleDragAmount.magnitude > m_pagingSensitivity) {
+        if(m_leaderboardState == LeaderboardState.Global && multipleDragAmount.magnitude > m_pagingSensitivity) {
             Debug.Log(multipleDragAmount);
 			if (multipleDragAmount.y < 0f) {                
                 // Pages stay within 1..m_totalPages. While m_totalPages is 0, no forward paging
