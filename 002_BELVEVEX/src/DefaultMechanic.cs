@@ -396,11 +396,11 @@ public class DefaultMechanic : BattleMechanic
 
     public override float Hit(float shotQuality, float damage)
     {
-		// Knockback scales with the incoming shot quality. Only hits taken while reloading or
-		// waiting to reset affect the bar at once. Others are saved for the next reload.
+		// Knockback scales with the incoming shot quality. Only hits taken while reloading
+		// affect the bar at once. Others are saved for the next reload.
 		float reloadDecrease = Tank.ReloadKnockBack * shotQuality;
 		
-		if (State == TankState.Reloading || State == TankState.WaitingForReset)
+		if (State == TankState.Reloading)
 		{
             m_reloadBar.KnockBack(reloadDecrease * m_knockbackResistanceFactor, Tank.ReloadDelay * m_knockbackResistanceFactor);
 
