@@ -78,7 +78,10 @@ public class EmptyScene : MonoBehaviour
         {
             case EmptySceneState.InitialiseServerData:
                 // Asks the server data manager not to load, then waits for it to report finished.
-                ServerDataManager.Instance.DontLoadServerData();
+                if (ServerDataManager.Instance != null)
+                {
+                    ServerDataManager.Instance.DontLoadServerData();
+                }
                 ChangeState(EmptySceneState.WaitForServerData);
                 break;
             case EmptySceneState.WaitForServerData:
