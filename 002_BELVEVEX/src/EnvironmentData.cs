@@ -51,7 +51,10 @@ public class EnvironmentData : ScriptableObject
 		
 		if (m_terrainObject != null) 
 		{
-			Resources.UnloadAsset(m_terrainObject);
+			if (!(m_terrainObject is GameObject))
+			{
+				Resources.UnloadAsset(m_terrainObject);
+			}
 			m_terrainObject = null;
 		}
 	}	    
