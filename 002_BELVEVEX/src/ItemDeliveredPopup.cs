@@ -70,7 +70,7 @@ public class ItemDeliveredPopup : TwoButtonPopup
     {
         set
         {
-            m_partName = string.Empty;
+            m_partName = value;
         }
     }
 
