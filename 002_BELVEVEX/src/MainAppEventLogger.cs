@@ -104,9 +104,9 @@ public class MainAppEventLogger : MonoBehaviour
             int currentTier = PersistentGameData.Instance.CurrentUnlockedTier;
             List<LadderData> ladders = PersistentGameObject.Instance.LadderManager.Ladders;
             // FirstOrDefault yields null when no campaign ladder matches the current tier, and the
-            // next line then dereferences it.
+            // ladder id is then left empty.
             LadderData campaignLadder = ladders.FirstOrDefault(data => data.LadderType == LadderData.LadderMissionType.Campaign && data.Tier == currentTier);
-            string ladderID = campaignLadder.LadderID;
+            string ladderID = campaignLadder != null ? campaignLadder.LadderID : string.Empty;
 
             AnalyticsManager.Instance.LogEvent(new App_AskedForReview
 			{
