@@ -219,6 +219,8 @@ public class MainMenuUI : MonoBehaviour,IFrontendScreen
 					m_dialog.PopupDisplayMode = TwoButtonPopup.DisplayMode.NoImage;
 					m_dialog.TitleID = Localiser.Instance.GetString("exit_confirmation_title");
 					m_dialog.BodyID = Localiser.Instance.GetString("exit_confirmation_txt");
+					m_dialog.OnSuccess -= OnSuccess;
+					m_dialog.OnReject -= OnRejection;
 					m_dialog.OnSuccess += OnApplicationQuit;
 					m_dialog.OnReject += OnCancel;
 				}
