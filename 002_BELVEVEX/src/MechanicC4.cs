@@ -25,6 +25,12 @@ public class MechanicC4 : MechanicGolf
         ChangeState(TankState.Idle);
 	}
 
+    private void OnDestroy()
+    {
+        if (Game != null)
+            Game.OnStateChange -= GameStateChanged;
+    }
+
     /// <summary>
     /// The UI is hidden in every battle state except PreCombat and Combat.
     /// </summary>

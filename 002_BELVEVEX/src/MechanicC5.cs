@@ -27,6 +27,12 @@ public class MechanicC5 : MechanicGolf
 
         ChangeState(TankState.Idle);
 	}
+
+    private void OnDestroy()
+    {
+        if (Game != null)
+            Game.OnStateChange -= GameStateChanged;
+    }
     
     private void GameStateChanged(BattleConstants.BattleState state)
     {
