@@ -79,7 +79,7 @@ public class MoveableHUD : MonoBehaviour
             // In lock phases only the vertical position follows the tank; x stays at its default.
             if ( m_moveEnabled == false )
             {
-                localPos.x = m_defaultPosition.x;
+                localPos.x = transform.parent != null ? transform.parent.InverseTransformPoint( m_defaultPosition ).x : m_defaultPosition.x;
             }
    
             // work out local pos
