@@ -1194,9 +1194,12 @@ public class PersistentGameData : MonoBehaviour
             this.PlayerProfileManager.OwnedTanks = new List<string>();
 		}
 
-        // TankManager.Instance is used here without the null check made above, so this line needs
-        // it to exist. The array has one slot per tier, from 0 through HighestTier.
-        PlayerProfileManager.TierTanksOwned = new int[TankManager.Instance.HighestTier + 1];
+        // The array has one slot per tier, from 0 through HighestTier, and is only set up when
+        // TankManager.Instance exists.
+        if (TankManager.Instance != null)
+        {
+            PlayerProfileManager.TierTanksOwned = new int[TankManager.Instance.HighestTier + 1];
+        }
 
         // Tank lists and upgrade slots are filled with their defaults first, then the saved
         // profile is loaded over them.
@@ -1515,11 +1518,11 @@ public class PersistentGameData : MonoBehaviour
         newLevel = Mathf.Clamp(newLevel, 1, m_playerLevelData.PlayerLevels.Length - 1);
 
 		//once the level cap is reached make sure its XP is the xp required to get to the max level
-		if (newLevel == m_playerLevelData.PlayerLevels[m_playerLevelData.PlayerLevels.Length-1].Level)
+		if (newLevel == m_playerLevelData.PlayerLevels.Length - 1)
 		{
-			// At the top level XP is pinned to the last threshold. Further gains are discarded,
+			// At the top level XP is capped at the last threshold. Further gains are discarded,
 			// and the progress fraction stays at 1 and does not run past it.
-			newXP = m_playerLevelData.PlayerLevels[m_playerLevelData.PlayerLevels.Length-1].XpThreshold;
+			newXP = Mathf.Min(newXP, m_playerLevelData.PlayerLevels[m_playerLevelData.PlayerLevels.Length-1].XpThreshold);
 		}
 
         this.PlayerProfileManager.PlayerXP = newXP;

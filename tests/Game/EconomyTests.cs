@@ -174,5 +174,10 @@ public class EconomyTests
         Assert.Equal(3, reportedLevel);
         Assert.Equal(500, data.NextXPLevel);
         Assert.Equal(0.04f, data.GetPlayerXPNormalisedPercentage(), 3);
+
+        // Level 3 is the top: XP past its last threshold (500) stops there and the bar stays full.
+        data.AddCash(50000, true);
+        Assert.Equal(500, data.PlayerXP);
+        Assert.Equal(1f, data.GetPlayerXPNormalisedPercentage());
     }
 }
