@@ -85,10 +85,10 @@ public class PersonaliseNew : MonoBehaviour, IFrontendScreen
 			m_tankInstance = m_playerTank.CreateGaragePrefab();
 		}
 
-		m_camoBuyBox.Init();
-		m_swatchBuyBox.Init();
 		m_camoBuyBox.OnItemDelivered += OnItemDelivered;
 		m_swatchBuyBox.OnItemDelivered += OnItemDelivered;
+		m_camoBuyBox.Init();
+		m_swatchBuyBox.Init();
 		UpdateTank();
 	}
 
@@ -115,10 +115,10 @@ public class PersonaliseNew : MonoBehaviour, IFrontendScreen
 
 	void OnDestroy()
 	{
-		m_camoBuyBox.OnItemDelivered -= OnItemDelivered;
-		m_swatchBuyBox.OnItemDelivered -= OnItemDelivered;
 		m_camoBuyBox.Destroy();
 		m_swatchBuyBox.Destroy();
+		m_camoBuyBox.OnItemDelivered -= OnItemDelivered;
+		m_swatchBuyBox.OnItemDelivered -= OnItemDelivered;
 		GarageView.OnTankChanged -= HandleGarageViewOnTankChanged;
 		m_camoCenterChild.onFinished -= OnCamoCenteringFinished;
 		m_swatchCenterChild.onFinished -= OnSwatchCenteringFinished;
@@ -985,12 +985,12 @@ public class PersonaliseNew : MonoBehaviour, IFrontendScreen
 		// The draw repeats until it differs from the current selection, so a shuffle always moves
 		// to another camo when there is more than one.
 		int camoIndex = UnityEngine.Random.Range(0, m_camoButtons.Count);
-		while (camoIndex == m_selectedCamo)
+		while (camoIndex == m_selectedCamo && m_camoButtons.Count > 1)
 		{
 			camoIndex = UnityEngine.Random.Range(0, m_camoButtons.Count);
 		}
 
-		OnCamo(m_camoButtons[camoIndex].gameObject);
+		ChangeCamo(m_camoButtons[camoIndex].gameObject, true, false);
 	}
 
 	private void ShuffleSwatch()
@@ -1008,7 +1008,7 @@ public class PersonaliseNew : MonoBehaviour, IFrontendScreen
 		// This index is a button position within the new category's buttons, not a swatch index
 		// into the full swatch list.
 		int swatchIndex = UnityEngine.Random.Range(0, m_swatchButtons.Count);
-		while (swatchIndex == m_selectedSwatchButton)
+		while (swatchIndex == m_selectedSwatchButton && m_swatchButtons.Count > 1)
 		{
 			swatchIndex = UnityEngine.Random.Range(0, m_swatchButtons.Count);
 		}
@@ -1017,7 +1017,7 @@ public class PersonaliseNew : MonoBehaviour, IFrontendScreen
 		// m_swatchOrders when it recolours the button.
 		int swatchOrderIndex = UnityEngine.Random.Range(0, 6);
 		m_swatchOrders[m_swatchButtons[swatchIndex].SwatchIndex] = swatchOrderIndex;
-		ChangeSwatch(m_swatchButtons[swatchIndex].gameObject, false, false, false);
+		ChangeSwatch(m_swatchButtons[swatchIndex].gameObject, false, true, false);
 
 	}
 

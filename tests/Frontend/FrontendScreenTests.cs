@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Armourgeddon.Achievements;
 using UnityEngine;
 using Xunit;
@@ -239,6 +240,38 @@ public class FrontendScreenTests
         PlayerLoop.Run(10);
         Assert.Equal("Garage", FrontendWorld.Frontend.CurrentScreen.name);
         Assert.Equal(1, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void ShuffleWithOneCamoAndOneSwatchATabKeepsThemAndTakesTheNextShuffle()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(PersonaliseNew));
+        PersonaliseNew personalise = FrontendWorld.Screen<PersonaliseNew>();
+        PlayerLoop.Build(() =>
+        {
+            FrontendWorld.Wire(new GameObject("GarageView").AddComponent<GarageView>(), 1);
+            FrontendWorld.Wire(new GameObject("ChallengeTankView").AddComponent<ChallengeTankView>(), 1);
+        });
+        CamoList camos = GameWorld.Data.CurrentTank.CamoList;
+        camos.Camos.RemoveAt(1);
+        TabController tabs = GameWorld.Get<TabController>(personalise, "m_tabController");
+        for (int i = 0; i < 4; ++i)
+        {
+            if (i > 1) camos.SwatchList.Swatches.Add(FrontendWorld.Wire(new SwatchItem { ShopId = "tank_1_swatch" + i }, 0));
+            SwatchItem.SwatchCategory category = (SwatchItem.SwatchCategory)i;
+            camos.SwatchList.Swatches[i].Category = category;
+            GameWorld.Get<List<TabButton>>(tabs, "m_tabs").Add(Scene<SwatchCategoryTabButton>(tabs, category.ToString(), "m_category", category));
+        }
+        PlayerLoop.Run(2);
+        FrontendWorld.Click(FrontendWorld.Screen<Garage>(), "OnCustomClicked");
+        PlayerLoop.Run(10);
+
+        // No other camo or swatch to draw: the shuffle keeps them and settles, so the next one is taken.
+        Assert.True(Task.Run(() => FrontendWorld.Click(personalise, "OnShufflePressed")).Wait(10000));
+        PlayerLoop.Run(60);
+        Assert.False(GameWorld.Get<bool>(personalise, "m_isShufflingCamos") || GameWorld.Get<bool>(personalise, "m_isShufflingSwatches"));
+        Assert.Equal(0, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
         FrontendWorld.NoErrors();
     }
 
