@@ -363,8 +363,8 @@ public class PlacementManager : MonoBehaviour
 		        }
 		        else
 		        {
-		            // The default placement is queued at the front rather than shown at once.
-		            PushRequest("session_start");
+		            // The default placement is shown at once, like the other session-start placements.
+		            ContentRequest("session_start");
 				}
 			}
 	    }
