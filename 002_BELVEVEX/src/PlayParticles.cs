@@ -351,6 +351,12 @@ public class PlayParticles : MonoBehaviour
             //Are we moving?
             foreach (ParticleSystem ps in m_dustPlooms)
             {
+                if (isMoving && !ps.gameObject.activeSelf)
+                {
+                    ps.gameObject.SetActive(true);
+                    ps.Play(false);
+                }
+
                 ps.enableEmission = isMoving;
             }
         }
@@ -722,15 +728,15 @@ public class PlayParticles : MonoBehaviour
     private Vector3 GetPositionOnTerrain(Vector3 pos)
     {
         //Get the terrain layer if we haven't already
-        if (m_terrainLayerMask != int.MaxValue)
+        if (m_terrainLayerMask == int.MaxValue)
         {
-            m_terrainLayerMask = LayerMask.NameToLayer("Terrain");
+            m_terrainLayerMask = 1 << LayerMask.NameToLayer("Terrain");
         }
 
         RaycastHit hit;
         // The ray starts 10 units above the point and goes straight down. On a miss the original
         // position is returned unchanged.
-        if (Physics.Raycast(pos + Vector3.up * 10, Vector3.down, out hit, m_terrainLayerMask))
+        if (Physics.Raycast(pos + Vector3.up * 10, Vector3.down, out hit, Mathf.Infinity, m_terrainLayerMask))
         {
             return hit.point;
         }

@@ -99,6 +99,11 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             return false;
         }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+        {
+            return Raycast(origin, direction, out hitInfo, distance);
+        }
     }
 
     public struct LayerMask
