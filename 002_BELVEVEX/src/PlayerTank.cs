@@ -421,7 +421,7 @@ public class PlayerTank : Tank, IGameItem
             for (int i = 0; i < m_upgrades.Items.Count; ++i)
             {
                 //Get the level for the tank item
-                int level = PersistentGameData.Instance.GetUpgradeLevelForTank(PersistentGameData.Instance.CurrentTankID, i);
+                int level = PersistentGameData.Instance.GetUpgradeLevelForTank(ID, i);
 
                 if (level >= 0)
                 {
