@@ -1272,7 +1272,7 @@ public class PostGame : MonoBehaviour
                         else if (turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Error)
                         {
                             Debug.Log("AttemptSubmission : OnFailedSubmission() ");
-                            OnFailedSubmission();
+                            ChangeSubmissionState(TurnSubmitState.FailedSubmission);
                         }
                     });
 
