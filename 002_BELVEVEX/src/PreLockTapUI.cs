@@ -51,7 +51,7 @@ public class PreLockTapUI : MonoBehaviour
 	// we use LateUpdate here as the message is activated in BattleTimersAB.InitBattle() on the first Update
 	private void LateUpdate()
 	{
-		if(m_engageBanner.activeSelf && m_done == false)
+		if(m_engageBanner.activeSelf && m_done == false && m_wait == false)
 		{
 			m_engageBanner.SetActive(false);
 			m_message.SetActive(true);
