@@ -41,7 +41,15 @@ public class ReloadBarsHUD : MonoBehaviour
     {
         // Subscribed in Start but removed in OnDestroy with a null check, since Awake may not have
         // found a controller.
-        m_game.OnStateChange += HandleM_battleStateOnStateChange;
+        if ( m_game == null )
+        {
+            m_game = m_HUDConnector.BattleController;
+        }
+
+        if ( m_game != null )
+        {
+            m_game.OnStateChange += HandleM_battleStateOnStateChange;
+        }
     }
 
     private void OnDestroy()
