@@ -50,7 +50,7 @@ public class ReloadPulse : TweenBase
         {
             for (int i = 0; i < m_sprites.Count; i++)
             {
-                if (!m_sprites[i].name.StartsWith(m_prefix))
+                if (m_sprites[i] != null && !m_sprites[i].name.StartsWith(m_prefix))
                 {
                     m_sprites.RemoveAt(i);
                     i--;
