@@ -202,6 +202,10 @@ public class StatusHUD : MonoBehaviour
 			{
 				m_playerAimStatus.text = "WAIT";
 			}
+			if(m_playerReloadStatus != null)
+			{
+				m_playerReloadStatus.text = string.Empty;
+			}
 			break;
 			
 		case HudPlayerStatusMessages.Ready:
