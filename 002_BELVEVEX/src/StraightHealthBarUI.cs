@@ -126,6 +126,10 @@ public class StraightHealthBarUI : HealthBarUI {
 				this.TriggerAnimations();
 			}
 		}
+		else
+		{
+			this.m_lastHealth = base.Health;
+		}
 		float num = this.m_flashAlpha;
 		if (this.m_flashAmount > 0f && this.m_flashRate > 0f)
 		{
