@@ -310,8 +310,8 @@ public class TankManager : MonoBehaviour
 			for(int i = 0; i < ownedTanks.Length; ++i)
 			{
 				PlayerTank tank = tankManager.GetTankForID(ownedTanks[i].ItemID);
-				// GetTankForID may return null for an unknown id, which would throw here.
-				if (tank.Tier == tier)
+				// GetTankForID may return null for an unknown id, which is skipped here.
+				if (tank != null && tank.Tier == tier)
 				{
 					ret.Add(tank);
 				}
