@@ -149,7 +149,7 @@ public class TurretControl : MonoBehaviour
         {
             m_parentRotation = TurretParent.rotation;
 
-            m_lastVerticalRotation = m_barrelTransform.localRotation;
+            m_lastVerticalRotation = m_barrelTransform.rotation * Quaternion.Euler(90, 0, 0);
 
             // A negative dot means the barrel's up axis points away from the turret's forward.
             if (Vector3.Dot(Turret.transform.forward, m_barrelTransform.up) < 0)
@@ -212,7 +212,7 @@ public class TurretControl : MonoBehaviour
 		if (m_barrel != null)
 		{
 			m_barrelTransform.localRotation = m_startBarrelRot;
-			m_lastVerticalRotation = m_barrelTransform.localRotation;
+			m_lastVerticalRotation = m_barrelTransform.rotation * Quaternion.Euler(90, 0, 0);
 		}
 
         HasLockedOn = false;
