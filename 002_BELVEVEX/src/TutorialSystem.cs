@@ -306,8 +306,8 @@ public class TutorialSystem : MonoBehaviour
         Instance = this;
 
         m_lastRealTimeSinceStartup = Time.realtimeSinceStartup;
-        // Starts the swap slot holding the normal scale; each pause or resume swaps current and
-        // saved values rather than setting fixed ones.
+        // Holds the scale to restore on resume; pausing saves the current scale before setting
+        // zero.
         m_savedTimeScale = Time.timeScale;
 
         m_killCamera = Camera.main.GetComponent<KillCamera>();
@@ -465,9 +465,9 @@ public class TutorialSystem : MonoBehaviour
             m_tutorialPanel.Show(CurrentStage.m_info.m_line1ID);
             SetPrompts(CurrentStage.m_prompts);
 
-            // Each call starts another coroutine; earlier ones still pending will apply their own
-            // pause when their delay ends.
-            StartCoroutine(DelayPause());
+            // Each call restarts the delayed pause; an earlier one still pending is stopped.
+            StopCoroutine("DelayPause");
+            StartCoroutine("DelayPause");
 
             m_battleGame.IsDamageOff = CurrentStage.m_damageOff;
             m_battleGame.IsTargetFiringOff = CurrentStage.m_enemyCantFire;
@@ -490,11 +490,8 @@ public class TutorialSystem : MonoBehaviour
                 //Unpause game
                 m_battleGame.IsStopped = false;
             }
-            // Swaps rather than restores, so calling this when not paused exchanges the two scales
-            // instead of being a no-op.
-            float savedTimeScale = Time.timeScale;
-            Time.timeScale = m_savedTimeScale;
-            m_savedTimeScale = savedTimeScale;
+            // Restores the saved scale only when paused, so calling this when not paused is a no-op.
+            ResumeTimeScale();
 
             m_battleGame.IsDamageOff = false;
             m_battleGame.IsTargetFiringOff = false;
@@ -505,22 +502,32 @@ public class TutorialSystem : MonoBehaviour
 
     /// <summary>
     /// Waits m_pauseDelay real seconds, then pauses or resumes per the stage. Reads CurrentStage
-    /// after waiting, which may by then be another stage or null.
+    /// after waiting, which may by then be another stage; stops if it is null.
     /// </summary>
     IEnumerator DelayPause()
     {
         float timer = 0.0f;
-        while (timer <= CurrentStage.m_pauseDelay)
+        while (CurrentStage != null && timer <= CurrentStage.m_pauseDelay)
         {
             timer += DeltaTime;
             yield return false;
         }
 
+        if (CurrentStage == null)
+        {
+            yield break;
+        }
+
         m_battleGame.IsStopped = CurrentStage.m_pause;
 
-        float savedTimeScale = Time.timeScale;
-        Time.timeScale = CurrentStage.m_pause ? 0.0f : m_savedTimeScale;
-        m_savedTimeScale = savedTimeScale;
+        if (CurrentStage.m_pause)
+        {
+            PauseTimeScale();
+        }
+        else
+        {
+            ResumeTimeScale();
+        }
 
         yield return true;
     }
@@ -534,9 +541,24 @@ public class TutorialSystem : MonoBehaviour
         {
             //Unpause game
             m_battleGame.IsStopped = false;
-            float savedTimeScale = Time.timeScale;
+            ResumeTimeScale();
+        }
+    }
+
+    private void PauseTimeScale()
+    {
+        if (Time.timeScale != 0.0f)
+        {
+            m_savedTimeScale = Time.timeScale;
+            Time.timeScale = 0.0f;
+        }
+    }
+
+    private void ResumeTimeScale()
+    {
+        if (Time.timeScale == 0.0f)
+        {
             Time.timeScale = m_savedTimeScale;
-            m_savedTimeScale = savedTimeScale;
         }
     }
 
