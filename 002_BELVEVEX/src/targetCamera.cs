@@ -314,9 +314,9 @@ public class TargetCamera : CameraFrameProvider
 			// t goes from 0 at the minimum zoom distance to 1 at the maximum zoom distance. With
 			// the defaults, a distance of 105 gives t = 0.5.
 			float t = Mathf.Clamp01((distance - m_minZoomDistance) / (m_maxZoomDistance - m_minZoomDistance));
-			// The field of view is blended from the current desired value rather than the default,
-			// so repeated calls keep moving it toward the zoom value.
-			float maxZoom = Mathf.Lerp(m_desiredFOV, m_zoomFov, t);
+			// The field of view is blended from the default value, so repeated calls with the same
+			// zoom and distance give the same result.
+			float maxZoom = Mathf.Lerp(m_defaultFOV, m_zoomFov, t);
 			m_desiredFOV = Mathf.Lerp(m_defaultFOV, maxZoom, Mathf.Clamp01(zoom));
 		}
 	}
