@@ -208,7 +208,7 @@ public class RadialSprite : MonoBehaviour
             Mesh mesh = filter.sharedMesh;
             // The existing array is written in place, so the mesh must have been built by
             // BuildMesh with the current section count.
-            Vector3[] vertices = mesh.vertices as Vector3[];
+            Vector3[] vertices = mesh.vertices;
             updateVertices(vertices, null);
             mesh.vertices = vertices;
             mesh.RecalculateBounds();

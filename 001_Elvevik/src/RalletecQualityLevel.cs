@@ -60,7 +60,7 @@ public class RalletecQualityLevel {
 
 	private static int GetPixelRate(string a_name,int[] a_id,int[] a_rate){
 		int vIndex = GetIndex(a_name,a_id);
-		return (int)a_rate[vIndex];
+		return a_rate[vIndex];
 	}
 
 	public static EQualityLevel GetQualityLevel(int a_iPixelRate){
@@ -88,7 +88,7 @@ public class RalletecQualityLevel {
 			if (m_iVideoMemory >=400){
 				m_iFillRate*=2;
 			}else if (m_iVideoMemory <=128){
-				m_iFillRate = (int)(m_iFillRate/2);
+				m_iFillRate = m_iFillRate / 2;
 			}
 
 			// Example: 1280x720 gives about 0.59; rate 532 doubled by 4 cores, with memory between
@@ -142,7 +142,7 @@ public class RalletecQualityLevel {
 			if (m_iVideoMemory >=400){
 				m_iFillRate*=2;
 			}else if (m_iVideoMemory <=128){
-				m_iFillRate = (int)(m_iFillRate/2);
+				m_iFillRate = m_iFillRate / 2;
 			}
 
 			float vPixels = m_iScreenWidth * m_iScreenHeight*0.64f/1000000f;

@@ -251,7 +251,7 @@ public abstract class StateMachine<T> : MonoBehaviour, IStateMachine where T : S
         }
         if (m_currentState != null)
         {
-            StateDefinition stateDefinition = m_state2Definition[m_currentState] as StateDefinition;
+            StateDefinition stateDefinition = m_state2Definition[m_currentState];
             if (stateDefinition != null)
             {
                 // The current state's own transitions come before global ones, and the first match

@@ -361,7 +361,7 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                 
                 // Find returns null if the current user isn't a participant, and the next line
                 // would then throw.
-                ChallengeParticipantDTO localParticipant = resultsParams.RelatedChallenge.Participants.Find(delegate(ChallengeParticipantDTO p) {return p.UserId == ((LimitedUserDTO)MGS.Instance.User).Id;});
+                ChallengeParticipantDTO localParticipant = resultsParams.RelatedChallenge.Participants.Find(delegate(ChallengeParticipantDTO p) {return p.UserId == MGS.Instance.User.Id;});
                 
                 // Delta is rounded to a whole number, e.g. -2.5 becomes -2 because
                 // Mathf.RoundToInt rounds halves to even. The label shows the absolute value, with

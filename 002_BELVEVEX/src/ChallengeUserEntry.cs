@@ -32,7 +32,7 @@ public class ChallengeUserEntry : MonoBehaviour
 		m_username.text = profile.userName;
 		// The profile image is cast straight to Texture, so the profile must supply a
 		// texture-compatible image.
-		m_userImage.mainTexture = (Texture) profile.image;
+		m_userImage.mainTexture = profile.image;
 
 		m_score.enabled = false;
 

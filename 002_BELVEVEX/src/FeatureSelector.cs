@@ -99,7 +99,7 @@ public class FeatureSelector : MonoBehaviour
 			} 
 			if (Camera.main != null)
 			{
-				Camera.main.farClipPlane = (float)set.m_mainCameraFarPlane;
+				Camera.main.farClipPlane = set.m_mainCameraFarPlane;
 			}
 			
 			UnityEngine.Animation[]		anims = (UnityEngine.Animation[])FindObjectsOfType(typeof(UnityEngine.Animation));

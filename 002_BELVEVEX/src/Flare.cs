@@ -65,7 +65,7 @@ public class Flare : MonoBehaviour
 			return;
 		}
 
-		m_flareMaterial.SetFloat("_Scale", (float)m_scale);
+		m_flareMaterial.SetFloat("_Scale", m_scale);
 		Graphics.DrawMesh(m_mesh, Matrix4x4.TRS(this.transform.position, this.transform.rotation, this.transform.localScale), m_flareMaterial, LayerMask.NameToLayer("Default"));
 	}
 }

@@ -231,14 +231,14 @@ public class HealthBarsHUD : MonoBehaviour {
 			else if (MissionSettings.Instance.ActiveChallenge != null)
 			{
 				// Picks the first participant whose id differs from the signed-in user's.
-				LimitedUserDTO user = MissionSettings.Instance.ActiveChallenge.Participants.Find((ChallengeParticipantDTO p) => p.UserId != ((LimitedUserDTO)MGS.Instance.User).Id).User;
+				LimitedUserDTO user = MissionSettings.Instance.ActiveChallenge.Participants.Find((ChallengeParticipantDTO p) => p.UserId != MGS.Instance.User.Id).User;
 				this.m_challengeSelector.LoadFacebookImageOrDefault(user.FacebookID, user.AvatarURL, this.m_enemyFBImage);
 			}
 			else
 			{
 				this.m_enemyFBImage.mainTexture = this.m_challengeTutorialData.EnemyPlayerImage;
 			}
-			this.m_challengeSelector.LoadFacebookImageOrDefault(((LimitedUserDTO)MGS.Instance.User).FacebookID, ((LimitedUserDTO)MGS.Instance.User).AvatarURL, this.m_playerFBImage);
+			this.m_challengeSelector.LoadFacebookImageOrDefault(MGS.Instance.User.FacebookID, MGS.Instance.User.AvatarURL, this.m_playerFBImage);
 		}
 		else
 		{

@@ -125,7 +125,7 @@ public class PostGame : MonoBehaviour
     void Start()
     {
         string WinLostTxt = null;
-        switch ((GameResults.GameResult)GameResults.Instance.CurrentGameResult)
+        switch (GameResults.Instance.CurrentGameResult)
         {
             case GameResults.GameResult.Win:
                 WinLostTxt = "Win";

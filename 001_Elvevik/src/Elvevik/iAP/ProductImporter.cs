@@ -77,7 +77,7 @@ namespace Elvevik.iAP
                 foreach (XPathNavigator prodItem in iter)
                 {
                     T product = new T();
-                    Product temp_product = (Product)product;
+                    Product temp_product = product;
 
 
                     temp_product.ProductIdentifier = GetAttributeValue(prodItem, "@ProductId");
