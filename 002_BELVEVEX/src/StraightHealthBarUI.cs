@@ -63,16 +63,16 @@ public class StraightHealthBarUI : HealthBarUI {
 	{
 		if (this.m_sliderUI != null)
 		{
-			float num = base.Health;
+			float health = base.Health;
 			// Any non-zero health below 3% is drawn as 3% so that a sliver stays visible. 0.01
 			// shows as 0.03, while 0 stays 0.
-			if (num > 0f && num < 0.03f)
+			if (health > 0f && health < 0.03f)
 			{
-				num = 0.03f;
+				health = 0.03f;
 			}
-			this.m_desiredHealth = num;
+			this.m_desiredHealth = health;
 			this.UpdateImpactFlashing();
-			float num2 = this.m_desiredHealth - this.m_currentHealth;
+			float step = this.m_desiredHealth - this.m_currentHealth;
 			// While paused (deltaTime 0), the bar jumps straight to the target instead of freezing
 			// mid-drain.
 			if (Time.deltaTime > 0f)
@@ -81,18 +81,18 @@ public class StraightHealthBarUI : HealthBarUI {
 				{
 					// Only decreases are rate-limited. With bleed speed 0.5 and a 0.1 s frame, the
 					// fill drops at most 0.05, while increases apply at once.
-					num2 = Mathf.Clamp(num2, -this.m_bleedSpeed * Time.deltaTime, 1f);
+					step = Mathf.Clamp(step, -this.m_bleedSpeed * Time.deltaTime, 1f);
 				}
 				else
 				{
-					num2 = Mathf.Clamp(num2, -1f, 1f);
+					step = Mathf.Clamp(step, -1f, 1f);
 				}
 			}
 			else
 			{
-				num2 = Mathf.Clamp(num2, -1f, 1f);
+				step = Mathf.Clamp(step, -1f, 1f);
 			}
-			this.m_currentHealth += num2;
+			this.m_currentHealth += step;
 			this.m_sliderUI.fillAmount = this.m_currentHealth;
 			if (this.m_marker != null)
 			{
@@ -130,12 +130,12 @@ public class StraightHealthBarUI : HealthBarUI {
 		{
 			this.m_lastHealth = base.Health;
 		}
-		float num = this.m_flashAlpha;
+		float alpha = this.m_flashAlpha;
 		if (this.m_flashAmount > 0f && this.m_flashRate > 0f)
 		{
 			// The alpha oscillates within the top m_flashAmount share of the base alpha. With base
 			// 1 and amount 0.1, it ranges from 0.9 to 1.
-			num = Mathf.PingPong(Time.timeSinceLevelLoad * this.m_flashRate, num * this.m_flashAmount) + num * (1f - this.m_flashAmount);
+			alpha = Mathf.PingPong(Time.timeSinceLevelLoad * this.m_flashRate, alpha * this.m_flashAmount) + alpha * (1f - this.m_flashAmount);
 		}
 		if (this.m_impactUI != null)
 		{
@@ -143,27 +143,27 @@ public class StraightHealthBarUI : HealthBarUI {
 		}
 		if (this.m_barStyle == StraightHealthBarUI.BarStyle.BleedImpact)
 		{
-			float num2 = this.m_desiredHealth - this.m_flashHealth;
+			float step = this.m_desiredHealth - this.m_flashHealth;
 			this.m_bleedDelay -= Time.deltaTime;
 			if (this.m_bleedDelay < 0f)
 			{
-				num2 = Mathf.Clamp(num2, -this.m_bleedSpeed * Time.deltaTime, 1f);
-				this.m_flashHealth += num2;
+				step = Mathf.Clamp(step, -this.m_bleedSpeed * Time.deltaTime, 1f);
+				this.m_flashHealth += step;
 			}
 			// The impact layer is hidden once it has fully caught up with the health.
-			if (num2 == 0f)
+			if (step == 0f)
 			{
-				num = 0f;
+				alpha = 0f;
 			}
 		}
 		else
 		{
-			float num3 = Mathf.Clamp01(this.m_flashTimer / this.m_flashDuration);
-			num *= num3;
+			float flashFraction = Mathf.Clamp01(this.m_flashTimer / this.m_flashDuration);
+			alpha *= flashFraction;
 		}
 		if (this.m_impactUI != null)
 		{
-			this.m_impactUI.alpha = num;
+			this.m_impactUI.alpha = alpha;
 		}
 	}
 
