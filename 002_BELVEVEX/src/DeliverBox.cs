@@ -64,13 +64,13 @@ public class DeliverBox : MonoBehaviour
                 int timeLeftInSeconds = PersistentGameData.Instance.GetTimeLeftInSecondsForDelivery(m_shopItem.ItemID);
                 // Splits seconds into h:m:s, e.g. 3725 gives 1 hour, 2 minutes, 5 seconds, shown
                 // "01:02:05". Hours are not capped at 24.
-                int num = timeLeftInSeconds / 3600;
-                int num2 = num * 3600;
-                timeLeftInSeconds -= num2;
-                int num3 = timeLeftInSeconds / 60;
-                num2 = num3 * 60;
-                timeLeftInSeconds -= num2;
-                m_deliveryTime.text = string.Format("{0}:{1}:{2}", num.ToString("D2"), num3.ToString("D2"), timeLeftInSeconds.ToString("D2"));
+                int hours = timeLeftInSeconds / 3600;
+                int secondsTaken = hours * 3600;
+                timeLeftInSeconds -= secondsTaken;
+                int minutes = timeLeftInSeconds / 60;
+                secondsTaken = minutes * 60;
+                timeLeftInSeconds -= secondsTaken;
+                m_deliveryTime.text = string.Format("{0}:{1}:{2}", hours.ToString("D2"), minutes.ToString("D2"), timeLeftInSeconds.ToString("D2"));
             }
             int goldCostForDelivery = PersistentGameData.Instance.GetGoldCostForDelivery(m_shopItem.ItemID);
             m_deliveryCost.text = Localiser.Instance.GetString("id_personalise_gold_cost", goldCostForDelivery);
