@@ -46,18 +46,18 @@ public class c5_powerbarUI : MonoBehaviour {
 		// angle.
 		set
 		{
-			float num = 0f;
+			float angle = 0f;
 			if (value >= 0f)
 			{
-				float num2 = Mathf.Clamp01(value);
-				num = Mathf.Lerp(this.m_minPowerMarker, this.m_maxPowerMarker, num2);
-				this.m_arrows.rotation = Quaternion.AngleAxis(num, Vector3.forward);
+				float powerFraction = Mathf.Clamp01(value);
+				angle = Mathf.Lerp(this.m_minPowerMarker, this.m_maxPowerMarker, powerFraction);
+				this.m_arrows.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 			}
 			else
 			{
-				float num3 = Mathf.Clamp01(-value);
-				num = Mathf.Lerp(this.m_impactStartMarker, this.m_impactEndMarker, num3);
-				this.m_arrows.rotation = Quaternion.AngleAxis(num, Vector3.forward);
+				float impactFraction = Mathf.Clamp01(-value);
+				angle = Mathf.Lerp(this.m_impactStartMarker, this.m_impactEndMarker, impactFraction);
+				this.m_arrows.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 			}
 		}
 	}
