@@ -189,10 +189,10 @@ public class HealthBarsHUD : MonoBehaviour {
 		this.m_playerTankSpriteChallenge.spriteName = this.m_HUDConnector.BattleController.ActivePlayerTank.MetaData.AtlasImageName;
 		// Multiplayer challenges show a separate player icon plus a row of enemy icons instead of
 		// the two standard tank icons.
-		bool flag = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
-		this.m_playerTankSprite.enabled = !flag;
-		this.m_enemyTankSprite.enabled = !flag;
-		this.m_playerTankSpriteChallenge.enabled = flag;
+		bool isChallenge = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
+		this.m_playerTankSprite.enabled = !isChallenge;
+		this.m_enemyTankSprite.enabled = !isChallenge;
+		this.m_playerTankSpriteChallenge.enabled = isChallenge;
 		this.m_playerTankSprite.MakePixelPerfect();
 		this.m_enemyTankSprite.MakePixelPerfect();
 		this.m_playerTankSpriteChallenge.MakePixelPerfect();
@@ -253,9 +253,9 @@ public class HealthBarsHUD : MonoBehaviour {
 		// Assumes the active player tank is a PlayerTank; the cast result is used without a check.
 		if ((playerTank = (this.m_HUDConnector.BattleController.ActivePlayerTank as PlayerTank)).TuneUpIsActive)
 		{
-			bool flag = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
-			this.m_tuneUpStandard.SetActive(!flag);
-			this.m_tuneUpChallenge.SetActive(flag);
+			bool isChallenge = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
+			this.m_tuneUpStandard.SetActive(!isChallenge);
+			this.m_tuneUpChallenge.SetActive(isChallenge);
 		}
 		else
 		{
