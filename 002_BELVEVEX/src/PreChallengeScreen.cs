@@ -412,10 +412,10 @@ public class PreChallengeScreen : MonoBehaviour, IFrontendScreen
 		}
 		else
 		{
-			int num = PersistentGameData.Instance.TotalTuneUps();
-			if (num != m_cachedTuneUpCount)
+			int tuneUpCount = PersistentGameData.Instance.TotalTuneUps();
+			if (tuneUpCount != m_cachedTuneUpCount)
 			{
-				m_cachedTuneUpCount = num;
+				m_cachedTuneUpCount = tuneUpCount;
 				UpdateTuneUpCountText(m_cachedTuneUpCount);
 			}
 		}
