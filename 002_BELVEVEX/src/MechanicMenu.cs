@@ -14,7 +14,6 @@ public class MechanicMenu : MonoBehaviour {
 
 	private void OnGUI()
 	{
-		int num = Screen.width / 2;
 		if (GUILayout.Button("Original", new GUILayoutOption[]
 		{
 			GUILayout.Width(200f),
