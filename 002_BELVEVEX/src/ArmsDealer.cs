@@ -78,10 +78,10 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
         AudioManager.StopMenuMusic();
         AudioManager.UpdateSound("FE_Music", "Mix", 1f, null);
         AudioManager.SetSoundVolume("AMB/Ambiance", 0.5f);
-        string text = PersistentGameData.Instance.SelectedArmsDealerTankID;
+        string selectedTankID = PersistentGameData.Instance.SelectedArmsDealerTankID;
         // With no stored selection, the tank waiting for delivery in the journey is used.
-        if(text == null) {
-            text = WTFJourneyManager.GetTankAwaitingDelivery();
+        if(selectedTankID == null) {
+            selectedTankID = WTFJourneyManager.GetTankAwaitingDelivery();
         }
         // An explicit cast: a setupParams of a different type throws here, while null passes
         // through and skips the sale setup.
@@ -91,7 +91,7 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
             // selected is kept instead of jumping to the sale tank, though the sale terms are
             // still recorded.
             if(!this.m_stillShowingUpsellPopup) {
-                text = armsDealerSetupParams.SaleTank;
+                selectedTankID = armsDealerSetupParams.SaleTank;
             }
             this.m_saleTankID = armsDealerSetupParams.SaleTank;
             this.m_salePercentage = armsDealerSetupParams.PercentageSale;
@@ -109,8 +109,8 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
             this.RefreshButtons();
             this.m_buttonGrid.Reposition();
             this.m_draggablePanel.ResetPosition();
-            int num = -1;
-            bool flag = false;
+            int selectedIndex = -1;
+            bool chosenForGold = false;
             ShopItem shopItem = null;
             Shop shop = PersistentGameObject.Instance.Shop;
             for(int i = 0; i < this.m_buttons.Count; i++) {
@@ -118,35 +118,35 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
                 if(!item.IsPurchased && !PersistentGameData.Instance.IsWaitingForDelivery(item.ItemID)) {
                     // Falls back to the first unowned, undelivered tank when nothing is
                     // affordable.
-                    if(num < 0) {
-                        num = i;
+                    if(selectedIndex < 0) {
+                        selectedIndex = i;
                     }
-                    bool flag2 = item.GoldAmount > 0 && shop.CanPurchase(item, Shop.PurchaseMethod.Gold);
-                    bool flag3 = item.CashAmount > 0 && shop.CanPurchase(item, Shop.PurchaseMethod.Cash);
+                    bool affordableWithGold = item.GoldAmount > 0 && shop.CanPurchase(item, Shop.PurchaseMethod.Gold);
+                    bool affordableWithCash = item.CashAmount > 0 && shop.CanPurchase(item, Shop.PurchaseMethod.Cash);
                     // Picks the most expensive affordable tank: any gold-affordable tank beats the
                     // best so far by gold price; a cash-affordable tank only wins while no
                     // gold-affordable tank has been chosen. E.g. gold prices 50 and 80 both
                     // affordable select the 80 one.
-                    if((flag2 && (shopItem == null || item.GoldAmount > shopItem.GoldAmount)) || (!flag && flag3 && (shopItem == null || item.CashAmount > shopItem.CashAmount))) {
-                        flag = flag2;
+                    if((affordableWithGold && (shopItem == null || item.GoldAmount > shopItem.GoldAmount)) || (!chosenForGold && affordableWithCash && (shopItem == null || item.CashAmount > shopItem.CashAmount))) {
+                        chosenForGold = affordableWithGold;
                         shopItem = item;
-                        num = i;
+                        selectedIndex = i;
                     }
                 }
             }
             // The upper bound is Count, not Count - 1, so index Count could reach SelectTank; in
-            // practice num is always below Count when buttons exist, and -1 (nothing for sale)
-            // becomes 0.
-            this.m_selectedTankIndex = Mathf.Clamp(num, 0, this.m_buttons.Count);
+            // practice selectedIndex is always below Count when buttons exist, and -1 (nothing for
+            // sale) becomes 0.
+            this.m_selectedTankIndex = Mathf.Clamp(selectedIndex, 0, this.m_buttons.Count);
             this.SelectTank(this.m_selectedTankIndex);
             Utilities.JumpTo(this.m_draggablePanel, this.m_buttonGrid, this.m_selectedButton.transform);
             this.m_noTanksLabel.Enabled = false;
         } else {
             this.m_noTanksLabel.Enabled = true;
         }
-        bool flag4 = false;
+        bool inArmsDealerJourney = false;
         if(WTFJourneyManager.Instance != null && WTFJourneyManager.Instance.ActiveJourneyBeforeOrOn(this.m_armsDealerJourney)) {
-            flag4 = true;
+            inArmsDealerJourney = true;
             // Delivery breadcrumbs are dropped at once when a journey tank was already bought,
             // unless the upsell popup will handle it.
             if(WTFJourneyManager.Instance.HasPlayerBoughtTank() > 0 && !this.m_stillShowingUpsellPopup) {
@@ -160,7 +160,7 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
         for(int j = 0; j < this.m_tierTabs.Count; j++) {
             // During the arms dealer journey only the first tab stays usable; tabs above the
             // ladder's maximum tier are always disabled.
-            this.m_tierTabs[j].Disabled = ((j > 0 && flag4) || this.m_tierTabs[j].Tier > this.MaxAvailableTier);
+            this.m_tierTabs[j].Disabled = ((j > 0 && inArmsDealerJourney) || this.m_tierTabs[j].Tier > this.MaxAvailableTier);
             this.m_tierTabs[j].Available = (this.m_tierTabs[j].Tier <= this.MaxAvailableTier);
         }
         // Entering the screen always leaves the premium camo shown; the toggle and the view flip
@@ -245,9 +245,9 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
     {
         // Keeps the previous selection's position so the same slot stays selected after the
         // rebuild where possible.
-        int num = 0;
+        int selectedIndex = 0;
         if(this.m_buttons != null && this.m_selectedButton != null) {
-            num = this.m_buttons.IndexOf(this.m_selectedButton);
+            selectedIndex = this.m_buttons.IndexOf(this.m_selectedButton);
         }
         if(this.m_buttons != null) {
             this.DestroyOldButtons();
@@ -256,69 +256,69 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
             Shop shop = PersistentGameObject.Instance.Shop;
             this.m_buttons = new System.Collections.Generic.List<ArmsDealerButton>();
             if(TankManager.Instance != null) {
-                bool flag = false;
-                System.Collections.Generic.List<PlayerTank> list = new System.Collections.Generic.List<PlayerTank>(TankManager.Instance.Tanks);
-                list.Sort(new System.Comparison<PlayerTank>(TankManager.TankSortComparison));
-                bool flag2 = false;
+                bool onlyFirstTier = false;
+                System.Collections.Generic.List<PlayerTank> tanks = new System.Collections.Generic.List<PlayerTank>(TankManager.Instance.Tanks);
+                tanks.Sort(new System.Comparison<PlayerTank>(TankManager.TankSortComparison));
+                bool ignoreDeliveries = false;
                 if(WTFJourneyManager.Instance != null && WTFJourneyManager.Instance.ActiveJourneyBeforeOrOn(this.m_armsDealerJourney)) {
-                    flag = true;
-                    flag2 = true;
+                    onlyFirstTier = true;
+                    ignoreDeliveries = true;
                 }
-                for(int i = 0; i < list.Count; i++) {
-                    if(shop.IsPurchasable(list[i].ShopId)) {
-                        if(!flag || list[i].Tier == 0) {
-                            if(list[i].Tier == this.m_selectedTier) {
+                for(int i = 0; i < tanks.Count; i++) {
+                    if(shop.IsPurchasable(tanks[i].ShopId)) {
+                        if(!onlyFirstTier || tanks[i].Tier == 0) {
+                            if(tanks[i].Tier == this.m_selectedTier) {
                                 ArmsDealerButton armsDealerButton = Object.Instantiate(this.m_armsDealerButtonPrefab) as ArmsDealerButton;
                                 // 1 is passed for non-sale tanks, while the purchase code treats
                                 // the value as a discount fraction where 0 means full price.
                                 float percSale = 1f;
-                                if(this.m_saleTankID == list[i].ShopId) {
+                                if(this.m_saleTankID == tanks[i].ShopId) {
                                     percSale = this.m_salePercentage;
                                 }
                                 ArmsDealerButton.ButtonState bstate = ArmsDealerButton.ButtonState.Avaliable;
-                                if(shop.IsPurchased(list[i].ShopId)) {
+                                if(shop.IsPurchased(tanks[i].ShopId)) {
                                     bstate = ArmsDealerButton.ButtonState.Owned;
                                 } else {
-                                    if(PersistentGameData.Instance.GetTimeLeftInSecondsForDelivery(list[i].ShopId) > 0 && !flag2) {
+                                    if(PersistentGameData.Instance.GetTimeLeftInSecondsForDelivery(tanks[i].ShopId) > 0 && !ignoreDeliveries) {
                                         bstate = ArmsDealerButton.ButtonState.Delivery;
                                     }
                                 }
-                                armsDealerButton.Setup(list[i], bstate, false, percSale);
-                                Transform transform = armsDealerButton.transform;
+                                armsDealerButton.Setup(tanks[i], bstate, false, percSale);
+                                Transform buttonTransform = armsDealerButton.transform;
                                 // Reparenting can change the scale, so it is saved first and put
                                 // back afterwards.
-                                Vector3 localScale = transform.localScale;
-                                transform.parent = this.m_buttonParent;
-                                transform.localPosition = Vector3.zero;
-                                transform.localScale = localScale;
-                                UIButtonMessage component = armsDealerButton.GetComponent<UIButtonMessage>();
-                                component.target = base.gameObject;
-                                component.functionName = "OnTankButtonPressed";
-                                UIDragPanelContents component2 = armsDealerButton.GetComponent<UIDragPanelContents>();
-                                component2.draggablePanel = this.m_draggablePanel;
+                                Vector3 localScale = buttonTransform.localScale;
+                                buttonTransform.parent = this.m_buttonParent;
+                                buttonTransform.localPosition = Vector3.zero;
+                                buttonTransform.localScale = localScale;
+                                UIButtonMessage buttonMessage = armsDealerButton.GetComponent<UIButtonMessage>();
+                                buttonMessage.target = base.gameObject;
+                                buttonMessage.functionName = "OnTankButtonPressed";
+                                UIDragPanelContents dragContents = armsDealerButton.GetComponent<UIDragPanelContents>();
+                                dragContents.draggablePanel = this.m_draggablePanel;
                                 this.m_buttons.Add(armsDealerButton);
                             }
                         }
                     }
                 }
-                bool flag3 = this.m_buttons.Count > 0;
+                bool hasButtons = this.m_buttons.Count > 0;
                 // With no buttons this clamps to -1 and the indexing below throws; callers rely on
                 // at least one purchasable tank in the tier.
-                num = Mathf.Clamp(num, 0, this.m_buttons.Count - 1);
-                if(num >= this.m_buttons.Count) {
-                    num = this.m_buttons.Count - 1;
+                selectedIndex = Mathf.Clamp(selectedIndex, 0, this.m_buttons.Count - 1);
+                if(selectedIndex >= this.m_buttons.Count) {
+                    selectedIndex = this.m_buttons.Count - 1;
                 }
-                this.m_selectedButton = this.m_buttons[num];
-                this.m_noTanksLabel.Enabled = !flag3;
-                this.m_statsBox.SetActive(flag3);
-                this.m_selectionSprite.SetActive(flag3);
-                this.m_purchaseBoxController.Enabled = flag3;
+                this.m_selectedButton = this.m_buttons[selectedIndex];
+                this.m_noTanksLabel.Enabled = !hasButtons;
+                this.m_statsBox.SetActive(hasButtons);
+                this.m_selectionSprite.SetActive(hasButtons);
+                this.m_purchaseBoxController.Enabled = hasButtons;
                 this.m_buttonGrid.Reposition();
             }
         }
-        UIPanel component3 = this.m_draggablePanel.GetComponent<UIPanel>();
-        if(component3 != null) {
-            component3.Refresh();
+        UIPanel panel = this.m_draggablePanel.GetComponent<UIPanel>();
+        if(panel != null) {
+            panel.Refresh();
         }
     }
 
@@ -382,13 +382,13 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
             PurchasePopup purchasePopup = (PurchasePopup)PopupManager.Instance.CreatePopUpMessage("PurchasePopup");
             purchasePopup.PurchaseMethod = purchaseMethod;
             purchasePopup.ItemID = this.m_purchasingTank.ShopId;
-            float num = 0f;
+            float salePercentage = 0f;
             if(item.ItemID == this.m_saleTankID) {
-                num = this.m_salePercentage;
+                salePercentage = this.m_salePercentage;
             }
-            purchasePopup.SalePercentage = num;
+            purchasePopup.SalePercentage = salePercentage;
             AnalyticsCarrier.PurchaseTankEvent.TankName = this.m_purchasingTank.MetaData.TankName;
-            this.SetupPurchasePopupText(purchasePopup, item, purchaseMethod, num);
+            this.SetupPurchasePopupText(purchasePopup, item, purchaseMethod, salePercentage);
             purchasePopup.OnPurchaseFinished += new System.Action<Shop.PurchaseState>(this.OnPurchaseFinished);
             purchasePopup.OnDeliverFinished += new System.Action<string>(this.OnShopItemDelivered);
         }
@@ -396,29 +396,29 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
 
     private void SetupPurchasePopupText(PurchasePopup purchasePopup, ShopItem shopItem, Shop.PurchaseMethod purchaseMethod, float salePercentage)
     {
-        string text = (purchaseMethod != Shop.PurchaseMethod.Gold) ? Localiser.Instance.GetString("id_cash_symbol") : Localiser.Instance.GetString("id_gold_symbol");
-        int num = 0;
+        string currencySymbol = (purchaseMethod != Shop.PurchaseMethod.Gold) ? Localiser.Instance.GetString("id_cash_symbol") : Localiser.Instance.GetString("id_gold_symbol");
+        int price = 0;
         switch(purchaseMethod) {
             case Shop.PurchaseMethod.Gold: {
                     // Prices round down after the discount: 150 gold at 0.25 off gives
                     // FloorToInt(112.5) = 112.
-                    num = Mathf.FloorToInt((float)shopItem.GoldAmount * (1f - salePercentage));
+                    price = Mathf.FloorToInt((float)shopItem.GoldAmount * (1f - salePercentage));
                     break;
                 }
             case Shop.PurchaseMethod.Cash: {
-                    num = Mathf.FloorToInt((float)shopItem.CashAmount * (1f - salePercentage));
+                    price = Mathf.FloorToInt((float)shopItem.CashAmount * (1f - salePercentage));
                     break;
                 }
         }
         // Tanks above the unlocked tier use a body that also names the tank.
         if(this.m_purchasingTank.Tier > PersistentGameData.Instance.CurrentUnlockedTier) {
             purchasePopup.TitleID = "id_arms_dealer_purchase_higher_title";
-            string @string = Localiser.Instance.GetString("id_arms_dealer_purchase_higher_body");
-            purchasePopup.BodyID = string.Format(@string, this.m_purchasingTank.Description, text, num);
+            string bodyFormat = Localiser.Instance.GetString("id_arms_dealer_purchase_higher_body");
+            purchasePopup.BodyID = string.Format(bodyFormat, this.m_purchasingTank.Description, currencySymbol, price);
         } else {
             purchasePopup.TitleID = this.m_purchasingTank.Description;
-            string string2 = Localiser.Instance.GetString("id_arms_dealer_purchase_body");
-            purchasePopup.BodyID = string.Format(string2, text, num);
+            string bodyFormat = Localiser.Instance.GetString("id_arms_dealer_purchase_body");
+            purchasePopup.BodyID = string.Format(bodyFormat, currencySymbol, price);
         }
     }
 
@@ -433,36 +433,36 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
             this.UpdateCost();
             this.UpdateTankPurchaseAchievement(this.m_purchasingTank);
             this.ShowUpsellPopup();
-            int num = 0;
-            int num2 = 0;
+            int amount = 0;
+            int balance = 0;
             if(PersistentGameData.Instance != null) {
                 // cashorcoin is overwritten with a numeric code, so a second event in the same
                 // purchase would match neither branch and send zero values.
                 if(this.cashorcoin.Equals("cash")) {
                     this.cashorcoin = "3";
-                    num = ArmsDealer.currrencyvalue;
-                    num2 = PersistentGameData.Instance.Cash;
+                    amount = ArmsDealer.currrencyvalue;
+                    balance = PersistentGameData.Instance.Cash;
                     Debug.Log("CASH:" + ArmsDealer.currrencyvalue);
                 } else if(this.cashorcoin.Equals("gold")) {
                     this.cashorcoin = "1";
-                    num = ArmsDealer.goldvalue;
-                    num2 = PersistentGameData.Instance.Gold;
+                    amount = ArmsDealer.goldvalue;
+                    balance = PersistentGameData.Instance.Gold;
                     Debug.Log("GOLD:" + ArmsDealer.currrencyvalue);
                 }
                 string tankName = this.m_purchasingTank.MetaData.TankName;
-                string text = string.Empty;
+                string tankClass = string.Empty;
                 if(PersistentGameData.Instance.CurrentTank != null) {
-                    text = PersistentGameData.Instance.CurrentTank.Class.ToString();
+                    tankClass = PersistentGameData.Instance.CurrentTank.Class.ToString();
                 }
-                Debug.Log("val:" + num);
-                Debug.Log("AmountFinal:" + num2);
-                Debug.Log("tankclass:" + text);
+                Debug.Log("val:" + amount);
+                Debug.Log("AmountFinal:" + balance);
+                Debug.Log("tankclass:" + tankClass);
                 if(Debug.isDebugBuild) {
                     Debug.Log("################################################################################## Event Triggered ##################");
                 }
                 // The event payload is the tank name and current tank class followed by empty
                 // semicolon-separated fields, keeping a fixed field count.
-                RalletecMobileAnalyticsManager.getInstance().SendEvent("Arms_Dealer", string.Concat(new string[] {tankName, ";", text, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty}), this.cashorcoin, num.ToString(), num2.ToString());
+                RalletecMobileAnalyticsManager.getInstance().SendEvent("Arms_Dealer", string.Concat(new string[] {tankName, ";", tankClass, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty}), this.cashorcoin, amount.ToString(), balance.ToString());
             }
         } else {
             if(result == Shop.PurchaseState.WaitingForDelivery) {
@@ -477,32 +477,32 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
                 // not once per purchase.
                 if(!this.bfirstime) {
                     this.bfirstime = true;
-                    int num4 = 0;
-                    int num5 = 0;
+                    int amount = 0;
+                    int balance = 0;
                     if(PersistentGameData.Instance != null) {
                         if(this.cashorcoin.Equals("cash")) {
                             this.cashorcoin = "3";
-                            num4 = ArmsDealer.currrencyvalue;
-                            num5 = PersistentGameData.Instance.Cash;
+                            amount = ArmsDealer.currrencyvalue;
+                            balance = PersistentGameData.Instance.Cash;
                             Debug.Log("CASH:" + ArmsDealer.currrencyvalue);
                         } else if(this.cashorcoin.Equals("gold")) {
                             this.cashorcoin = "1";
-                            num4 = ArmsDealer.goldvalue;
-                            num5 = PersistentGameData.Instance.Gold;
+                            amount = ArmsDealer.goldvalue;
+                            balance = PersistentGameData.Instance.Gold;
                             Debug.Log("GOLD:" + ArmsDealer.currrencyvalue);
                         }
-                        string tankName2 = this.m_purchasingTank.MetaData.TankName;
-                        string text2 = string.Empty;
+                        string tankName = this.m_purchasingTank.MetaData.TankName;
+                        string tankClass = string.Empty;
                         if(PersistentGameData.Instance.CurrentTank != null) {
-                            text2 = PersistentGameData.Instance.CurrentTank.Class.ToString();
+                            tankClass = PersistentGameData.Instance.CurrentTank.Class.ToString();
                         }
-                        Debug.Log("val:" + num4);
-                        Debug.Log("AmountFinal:" + num5);
-                        Debug.Log("tankclass:" + text2);
+                        Debug.Log("val:" + amount);
+                        Debug.Log("AmountFinal:" + balance);
+                        Debug.Log("tankclass:" + tankClass);
                         if(Debug.isDebugBuild) {
                             Debug.Log("################################################################################## Event Triggered ##################");
                         }
-                        RalletecMobileAnalyticsManager.getInstance().SendEvent("Arms_Dealer", string.Concat(new string[] {tankName2, ";", text2, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty}), this.cashorcoin, num4.ToString(), num5.ToString());
+                        RalletecMobileAnalyticsManager.getInstance().SendEvent("Arms_Dealer", string.Concat(new string[] {tankName, ";", tankClass, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty, ";", string.Empty}), this.cashorcoin, amount.ToString(), balance.ToString());
                     }
                 }
             } else {
@@ -527,9 +527,9 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
         this.m_dealerView.EnableCameraRotation = true;
         this.m_dealerState = ArmsDealer.DealerState.ViewingTanks;
         if(result == ArmsDealerUpsellPopup.UpsellResult.BoughtPremium || result == ArmsDealerUpsellPopup.UpsellResult.ChoseDefault) {
-            bool flag = result == ArmsDealerUpsellPopup.UpsellResult.BoughtPremium;
-            if(flag != this.m_camoToggleButton.On) {
-                this.m_camoToggleButton.On = flag;
+            bool boughtPremium = result == ArmsDealerUpsellPopup.UpsellResult.BoughtPremium;
+            if(boughtPremium != this.m_camoToggleButton.On) {
+                this.m_camoToggleButton.On = boughtPremium;
                 this.m_dealerView.TogglePremiumCamo();
             }
             // The journey breadcrumb drops only for tanks that have arrived; waiting tanks drop it
@@ -560,15 +560,15 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
 
     private void RemoveTankOption(ArmsDealerButton tankOptionButton, bool repositionSelection)
     {
-        int num = 0;
+        int index = 0;
         if(tankOptionButton != null) {
-            num = this.m_buttons.IndexOf(tankOptionButton);
+            index = this.m_buttons.IndexOf(tankOptionButton);
             // Removing the last button moves the selection back by one; an index of -1 for a
             // missing button clamps to 0.
-            if(num >= this.m_buttons.Count - 1) {
-                num--;
-                if(num < 0) {
-                    num = 0;
+            if(index >= this.m_buttons.Count - 1) {
+                index--;
+                if(index < 0) {
+                    index = 0;
                 }
             }
             tankOptionButton.transform.parent = null;
@@ -578,7 +578,7 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
         if(this.m_buttons.Count > 0) {
             if(repositionSelection) {
                 this.m_statsBox.SetActive(true);
-                this.m_selectedButton = this.m_buttons[num];
+                this.m_selectedButton = this.m_buttons[index];
                 this.TankChanged(this.m_selectedButton.RelatedTank);
                 this.m_purchaseBoxController.Enabled = true;
                 this.UpdateCost();
@@ -611,8 +611,8 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
     {
         // Taps during a purchase are ignored for selection; the current tank is only rescrolled.
         if(this.m_dealerState == ArmsDealer.DealerState.ViewingTanks) {
-            ArmsDealerButton component = button.GetComponent<ArmsDealerButton>();
-            this.m_nextSelectedButton = component;
+            ArmsDealerButton tankButton = button.GetComponent<ArmsDealerButton>();
+            this.m_nextSelectedButton = tankButton;
         } else {
             this.ChangeTank();
         }
@@ -791,19 +791,19 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
             PlayerTank tankForID = (item != null) ? TankManager.Instance.GetTankForID(item.ItemID) : null;
             if(item != null) {
                 // Tanks within the unlocked tier cost gold; higher tiers cost cash.
-                bool flag = tankForID.Tier <= PersistentGameData.Instance.CurrentUnlockedTier;
+                bool costsGold = tankForID.Tier <= PersistentGameData.Instance.CurrentUnlockedTier;
                 float percSale = 0f;
                 if(WTFJourneyManager.IsArmsDealerJourney) {
-                    bool flag2 = PersistentGameData.Instance.IsWaitingForDelivery(item.ItemID);
+                    bool awaitingDelivery = PersistentGameData.Instance.IsWaitingForDelivery(item.ItemID);
                     // During the arms dealer journey buying is blocked while another tank needs
                     // delivering, unless this tank is that one.
-                    if(!flag2 && WTFJourneyManager.Instance.DoesAnyTankNeedDelivering() > 0) {
+                    if(!awaitingDelivery && WTFJourneyManager.Instance.DoesAnyTankNeedDelivering() > 0) {
                         this.m_purchaseBoxController.Enabled = false;
                         return;
                     }
                     this.m_purchaseBoxController.Enabled = true;
                 }
-                this.m_purchaseBoxController.PurchaseMethod = (flag ? PurchaseBoxController.AllowedPurchaseMethod.Gold : PurchaseBoxController.AllowedPurchaseMethod.Cash);
+                this.m_purchaseBoxController.PurchaseMethod = (costsGold ? PurchaseBoxController.AllowedPurchaseMethod.Gold : PurchaseBoxController.AllowedPurchaseMethod.Cash);
                 if(item.ItemID == this.m_saleTankID) {
                     percSale = this.m_salePercentage;
                 }
@@ -822,14 +822,14 @@ public class ArmsDealer : MonoBehaviour, IFrontendScreen, IJourneyDropCrumb {
 
     private void RefreshInfoBox(PlayerTank selectedTank)
     {
-        string text = selectedTank.Class.ToString().ToLower();
-        string text2 = "id_class_" + text;
-        this.m_infoBox.Title1.text = Localiser.Instance.GetString(text2);
-        this.m_infoBox.Desc1.text = Localiser.Instance.GetString(text2 + "_desc");
+        string className = selectedTank.Class.ToString().ToLower();
+        string classNameID = "id_class_" + className;
+        this.m_infoBox.Title1.text = Localiser.Instance.GetString(classNameID);
+        this.m_infoBox.Desc1.text = Localiser.Instance.GetString(classNameID + "_desc");
         this.m_infoBox.Title2.text = selectedTank.MetaData.TankName;
         this.m_infoBox.Desc2.text = Localiser.Instance.GetString("id_tank_" + selectedTank.MetaData.TankCodeName.ToLower() + "_desc");
-        this.m_classIcon.spriteName = "tank classes_" + text;
-        this.m_infoButtonClassName.TextID = text2;
+        this.m_classIcon.spriteName = "tank classes_" + className;
+        this.m_infoButtonClassName.TextID = classNameID;
     }
 
     private void OnShopItemDelivered(string itemID)
