@@ -126,7 +126,10 @@ public abstract class StateMachine<T> : MonoBehaviour, IStateMachine where T : S
             {
                 Debug.Log(instance);
             }
-            m_state2Definition.Add((State<T>)instance, stateDefinition);
+            if (instance != null)
+            {
+                m_state2Definition.Add((State<T>)instance, stateDefinition);
+            }
         }
         // Transition checks this flag to initialise on the first event.
         m_initialised = true;
@@ -248,7 +251,7 @@ public abstract class StateMachine<T> : MonoBehaviour, IStateMachine where T : S
         }
         if (m_currentState != null)
         {
-            StateDefinition stateDefinition = m_state2Definition[m_currentState] as StateDefinition;
+            StateDefinition stateDefinition = m_state2Definition[m_currentState];
             if (stateDefinition != null)
             {
                 // The current state's own transitions come before global ones, and the first match

@@ -189,10 +189,10 @@ public class HealthBarsHUD : MonoBehaviour {
 		this.m_playerTankSpriteChallenge.spriteName = this.m_HUDConnector.BattleController.ActivePlayerTank.MetaData.AtlasImageName;
 		// Multiplayer challenges show a separate player icon plus a row of enemy icons instead of
 		// the two standard tank icons.
-		bool flag = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
-		this.m_playerTankSprite.enabled = !flag;
-		this.m_enemyTankSprite.enabled = !flag;
-		this.m_playerTankSpriteChallenge.enabled = flag;
+		bool isChallenge = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
+		this.m_playerTankSprite.enabled = !isChallenge;
+		this.m_enemyTankSprite.enabled = !isChallenge;
+		this.m_playerTankSpriteChallenge.enabled = isChallenge;
 		this.m_playerTankSprite.MakePixelPerfect();
 		this.m_enemyTankSprite.MakePixelPerfect();
 		this.m_playerTankSpriteChallenge.MakePixelPerfect();
@@ -231,14 +231,14 @@ public class HealthBarsHUD : MonoBehaviour {
 			else if (MissionSettings.Instance.ActiveChallenge != null)
 			{
 				// Picks the first participant whose id differs from the signed-in user's.
-				LimitedUserDTO user = MissionSettings.Instance.ActiveChallenge.Participants.Find((ChallengeParticipantDTO p) => p.UserId != ((LimitedUserDTO)MGS.Instance.User).Id).User;
+				LimitedUserDTO user = MissionSettings.Instance.ActiveChallenge.Participants.Find((ChallengeParticipantDTO p) => p.UserId != MGS.Instance.User.Id).User;
 				this.m_challengeSelector.LoadFacebookImageOrDefault(user.FacebookID, user.AvatarURL, this.m_enemyFBImage);
 			}
 			else
 			{
 				this.m_enemyFBImage.mainTexture = this.m_challengeTutorialData.EnemyPlayerImage;
 			}
-			this.m_challengeSelector.LoadFacebookImageOrDefault(((LimitedUserDTO)MGS.Instance.User).FacebookID, ((LimitedUserDTO)MGS.Instance.User).AvatarURL, this.m_playerFBImage);
+			this.m_challengeSelector.LoadFacebookImageOrDefault(MGS.Instance.User.FacebookID, MGS.Instance.User.AvatarURL, this.m_playerFBImage);
 		}
 		else
 		{
@@ -253,9 +253,9 @@ public class HealthBarsHUD : MonoBehaviour {
 		// Assumes the active player tank is a PlayerTank; the cast result is used without a check.
 		if ((playerTank = (this.m_HUDConnector.BattleController.ActivePlayerTank as PlayerTank)).TuneUpIsActive)
 		{
-			bool flag = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
-			this.m_tuneUpStandard.SetActive(!flag);
-			this.m_tuneUpChallenge.SetActive(flag);
+			bool isChallenge = MissionSettings.Instance.CurrentBattleSettings.LadderType == LadderData.LadderMissionType.MultiplayerChallenge;
+			this.m_tuneUpStandard.SetActive(!isChallenge);
+			this.m_tuneUpChallenge.SetActive(isChallenge);
 		}
 		else
 		{

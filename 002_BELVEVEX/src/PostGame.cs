@@ -125,7 +125,7 @@ public class PostGame : MonoBehaviour
     void Start()
     {
         string WinLostTxt = null;
-        switch ((GameResults.GameResult)GameResults.Instance.CurrentGameResult)
+        switch (GameResults.Instance.CurrentGameResult)
         {
             case GameResults.GameResult.Win:
                 WinLostTxt = "Win";
@@ -1272,7 +1272,7 @@ public class PostGame : MonoBehaviour
                         else if (turnResult.Status == Elvevik.MGS.MGSClient.MGSResultStatus.Error)
                         {
                             Debug.Log("AttemptSubmission : OnFailedSubmission() ");
-                            OnFailedSubmission();
+                            ChangeSubmissionState(TurnSubmitState.FailedSubmission);
                         }
                     });
 
