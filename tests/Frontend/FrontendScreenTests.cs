@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using System.Threading.Tasks;
+using System.Threading;
 using Armourgeddon.Achievements;
 using UnityEngine;
 using Xunit;
@@ -268,7 +268,9 @@ public class FrontendScreenTests
         PlayerLoop.Run(10);
 
         // No other camo or swatch to draw: the shuffle keeps them and settles, so the next one is taken.
-        Assert.True(Task.Run(() => FrontendWorld.Click(personalise, "OnShufflePressed")).Wait(10000));
+        Thread press = new Thread(() => FrontendWorld.Click(personalise, "OnShufflePressed")) { IsBackground = true };
+        press.Start();
+        Assert.True(press.Join(10000));
         PlayerLoop.Run(60);
         Assert.False(GameWorld.Get<bool>(personalise, "m_isShufflingCamos") || GameWorld.Get<bool>(personalise, "m_isShufflingSwatches"));
         Assert.Equal(0, GameWorld.Data.GetCamoCustomization("tank_1").CamoIndex);
