@@ -209,13 +209,7 @@ public class FrontendScreenTests
     [Fact]
     public void ChoosingAndBuyingACamoInPersonaliseKeepsItOnTheTank()
     {
-        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(PersonaliseNew));
-        PersonaliseNew personalise = FrontendWorld.Screen<PersonaliseNew>();
-        PlayerLoop.Build(() =>
-        {
-            FrontendWorld.Wire(new GameObject("GarageView").AddComponent<GarageView>(), 1);
-            FrontendWorld.Wire(new GameObject("ChallengeTankView").AddComponent<ChallengeTankView>(), 1);
-        });
+        PersonaliseNew personalise = Personalise();
         TabController tabs = GameWorld.Get<TabController>(personalise, "m_tabController");
         GameWorld.Get<List<TabButton>>(tabs, "m_tabs").Add(Scene<SwatchCategoryTabButton>(tabs, "Premium"));
         FrontendWorld.Popup<PurchasePopup>("PurchasePopup");
@@ -246,13 +240,7 @@ public class FrontendScreenTests
     [Fact]
     public void ShuffleWithOneCamoAndOneSwatchATabKeepsThemAndTakesTheNextShuffle()
     {
-        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(PersonaliseNew));
-        PersonaliseNew personalise = FrontendWorld.Screen<PersonaliseNew>();
-        PlayerLoop.Build(() =>
-        {
-            FrontendWorld.Wire(new GameObject("GarageView").AddComponent<GarageView>(), 1);
-            FrontendWorld.Wire(new GameObject("ChallengeTankView").AddComponent<ChallengeTankView>(), 1);
-        });
+        PersonaliseNew personalise = Personalise();
         CamoList camos = GameWorld.Data.CurrentTank.CamoList;
         camos.Camos.RemoveAt(1);
         TabController tabs = GameWorld.Get<TabController>(personalise, "m_tabController");
@@ -397,6 +385,18 @@ public class FrontendScreenTests
     }
 
     /// <summary>A child object of the screen holding T, its fields set as the scene has them.</summary>
+    // The frontend with the Garage and Personalise screens and the garage's tank views.
+    static PersonaliseNew Personalise()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(PersonaliseNew));
+        PlayerLoop.Build(() =>
+        {
+            FrontendWorld.Wire(new GameObject("GarageView").AddComponent<GarageView>(), 1);
+            FrontendWorld.Wire(new GameObject("ChallengeTankView").AddComponent<ChallengeTankView>(), 1);
+        });
+        return FrontendWorld.Screen<PersonaliseNew>();
+    }
+
     static T Scene<T>(Component parent, string name, params object[] fields) where T : Component
     {
         GameObject go = new GameObject(name);
