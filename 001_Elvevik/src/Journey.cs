@@ -264,6 +264,14 @@ public class Journey : ScriptableObject
                 }
             }
 
+            // Saved crumbs not visited this session keep their slots and counts.
+            foreach (var saved in PersistedCrumbs)
+            {
+                SDDPrefs.SetString(ID + "_cn" + "_" + idx, saved.Key);
+                SDDPrefs.SetInt(ID + "_cv" + "_" + idx, saved.Value);
+                idx++;
+            }
+
             // The count is written after the slots. Slots beyond it from an older save are ignored
             // by Load.
             SDDPrefs.SetInt(ID + "_numCrumbs", idx);

@@ -528,11 +528,10 @@ public class PopupManager : MonoBehaviour
       if( popupToClose == m_currentPopupMessage )
       {
          m_currentPopupMessage = null;
+         // Only closing the popup on screen restores the saved scale; a queued one never paused.
+         Time.timeScale = m_prevTimescale;
       }
 
-      // The saved scale is restored even if the popup did not pause, or if other popups are still
-      // queued.
-      Time.timeScale = m_prevTimescale;
       // The backdrop only fades out once nothing is waiting in the queue.
       DestroyBGIfNotNeeded();
    }
@@ -544,7 +543,10 @@ public class PopupManager : MonoBehaviour
    {
       // Only the popup on screen is closed; queued popups stay, so the backdrop survives while any
       // remain.
-      ClosePopupMessage ( m_currentPopupMessage );
+      if( m_currentPopupMessage != null )
+      {
+         ClosePopupMessage ( m_currentPopupMessage );
+      }
 
       DestroyBGIfNotNeeded();
    }

@@ -376,16 +376,19 @@ public class ChallengeResultsScreen : MonoBehaviour, IFrontendScreen, IJourneyDr
                     m_leaderboardPtsRewardLabel.TextID = m_leaderboardPtsGained;
                 }
                 m_leaderboardPtsRewardLabel.Format(new object[]{Mathf.Abs(pointsDelta)});
-                // These profile counters increase every time a Complete result is displayed,
-                // including re-views of results already read.
-                PlayerProfile.Instance.NumChallengesPlayed++;
-                if (localWon == true)
+                // These profile counters increase only while the result is still unread, so a
+                // re-view of a read result does not count it again.
+                if(resultsParams.RelatedChallenge.CurrentState == ChallengeDTO.ParticipantState.Finished)
                 {
-                    PlayerProfile.Instance.NumChallengesWon++;
-                }
-                else
-                {
-                    PlayerProfile.Instance.NumChallengesLost++;
+                    PlayerProfile.Instance.NumChallengesPlayed++;
+                    if (localWon == true)
+                    {
+                        PlayerProfile.Instance.NumChallengesWon++;
+                    }
+                    else
+                    {
+                        PlayerProfile.Instance.NumChallengesLost++;
+                    }
                 }
                 break;
             }

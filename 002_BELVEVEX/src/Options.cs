@@ -284,7 +284,7 @@ public class Options : MonoBehaviour, IFrontendScreen
 		
 		// The e-mail composer is offered only when this availability check passes. Otherwise an
 		// error popup is shown instead.
-		if(EtceteraAndroid.isSMSComposerAvailable())
+		if(EtceteraAndroid.isEmailComposerAvailable())
 		{
             if(Debug.isDebugBuild)
             {
@@ -323,7 +323,7 @@ public class Options : MonoBehaviour, IFrontendScreen
         if (AnalyticsManager.Instance != null)
             AnalyticsManager.Instance.LogEvent<GAME_GotAnIdeaTapped>(new GAME_GotAnIdeaTapped());
 	
-		if(EtceteraAndroid.isSMSComposerAvailable())
+		if(EtceteraAndroid.isEmailComposerAvailable())
 		{
             if(Debug.isDebugBuild)
             {

@@ -9,9 +9,10 @@ public class PopupSetCurrentTier : MonoBehaviour
 
 	void Start ()
 	{
-		// Only logs; the tier is not changed here.
+		// Only raises the tier; a higher saved tier stays.
 		if(PersistentGameData.Instance != null && PersistentGameData.Instance.CurrentUnlockedTier < m_setTierTo)
 		{
+			PersistentGameData.Instance.CurrentUnlockedTier = m_setTierTo;
 			Cheats.Log("Player has now unlocked Tier " + m_setTierTo);
 		}
 	}

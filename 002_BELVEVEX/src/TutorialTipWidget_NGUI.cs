@@ -59,6 +59,7 @@ public class TutorialTipWidget_NGUI : TutorialTipWidget
 	{
 		// Reapplies the stored text id so the label is relocalised before its size is measured.
 		Text = m_textId;
+		m_boxCollider = GetComponent<BoxCollider>();
 
 		if(m_panel != null)
 		{
@@ -81,9 +82,8 @@ public class TutorialTipWidget_NGUI : TutorialTipWidget
 			offsetSize.x = size.x + m_pointerOffset.x;
 			offsetSize.y = size.y + m_pointerOffset.y;
 
-			// m_boxCollider is only set here, and only when there is a panel; UpdatePointer relies
-			// on it whenever a pointer and target exist.
-			m_boxCollider = GetComponent<BoxCollider>();
+			// Only a panel sizes the collider; UpdatePointer snaps to it whenever a pointer and
+			// target exist.
 			m_boxCollider.size = offsetSize;
 		}
 

@@ -1,7 +1,15 @@
 // Stand-in for Prime31's EtceteraAndroid (native Android dialogs and composers), written from the game's calls.
-// There is no device: no composer is available and nothing is shown.
+// There is no device: no composer is available and nothing is shown. Only a test's own call may give the
+// device a mail client (emailComposerAvailable).
 public static class EtceteraAndroid
 {
+    public static bool emailComposerAvailable;
+
+    public static bool isEmailComposerAvailable()
+    {
+        return emailComposerAvailable;
+    }
+
     public static bool isSMSComposerAvailable()
     {
         return false;

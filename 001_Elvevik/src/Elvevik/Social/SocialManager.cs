@@ -309,9 +309,8 @@ public class SocialManager : MonoSingleton<SocialManager>
         m_successCallback = resultCallback;
         m_lastShareData = shareData;
 
-        // Email availability is tested through the SMS composer check. If SMS is unavailable, the
-        // error popup is shown even when an email client exists.
-        if(EtceteraAndroid.isSMSComposerAvailable())
+        // Without an email client the error popup is shown instead.
+        if(EtceteraAndroid.isEmailComposerAvailable())
         {
             Debug.Log("EtceteraBinding.isEmailAvailable()");
             // Subscribed on each call and removed only when the prompt event fires. If the
