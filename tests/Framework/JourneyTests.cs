@@ -36,9 +36,10 @@ namespace Tests.Framework
         {
             Journey journey = MakeJourney("first_steps", Journey.JourneyStartMode.GameStart);
             JourneyBreadcrumb crumb = MakeCrumb("garage_crumb", true);
+            JourneyBreadcrumb shopCrumb = MakeCrumb("shop_crumb", true);
             Loader.Add<JourneyManager>(new GameObject("Journeys"), "m_journeys", new List<Journey> { journey });
             GameObject button = new GameObject("GarageButton");
-            Loader.Add<JourneyDropCrumb>(button, "m_journeys", new List<Journey> { journey }, "m_breadcrumbs", new List<JourneyBreadcrumb> { crumb });
+            Loader.Add<JourneyDropCrumb>(button, "m_journeys", new List<Journey> { journey }, "m_breadcrumbs", new List<JourneyBreadcrumb> { crumb, shopCrumb });
             PlayerLoop.Frame();
 
             button.SendMessage("OnPress", true);
@@ -57,6 +58,16 @@ namespace Tests.Framework
             Journey reloaded = MakeJourney("first_steps", Journey.JourneyStartMode.GameStart);
             Assert.True(reloaded.Load());
             Assert.Equal(2, reloaded.GetCrumbValue(crumb));
+
+            // That launch visits only the garage crumb; the shop crumb's saved count is kept.
+            Loader.Add<JourneyManager>(new GameObject("Journeys"), "m_journeys", new List<Journey> { reloaded });
+            GameObject garageOnly = new GameObject("GarageButton");
+            Loader.Add<JourneyDropCrumb>(garageOnly, "m_journeys", new List<Journey> { reloaded }, "m_breadcrumbs", new List<JourneyBreadcrumb> { crumb });
+            PlayerLoop.Frame();
+            garageOnly.SendMessage("OnPress", true);
+            Assert.True(reloaded.Load());
+            Assert.Equal(3, reloaded.GetCrumbValue(crumb));
+            Assert.Equal(2, reloaded.GetCrumbValue(shopCrumb));
         }
 
         [Fact]

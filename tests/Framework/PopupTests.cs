@@ -110,6 +110,25 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void ClosingAQueuedPopupLeavesTheTimeScaleAndClosingAllWithNoneShownDoesNothing()
+        {
+            // Before any popup was shown, a queued one closed leaves the game running.
+            m_popups.CreatePopUpMessage("Note").Close();
+            Assert.Equal(1f, Time.timeScale);
+
+            Popup pause = m_popups.CreatePopUpMessage("Alert");
+            Popup queued = m_popups.CreatePopUpMessage("Note");
+            PlayerLoop.Frame();
+            queued.Close();
+            Assert.Equal(0f, Time.timeScale);
+
+            m_popups.CloseAllPopupMessages();
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(m_popups.Active);
+            m_popups.CloseAllPopupMessages();
+        }
+
+        [Fact]
         public void AnUnknownPopupIdGivesNoPopup()
         {
             Assert.Null(m_popups.CreatePopUpMessage("NoSuchPopup"));
