@@ -71,6 +71,31 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void AMailShareOnADeviceWithMailButNoSmsOpensTheComposerWithoutAnErrorPopup()
+        {
+            EtceteraAndroid.emailComposerAvailable = true;
+            try
+            {
+                m_social.Share("victory", Result);
+                SocialPopup picker = Object.FindObjectOfType<SocialPopup>();
+
+                // Mail is picked: no error popup; the composer opens and, once sent, the share
+                // reports a Mail success and the picker closes.
+                picker.SendMessage("OnMailClicked", picker.gameObject);
+                Assert.False(PopupManager.Instance.IsPopupAlreadyQueued("Simple"));
+                EtceteraAndroidManager.promptFinishedWithTextEvent("Sent");
+                Assert.Equal(new[] { "True Mail" }, m_results);
+                PlayerLoop.Frame();
+                Assert.Null(Object.FindObjectOfType<SocialPopup>());
+            }
+            finally
+            {
+                EtceteraAndroid.emailComposerAvailable = false;
+                EtceteraAndroidManager.promptFinishedWithTextEvent = null;
+            }
+        }
+
+        [Fact]
         public void AnUnknownShareIdAnswersAtOnceWithoutAPicker()
         {
             m_social.Share("no_such_share", Result);

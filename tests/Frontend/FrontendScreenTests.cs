@@ -49,6 +49,27 @@ public class FrontendScreenTests
     }
 
     [Fact]
+    public void OptionsReportAProblemOnADeviceWithMailButNoSmsOffersTheMailComposerNotAnError()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Options));
+        FrontendWorld.Popup<SimplePopup>("Simple");
+        EtceteraAndroid.emailComposerAvailable = true;
+        try
+        {
+            // The composer opens and its finish is listened for; no error popup.
+            FrontendWorld.Click(FrontendWorld.Screen<Options>(), "OnReportAProblemClicked");
+            Assert.False(PopupManager.Instance.IsPopupAlreadyQueued("Simple"));
+            Assert.Equal("OnMailComposerFinished", EtceteraAndroidManager.promptFinishedWithTextEvent.Method.Name);
+        }
+        finally
+        {
+            EtceteraAndroid.emailComposerAvailable = false;
+            EtceteraAndroidManager.promptFinishedWithTextEvent = null;
+        }
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
     public void TheAchievementsListShowsEachAchievementWithItsProgress()
     {
         FrontendWorld.Build(new ShopItem[0], typeof(MainMenuUI), typeof(AchievementsUI));
