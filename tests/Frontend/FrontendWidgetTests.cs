@@ -145,6 +145,54 @@ public class FrontendWidgetTests
     }
 
     [Fact]
+    public void ATierPopupShownOverALowerSavedTierRaisesItWhenItStarts()
+    {
+        FrontendWorld.Build(new ShopItem[0]);
+        Popup prefab = FrontendWorld.Popup<Popup>("TierUnlocked");
+        GameWorld.Set(prefab.gameObject.AddComponent<PopupSetCurrentTier>(), "m_setTierTo", 2);
+        GameWorld.Data.CurrentUnlockedTier = 1;
+
+        Popup popup = PopupManager.Instance.CreatePopUpMessage("TierUnlocked");
+        PlayerLoop.Run(2);
+        bool shown = popup.gameObject.activeSelf;
+        int tier = GameWorld.Data.CurrentUnlockedTier;
+        // The frontend goes, as the widget tests after this one run without one.
+        FrontendWorld.Clear();
+        Assert.True(shown);
+        Assert.Equal(2, tier);
+        FrontendWorld.NoErrors();
+    }
+
+    [Fact]
+    public void ATutorialTipWithoutAPanelStillPointsItsPointerAtTheTarget()
+    {
+        List<string> exceptions = new List<string>();
+        Application.RegisterLogCallback((text, trace, type) => { if (type == LogType.Exception) exceptions.Add(text + "\n" + trace); });
+        // The widget prefab: labels, pointer, pointer end and its collider, but no panel.
+        GameObject prefab = (GameObject)Resources.Load("TutorialTipWidget", typeof(GameObject));
+        TutorialTipWidget_NGUI widget = FrontendWorld.Wire(prefab.AddComponent<TutorialTipWidget_NGUI>(), 1);
+        GameWorld.Set(widget, "m_panel", null);
+        Transform target = Root("Target").transform;
+        target.position = new Vector3(300f, -200f, 0f);
+
+        TutorialTip tip = null;
+        PlayerLoop.Build(() =>
+        {
+            tip = Root("Tip").AddComponent<TutorialTip>();
+            GameWorld.Set(tip, "m_textId", "tip_aim");
+            GameWorld.Set(tip, "m_pointAt", target);
+            GameWorld.Set(tip, "m_widgetPrefab", widget);
+        });
+        PlayerLoop.Run(2);
+
+        Transform pointer = GameWorld.Get<Transform>(tip.Widget, "m_pointer");
+        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+        // The pointer sits on the collider's edge nearest the target and faces it.
+        Assert.Equal(new Vector3(0.5f, -0.5f, 0f), pointer.position);
+        Assert.True(Vector3.Angle(pointer.forward, target.position - pointer.position) < 1f);
+    }
+
+    [Fact]
     public void CrashLoggerWritesEachLogLineToTheFileWithItsLevel()
     {
         PlayerLoop.Build(() => Root("CrashLogger").AddComponent<CrashLogger>());
