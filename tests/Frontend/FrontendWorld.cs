@@ -189,7 +189,7 @@ public static class FrontendWorld
 
     public static string ScreenName(Type t)
     {
-        return t == typeof(MainMenuUI) ? "MainMenu" : t.Name.Replace("New", "").Replace("UI", "");
+        return t == typeof(MainMenuUI) ? "MainMenu" : t.Name.Replace("New", "").Replace("UI", "").Replace("Screen", "");
     }
 
     public static T Screen<T>() where T : Component

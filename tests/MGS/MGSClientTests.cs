@@ -92,6 +92,53 @@ public class MGSClientTests : IDisposable
     }
 
     /// <summary>
+    /// The player presses an unread finished challenge (lost) in ChallengeMode's list: ChallengeResults
+    /// shows it, marks it read and the profile counts it. Back in the list the challenge is read
+    /// (ResultsAcknowledged); pressing it again shows the result without counting it a second time.
+    /// </summary>
+    [Fact]
+    public void ReadingAChallengeResultAgainFromTheListCountsItOnlyOnceInTheProfile()
+    {
+        FrontendWorld.Build(new ShopItem[0], typeof(Garage), typeof(ChallengeMode), typeof(ChallengeResultsScreen));
+        PlayerLoop.Build(() => FrontendWorld.Wire(new GameObject("ChallengeTankView").AddComponent<ChallengeTankView>(), 1));
+        // The rewards asset needs a band: the results screen looks up the reward for the TPI.
+        GameWorld.Set(GameWorld.Persistent.ChallengeRewards, "m_rewardBands", new[] { new ChallengeRewardsData.RewardBand() });
+        string played = MultiplayerChallengeSelector.SerializeChallenge(new MultiplayerChallengeSelector.ChallengeMetaData
+        {
+            Enemies = new[] { Enemy("enemy_1") }, ChallengerTank = PersistentGameData.Instance.CurrentTank, ChallengerTankTPI = 100
+        });
+        UserDTO me = MGSWorld.LogIn("device-reviewer");
+        UserDTO rival = MGSWorld.LogIn("device-rival");
+        ChallengeCreateRequest request = new ChallengeCreateRequest { ChallengeTurnMode = ChallengeDTO.TurnMode.IGoYouGo, NumberOfTurns = 1, Participants = new List<int> { rival.Id, me.Id } };
+        long id = MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.CreateChallange(request, cb)).Value.Id;
+        MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.SubmitTurn(new ChallengeTurnDTO { Score = 1200, MetaData = played }, id, cb));
+        MGSWorld.LogIn("device-reviewer");
+        MGSWorld.Await<IMGSResult<ChallengeDTO>>(cb => MGS.Instance.Challenges.SubmitTurn(new ChallengeTurnDTO { Score = 900, MetaData = played }, id, cb));
+
+        ChallengeMode mode = FrontendWorld.Screen<ChallengeMode>();
+        Transform list = GameWorld.Get<UIGrid>(mode, "m_challengesGrid").transform;
+        ChallengeDTO.ParticipantState[] seen = { ChallengeDTO.ParticipantState.Finished, ChallengeDTO.ParticipantState.ResultsAcknowledged };
+        FrontendWorld.Goto("ChallengeMode");
+        foreach (ChallengeDTO.ParticipantState state in seen)
+        {
+            // The list's button for the challenge, pressed as NGUI sends it.
+            MGSWorld.RunUntil(() => list.childCount == 1 && list.GetChild(0).GetComponent<ChallengeButton>().ChallengeState == state);
+            FrontendWorld.Click(list.GetChild(0).GetComponent<ChallengeButton>(), "OnChallengePressed");
+            PlayerLoop.Run(10);
+            Assert.Equal("ChallengeResults", FrontendWorld.Frontend.CurrentScreen.name);
+            Assert.Equal(1, PlayerProfile.Instance.NumChallengesPlayed);
+            Assert.Equal(1, PlayerProfile.Instance.NumChallengesLost);
+            Assert.Equal(0, PlayerProfile.Instance.NumChallengesWon);
+            // Once the server has it read, back to the list, which asks for the challenges again.
+            MGSWorld.RunUntil(() => Refresh()[0].CurrentState == ChallengeDTO.ParticipantState.ResultsAcknowledged);
+            FrontendWorld.Frontend.GoBack();
+            PlayerLoop.Run(10);
+        }
+        // Not FrontendWorld.NoErrors(): the anonymous rival has no Facebook id, and the list's
+        // avatar request for it logs an error (ChallengeButton.IsVisible, FacebookImageCacher).
+    }
+
+    /// <summary>
     /// Points submitted to the ranked board (as the challenge tutorial's reward is) show when the
     /// player opens ChallengeLeaderboard: points and the player's row at rank 1, on the board the
     /// selector found by name.
